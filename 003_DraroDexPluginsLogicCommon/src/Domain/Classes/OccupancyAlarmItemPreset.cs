@@ -1,0 +1,13 @@
+namespace DraroDex.Plugins.Logic.Common.Domain.Classes
+{
+    /// <summary>
+    /// Uses only the shared event list and filter flags.
+    /// </summary>
+    public class OccupancyAlarmItemPreset : AlarmRequestPreset
+    {
+        public OccupancyAlarmItemPreset()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Newtonsoft.Json;
+
+namespace DraroDex.Plugins.Logic.Common.Domain.Request.LPRGroupRequest
+{
+    /// <summary>
+    /// Query for container groups. It is filtered only by app type.
+    /// </summary>
+    public class GetContainerGroupRequest : BaseRequest
+    {
+        [JsonProperty(PropertyName = "app_type")]
+        public string AppType { get; set; }
+
+    }
+}

@@ -1,0 +1,11 @@
+using DraroDex.Plugins.Logic.Common.Model.FilterCriteria;
+
+namespace DraroDex.Plugins.Logic.Common.Models.Class
+{
+    /// <summary>
+    /// Marker type for hair presets; all behaviour comes from FeaturePreset.
+    /// </summary>
+    public class HairItemPreset : FeaturePreset
+    {
+    }
+}

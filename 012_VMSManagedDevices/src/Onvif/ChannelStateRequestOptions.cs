@@ -1,0 +1,13 @@
+using VMSManagedDevices.Serialization.Data;
+
+namespace VMSManagedDevices.Onvif
+{
+	internal class ChannelStateRequestOptions
+    {
+		public bool AudioEnabled
+		{
+			get;
+			set;
+		}
+    }
+}

@@ -1,0 +1,13 @@
+using System.ServiceModel;
+using System.ServiceModel.Channels;
+
+namespace VMSManagedDevices.Onvif
+{
+	public class OnvifFaultException : FaultException
+    {
+		public OnvifFaultException(MessageFault fault)
+			: base(fault)
+		{
+		}
+	}
+}
