@@ -19,6 +19,8 @@ namespace Elnonex.Serialization
             _written = 0;
         }
 
+        public int Length => _written;
+
         public void Advance(int count) 
         {
             _written += count;
