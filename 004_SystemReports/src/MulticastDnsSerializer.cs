@@ -1,11 +1,6 @@
 using System.Buffers;
 using Elnonex.Rpc.Managed;
 using Elnonex.Rpc.Managed.Internal;
-using Ri.ProcessRpc.Infrastructrure;
-using Garvanex.Rpc.ASN1Serialization;
-using Garvanex.Rpc.ASN1Serialization.Asn1Serializers;
-using Garvanex.Data.AuditRecords;
-using GarvanexCmds.Shared.Collections;
 using Elnonex.Serialization;
 using MessagePack;
 

@@ -73,7 +73,7 @@ namespace SystemReports
             var strTime = timeStamp.ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
             // The version field is 1 for RFC 5424 messages; structured data defaults to "-", which
             // means none.
-            return string.Format("<{0}>{1} {2} {3} {4} {5} {6} {7} BOM{8}", priority, version, strTime, hostName, AppName, serverProcessId, messageId, structuredData, message);
+            return string.Format("<{0}>{1} {2} {3} {4} {5} {6} {7} \uFEFF{8}", priority, version, strTime, hostName, AppName, serverProcessId, messageId, structuredData, message);
         }
 
         protected static int CalculatePriorityValue(SyslogFacility facility, SyslogSeverity severity)

@@ -1,7 +1,4 @@
 using System;
-using Garvanex.Data.AuditRecords;
-using Garvanex.Data.AuditRecords.Reports;
-using GarvanexCmds.Shared.Collections;
 using NLog;
 using NLog.LayoutRenderers;
 

@@ -13,7 +13,8 @@ namespace Elnonex.Rpc.Managed
         RemoteException = 103,
         OrphanProxy = 104,
         InvalidData = 105,
-        InvalidMethodSignature = 106
+        InvalidMethodSignature = 106,
+        InvalidMethodParameter = 107
     };
 
     public interface IInterfaceStub

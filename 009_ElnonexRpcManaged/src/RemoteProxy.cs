@@ -93,6 +93,7 @@ namespace Elnonex.Rpc.Managed
                 case RpcErrorCode.InvalidMethodSignature: throw new RpcException(rpcReturn.ErrorCode, $"Invalid method signature '{_methodId}'"); ;
                 case RpcErrorCode.RemoteException: throw new RpcRemoteException(rpcReturn.ErrorText);
                 case RpcErrorCode.InvalidData: throw new RpcException(rpcReturn.ErrorCode, rpcReturn.ErrorText);
+                case RpcErrorCode.InvalidMethodParameter: throw new RpcException(rpcReturn.ErrorCode, rpcReturn.ErrorText);
                 case RpcErrorCode.Success:return serializedResponse; ;
                 // Codes this switch does not know about are raised as errors, not treated as
                 // success.

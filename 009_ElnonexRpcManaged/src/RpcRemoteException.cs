@@ -12,7 +12,7 @@ namespace Elnonex.Rpc.Managed
             RpcErrorCode = error;
         }
 
-        RpcErrorCode RpcErrorCode { get; }
+        public RpcErrorCode RpcErrorCode { get; }
     }
 
     /// <summary>

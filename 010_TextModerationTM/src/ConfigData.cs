@@ -8,6 +8,9 @@ namespace TextModeration.TM {
     public static class ConfigData {
         private static string _baseDir;
         private static string _modelDir;
+        // config3.dll as last given to EmbeddedDataManager.GetOrCreateConfig, read in place of
+        // baseDir's so that Threshold comes from the file the host keeps.
+        internal static string ConfigPath;
 
         /// <summary>
         /// baseDir is for config3.dll and the debug log. modelDir for onnx and config4.dll.
@@ -16,6 +19,7 @@ namespace TextModeration.TM {
             // for dll file path
             _baseDir = baseDir;
             _modelDir = modelDir;
+            ConfigPath = null;
 
             // Log is initialised with the raw, unexpanded path; Log expands it itself on each use.
             Log.Init(baseDir);
@@ -43,7 +47,7 @@ namespace TextModeration.TM {
                 // Default used when config3.dll is absent or fails to deserialize; only Threshold
                 // is read from the file, every other field is rebuilt below.
                 float threshold = 90;
-                string path = Path.Combine(_baseDir, "config3.dll");
+                string path = ConfigPath ?? Path.Combine(_baseDir, "config3.dll");
                 if (File.Exists(path)) {
                     try {
                         byte[] fileData = File.ReadAllBytes(path);

@@ -112,6 +112,7 @@ namespace TextModeration.TM {
         }
 
         public static ModelConfigDll GetOrCreateConfig(string path) {
+            ConfigData.ConfigPath = path;
             return GetOrCreateData(path, Config);
         }
 

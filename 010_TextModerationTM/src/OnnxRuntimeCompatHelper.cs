@@ -16,6 +16,7 @@ namespace TextModeration.TM
         /// </summary>
         private static bool? _hasGetTensorDataAsSpanMethod = null;
         private static readonly object _lockObject = new object();
+        private delegate ReadOnlySpan<T> SpanGetter<T>() where T : struct;
 
         private static bool HasGetTensorDataAsSpanMethod()
         {
@@ -64,18 +65,14 @@ namespace TextModeration.TM
                         // GetTensorDataAsSpan is generic, so it must be closed over T before it
                         // can be invoked.
                         MethodInfo spanMethodGeneric = spanMethod.MakeGenericMethod(typeof(T));
-                        // The span is returned boxed through reflection; its ToArray copies the
-                        // tensor data into a managed array.
-                        object span = spanMethodGeneric.Invoke(ortValue, null);
-                        Type spanType = span.GetType();
-                        MethodInfo toArrayMethod = spanType.GetMethod("ToArray");
-                        if (toArrayMethod != null)
-                        {
-                            return (T[])toArrayMethod.Invoke(span, null);
-                        }
+                        // A ReadOnlySpan<T> can't be returned through Invoke, so the method is bound
+                        // to a delegate returning it; ToArray copies the tensor data into a managed
+                        // array.
+                        var getSpan = (SpanGetter<T>)spanMethodGeneric.CreateDelegate(typeof(SpanGetter<T>), ortValue);
+                        return getSpan().ToArray();
                     }
                 }
-                // Reached when the method is absent or the span has no ToArray.
+                // Reached when the method is absent.
                 Log.DebugLog("Using fallback method (old API)");
                 return GetTensorDataFallback<T>(ortValue);
             }
