@@ -45,10 +45,10 @@ namespace ControlPanelViewer
 				// matches them.
 				var items = new ControlPanelItemBase[]
 				{
-					new ControlPanelTextItem(0, 0, String.Empty, ControlPanels.Managed.ItemValueClass.ControlPanelLevel2) { TextValue = "27%", NumberValue = 27, TimeStamp = DateTime.Now, Title = "CPU Load"},
+					new ControlPanelTextItem(0, 0, String.Empty, ControlPanels.Managed.ItemValueClass.UsageRatio) { TextValue = "27%", NumberValue = 27, TimeStamp = DateTime.Now, Title = "CPU Load"},
 					new ControlPanelButtonItem(1, 0, String.Empty, ControlPanels.Managed.ItemValueClass.Undefined) { TimeStamp = DateTime.Now, Title = "Test 1", ExecuteCommand = ReactiveCommand.Create(() => {}) },
 					new ControlPanelButtonItem(2, 0, String.Empty, ControlPanels.Managed.ItemValueClass.Undefined) { TimeStamp = DateTime.Now, Title = "Test 2", ExecuteCommand = ReactiveCommand.Create(() => {}) },
-					new ControlPanelTextItem(3, 0, String.Empty, ControlPanels.Managed.ItemValueClass.ControlPanelLevel) { TextValue = "Online", TimeStamp = DateTime.Now, IsOnState = true, HasOnOffState = true, Title = "Indicator" },
+					new ControlPanelTextItem(3, 0, String.Empty, ControlPanels.Managed.ItemValueClass.OnlineStatus) { TextValue = "Online", TimeStamp = DateTime.Now, IsOnState = true, HasOnOffState = true, Title = "Indicator" },
 				};
 				var customDataFactory = new ViewItemCustomDataFactory();
 				// The trailing numbers are taken as column, row, width and height on the 10 by 10
@@ -56,15 +56,15 @@ namespace ControlPanelViewer
 				// reuse items[2] sit in single cells at 0,0 and 9,2.
 				var viewItems = new ObservableCollection<ViewItemBase>()
 				{
-					new TileViewItem(items[0].Title, new ObservableCollection<ControlPanelItemBase>() {items[0]}, MeasurementUnitType.None, String.Empty, this, ViewItemCustomDataBase.CreateCustomDataByViewItemType(ViewItemType.DoubleValueMonitoring, items[0].ItemType, items[0].ItemValueClass, items[0].Title, customDataFactory), 2, 2, 3, 3, 1, 1, 0, 0, false),
-					new TileViewItem(items[1].Title, new ObservableCollection<ControlPanelItemBase>() {items[1]}, MeasurementUnitType.None, String.Empty, this, ViewItemCustomDataBase.CreateCustomDataByViewItemType(ViewItemType.SwitchSingleInvokeCommand, items[1].ItemType, items[1].ItemValueClass, items[1].Title, customDataFactory), 5, 2, 3, 3, 1, 1, 0, 0, false),
-					new TileViewItem(items[2].Title, new ObservableCollection<ControlPanelItemBase>() {items[2]}, MeasurementUnitType.None, String.Empty, this, ViewItemCustomDataBase.CreateCustomDataByViewItemType(ViewItemType.SwitchSingleInvokeCommand, items[2].ItemType, items[2].ItemValueClass, items[2].Title, customDataFactory), 0, 0, 1, 1, 1, 1, 0, 0, false),
-					new TileViewItem(items[2].Title, new ObservableCollection<ControlPanelItemBase>() {items[2]}, MeasurementUnitType.None, String.Empty, this, ViewItemCustomDataBase.CreateCustomDataByViewItemType(ViewItemType.SwitchSingleInvokeCommand, items[2].ItemType, items[2].ItemValueClass, items[2].Title, customDataFactory), 9, 2, 1, 1, 1, 1, 0, 0, false),
-					new TileViewItem(items[3].Title, new ObservableCollection<ControlPanelItemBase>() {items[3]}, MeasurementUnitType.None, String.Empty, this, ViewItemCustomDataBase.CreateCustomDataByViewItemType(ViewItemType.SwitchSingleInvokeCommand, items[3].ItemType, items[3].ItemValueClass, items[3].Title, customDataFactory), 6, 6, 3, 3, 1, 1, 0, 0, false),
+					new TileViewItem(items[0].Title, new ObservableCollection<ControlPanelItemBase>() {items[0]}, MeasurementUnitType.Auto, String.Empty, this, ViewItemCustomDataBase.CreateCustomDataByViewItemType(ViewItemType.Gauge, items[0].ItemType, items[0].ItemValueClass, items[0].Title, customDataFactory), 2, 2, 3, 3, 1, 1, 0, 0, false),
+					new TileViewItem(items[1].Title, new ObservableCollection<ControlPanelItemBase>() {items[1]}, MeasurementUnitType.Auto, String.Empty, this, ViewItemCustomDataBase.CreateCustomDataByViewItemType(ViewItemType.Generic, items[1].ItemType, items[1].ItemValueClass, items[1].Title, customDataFactory), 5, 2, 3, 3, 1, 1, 0, 0, false),
+					new TileViewItem(items[2].Title, new ObservableCollection<ControlPanelItemBase>() {items[2]}, MeasurementUnitType.Auto, String.Empty, this, ViewItemCustomDataBase.CreateCustomDataByViewItemType(ViewItemType.Generic, items[2].ItemType, items[2].ItemValueClass, items[2].Title, customDataFactory), 0, 0, 1, 1, 1, 1, 0, 0, false),
+					new TileViewItem(items[2].Title, new ObservableCollection<ControlPanelItemBase>() {items[2]}, MeasurementUnitType.Auto, String.Empty, this, ViewItemCustomDataBase.CreateCustomDataByViewItemType(ViewItemType.Generic, items[2].ItemType, items[2].ItemValueClass, items[2].Title, customDataFactory), 9, 2, 1, 1, 1, 1, 0, 0, false),
+					new TileViewItem(items[3].Title, new ObservableCollection<ControlPanelItemBase>() {items[3]}, MeasurementUnitType.Auto, String.Empty, this, ViewItemCustomDataBase.CreateCustomDataByViewItemType(ViewItemType.Generic, items[3].ItemType, items[3].ItemValueClass, items[3].Title, customDataFactory), 6, 6, 3, 3, 1, 1, 0, 0, false),
 				};
 				   // The mode is set before CurrentModeViewModel is used, since the lines below
 				   // write to whatever model that property returns for the current mode.
-				   vm.ControlPanelMode = ControlPanelModeType.Operating;
+				   vm.ControlPanelMode = ControlPanelModeType.TilesMode;
 				vm.CurrentModeViewModel.ViewItems = viewItems;
 				vm.TilesGridWidth = 10;
 				vm.TilesGridHeight = 10;

@@ -7,7 +7,6 @@ using Avalonia.Media;
 using Avalonia.Media.Imaging;
 using Avalonia.Media.Immutable;
 using Avalonia.Styling;
-using CentralServerClient.Data;
 using ControlPanel.Common.Converters;
 using ControlPanel.Common.Interface;
 using ControlPanel.Common.Items;

@@ -53,7 +53,7 @@ public class GaugeCell : ReactiveObject
         }
     }
 
-    public VisualElement<SkiaSharpDrawingContext>[] VisualElements { get; set; } = [];
+    public VisualElement[] VisualElements { get; set; } = [];
 
     /// <summary>
     /// Shared needle body. May be null, in which case no body is drawn.

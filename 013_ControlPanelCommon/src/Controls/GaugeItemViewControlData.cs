@@ -1,4 +1,3 @@
-using ControlPanel.Common.Data;
 using ControlPanel.Common.Items;
 using ControlPanel.Common.ViewItems;
 using ReactiveUI;

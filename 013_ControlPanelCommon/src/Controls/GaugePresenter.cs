@@ -56,7 +56,7 @@ public sealed class GaugePresenter : IDisposable
 		{
 			Series = BuildColorRangeSeries(gaugeCustomData?.ColorRanges),
 			Needle = needle,
-			VisualElements = new LiveChartsCore.VisualElements.VisualElement<SkiaSharpDrawingContext>[1] { needle }
+			VisualElements = new LiveChartsCore.VisualElements.VisualElement[1] { needle }
 		};
 	}
 

@@ -5,7 +5,6 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
-using ControlPanel.Resources;
 namespace ControlPanel.Common.Controls;
 /// <summary>
 /// A text block that shows how long ago Time was, in minutes, hours or days, and refreshes itself
@@ -44,25 +43,25 @@ public class NotificationUpdateTimeTextBlock : TextBlock
 		{
 			Unit = TimeSpan.Zero,
 			Duration = TimeSpan.FromMinutes(1.0),
-			TextFormat = Resources.NotificationUpdateTimeTextBlock_UpdatedJustNow
+			TextFormat = ControlPanel.Common.Resources.NotificationUpdateTimeTextBlock_UpdatedJustNow
 		},
 		new IntervalData
 		{
 			Unit = TimeSpan.FromMinutes(1.0),
 			Duration = TimeSpan.FromHours(1.0),
-			TextFormat = Resources.NotificationUpdateTimeTextBlock_UpdatedMinutesAgo
+			TextFormat = ControlPanel.Common.Resources.NotificationUpdateTimeTextBlock_UpdatedMinutesAgo
 		},
 		new IntervalData
 		{
 			Unit = TimeSpan.FromHours(1.0),
 			Duration = TimeSpan.FromDays(1.0),
-			TextFormat = Resources.NotificationUpdateTimeTextBlock_UpdatedHoursAgo
+			TextFormat = ControlPanel.Common.Resources.NotificationUpdateTimeTextBlock_UpdatedHoursAgo
 		},
 		new IntervalData
 		{
 			Unit = TimeSpan.FromDays(1.0),
 			Duration = TimeSpan.MaxValue,
-			TextFormat = Resources.NotificationUpdateTimeTextBlock_UpdatedDaysAgo
+			TextFormat = ControlPanel.Common.Resources.NotificationUpdateTimeTextBlock_UpdatedDaysAgo
 		}
 	};
 

@@ -10,8 +10,9 @@ public class ScalableNeedleGeometry : NeedleGeometry
 {
 	public float HalfWidth { get; set; } = 10f;
 
-	public override void OnDraw(SkiaSharpDrawingContext context, SKPaint paint)
+	public override void Draw(SkiaSharpDrawingContext context)
 	{
+		SKPaint paint = context.ActiveSkiaPaint;
 		float halfWidth = HalfWidth;
 		using SKPath path = new SKPath();
 		// The tip lies at Y plus Radius and the base is a horizontal line of width twice HalfWidth

@@ -6,14 +6,14 @@ using LiveChartsCore.SkiaSharpView.Drawing.Geometries;
 using LiveChartsCore.SkiaSharpView.VisualElements;
 using LiveChartsCore.VisualElements;
 namespace ControlPanel.Common.Controls;
-public class ScalableNeedleVisual : NeedleVisual<ScalableNeedleGeometry, LabelGeometry, SkiaSharpDrawingContext>
+public class ScalableNeedleVisual : NeedleVisual<ScalableNeedleGeometry>
 {
 	public float LengthScale { get; set; } = 1f;
 
-	protected override void OnInvalidated(Chart<SkiaSharpDrawingContext> chart)
+	protected override void OnInvalidated(Chart chart)
 	{
 		base.OnInvalidated(chart);
-		foreach (IAnimatable geometry in GetDrawnGeometries())
+		foreach (Animatable geometry in GetDrawnGeometries())
 		{
 			if (geometry is ScalableNeedleGeometry needle)
 			{

@@ -3,7 +3,6 @@ using System.Linq;
 using ControlPanel.Common.CustomData;
 using ControlPanel.Common.Helpers;
 using ControlPanel.Common.Interface;
-using ControlPanel.Common.Listener;
 using ControlPanel.Common.Serialization;
 using ControlPanel.Common.ViewItems;
 using ControlPanels.Managed;
@@ -29,14 +28,14 @@ public abstract class ViewItemCustomDataBase : NotifyDataErrorInfoImpl
         {
             // Arm order matters: the guarded Generic arms must stay above the bare Generic arm, or
             // they would never be reached.
-            case ViewItemType.Generic when itemType == ItemType.ItemValue && itemValueClass.IsNumericItemValue():
+            case ViewItemType.Generic when itemType == ItemType.Text && itemValueClass.IsNumericItemValue():
             {
                 var vm = factory.CreateNumericCustomData();
                 vm.Min = 0;
                 vm.Max = 100;
                 return vm;
             }
-            case ViewItemType.Generic when itemType == ItemType.Function:
+            case ViewItemType.Generic when itemType == ItemType.Button:
             {
                 var vm = factory.CreateButtonCustomData();
                 vm.ButtonTitle = itemTitle;

@@ -1,6 +1,5 @@
 using ControlPanel.Common.ViewItems;
 using ControlPanels.Managed;
-using Garvanex.Resources;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -382,7 +381,7 @@ public static class ControlPanelItemValueHelper
     /// <returns>
     /// True if the item value class represents a numeric item value; otherwise, false.
     /// </returns>
-    public static bool IsNumericItemValue(ItemValueClass itemValueClass)
+    public static bool IsNumericItemValue(this ItemValueClass itemValueClass)
     {
         // Thread and Handle count as numeric here even though ConvertItemValueToText has no
         // special case for them.

@@ -12,7 +12,7 @@ public static class ImageHelper
     /// </summary>
     /// <param name="bitmap">The bitmap to convert.</param>
     /// <returns>An Avalonia-compatible image.</returns>
-    public static IImage? ConvertToAvaloniaImage(Bitmap bitmap)
+    public static IImage? ConvertToAvaloniaImage(this Bitmap bitmap)
     {
         // This guards against a null bitmap despite the parameter being declared non-nullable.
         if (bitmap == null)

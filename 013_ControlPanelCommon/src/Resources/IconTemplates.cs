@@ -5,7 +5,7 @@ using Avalonia.Controls.Templates;
 using Avalonia.Data;
 using Avalonia.Media;
 
-namespace ControlPanel.Common.Resources;
+namespace ControlPanel.Common.Icons;
 
 /// <summary>
 /// Vector icon templates whose fill follows the Foreground of the hosting control.

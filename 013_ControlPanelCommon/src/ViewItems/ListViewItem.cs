@@ -51,7 +51,7 @@ namespace ControlPanel.Common.ViewItems
 
 			switch (Type)
 			{
-				case ViewItemType.ContentBlock:
+				case ViewItemType.Generic:
 					return new DefaultItemViewControlData(this);
 				case ViewItemType.ProgressBar:
 					return new ProgressBarItemViewControlData(this);

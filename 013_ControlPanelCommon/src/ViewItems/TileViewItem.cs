@@ -310,7 +310,7 @@ namespace ControlPanel.Common.ViewItems
 
 			switch (Type)
 			{
-				case ViewItemType.ContentBlock:
+				case ViewItemType.Generic:
 					return new DefaultTileViewControlData(this);
 				case ViewItemType.ProgressBar:
 					return new ProgressBarTileViewControlData(this);

@@ -10,7 +10,7 @@ namespace ControlPanel.Common.ViewItems;
 
 public class ViewItemBase : ReactiveObject
 {
-    private static readonly ControlPanelItemBase DummyItem = new(-1, -1, string.Empty, ControlPanels.Managed.ItemType.Text, ControlPanels.Managed.ItemValueClass.Decimal);
+    private static readonly ControlPanelItemBase DummyItem = new(-1, -1, string.Empty, ControlPanels.Managed.ItemType.Text, ControlPanels.Managed.ItemValueClass.Undefined);
     private ObservableCollection<ControlPanelItemBase> _items;
     private string _title, _itemTitle, _icon;
     private ViewItemCustomDataBase _customData;
