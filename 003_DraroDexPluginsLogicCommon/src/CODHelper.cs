@@ -1,3 +1,4 @@
+using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

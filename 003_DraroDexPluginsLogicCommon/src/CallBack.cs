@@ -1,4 +1,4 @@
-using DraroDex.Plugins.Logic.Common.DbUtilities;
+using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
 using DraroDex.Plugins.Logic.Common.Domain.Response.Models;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels;

@@ -83,13 +83,18 @@ namespace DraroDex.Plugins.Logic.Common
     {
         PeopleAttribute,
         PeoplePhoto,
-        FreeText
+        FreeText,
+        // The names the UI uses for the same tabs.
+        PeopleSearch = PeopleAttribute,
+        PhotoSearch = PeoplePhoto,
+        Option2 = FreeText
     }
 
     public enum SelectedTabVehicleSearch
     {
         VehicleAttribute,
-        FreeText
+        FreeText,
+        Option2 = FreeText
     }
 
     /// <summary>
@@ -251,6 +256,7 @@ namespace DraroDex.Plugins.Logic.Common
     /// </summary>
     public enum ImageCaptureMode
     {
+        None = 0,
         Ratios_16_9 = 20,
         Ratios_9_16 = 11,
         Ratios_4_3 = 15,

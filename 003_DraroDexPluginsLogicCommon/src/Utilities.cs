@@ -35,7 +35,6 @@ using DraroDex.Plugins.Logic.Common.Domain.Response.Common;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Models.Class;
 using DraroDex.Plugins.Logic.Common.Properties;
-using DraroDex.Plugins.Logic.Common.View;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using System.Windows.Forms;
 using Microsoft.VisualBasic.FileIO;
@@ -800,7 +799,7 @@ namespace DraroDex.Plugins.Logic.Common
             return tab;
         }
 
-        public static void SaveImage(DateTime datetimeItem, BitmapSource imgSource)
+        public static void SaveImage(DateTime datetimeItem, ImageSource imgSource)
         {
             try
             {
@@ -817,7 +816,7 @@ namespace DraroDex.Plugins.Logic.Common
                 {
                     string filename = dialog.FileName;
                     var encoder = new PngBitmapEncoder();
-                    encoder.Frames.Add(BitmapFrame.Create(imgSource));
+                    encoder.Frames.Add(BitmapFrame.Create((BitmapSource)imgSource));
 
                     using (var stream = new FileStream(filename, System.IO.FileMode.Create))
                     {
@@ -831,12 +830,12 @@ namespace DraroDex.Plugins.Logic.Common
             }
         }
 
-        public static void SaveImageThumbnail(DateTime datetimeItem, BitmapSource imgSource, string imageFileName)
+        public static void SaveImageThumbnail(DateTime datetimeItem, ImageSource imgSource, string imageFileName)
         {
             try
             {
                 var encoder = new PngBitmapEncoder();
-                encoder.Frames.Add(BitmapFrame.Create(imgSource));
+                encoder.Frames.Add(BitmapFrame.Create((BitmapSource)imgSource));
 
                 using (var stream = new FileStream(imageFileName, System.IO.FileMode.Create))
                 {
@@ -2177,7 +2176,7 @@ namespace DraroDex.Plugins.Logic.Common
                     {
                         Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
-                            MessageBoxHub.ShowBasicDialog(Resources.CSVImportFileWithEmptyLineMessage, Resources.LicensePlateTitle, Constants.MessageLayoutType.OKLayout, null, isVertical: true);
+                            MessageBoxHub.ShowBasicDialog(Resources.CSVImportFileWithEmptyLineMessage, Resources.LicensePlateTitle, Constants.MessageLayoutType.OKLayout, null);
                         }));
                     }
                 }
@@ -2189,7 +2188,7 @@ namespace DraroDex.Plugins.Logic.Common
             if (!string.IsNullOrEmpty(strMessage))
             {
                 MessageBoxHub.ShowBasicDialog(strMessage,
-                    Resources.LicensePlateTitle, Constants.MessageLayoutType.OKLayout, strMessage2, isVertical: true);
+                    Resources.LicensePlateTitle, Constants.MessageLayoutType.OKLayout, strMessage2);
             }
         }
 
@@ -2539,7 +2538,7 @@ namespace DraroDex.Plugins.Logic.Common
         /// </summary>
         /// <param name="message">Message</param>
         /// <param name="secondWait">Second wait</param>
-        public static void WaitForReceiveRespone(iAGMessage message, int secondWait)
+        public static void WaitForReceiveRespone(iAGMessage message, int secondWait = 1800)
         {
             var i = 0;
             while (message.Response == null)
@@ -3100,7 +3099,7 @@ namespace DraroDex.Plugins.Logic.Common
             {
                 saveResult = false;
                 var attributeSettingItems = attributeSetting.LPRAttributeSettings.Concat(attributeSetting.VehicleAttributeSettings).Concat(attributeSetting.PeopleAttributeSettings).Concat(attributeSetting.FaceAttributeSettings).ToList();
-                var result = MessageBoxHub.ShowMesBoxUI2(Properties.Resources.AttributeSettingConfirmMessage.Replace(@"&amp;#10;", Environment.NewLine) ?? "", string.Empty, Constants.MessageLayoutType.YesNoLayout, isShowWatchlist: true, isVerticalLayout: true).GetValueOrDefault();
+                var result = MessageBoxHub.ShowMesBoxUI2(Properties.Resources.AttributeSettingConfirmMessage.Replace(@"&amp;#10;", Environment.NewLine) ?? "", string.Empty, Constants.MessageLayoutType.YesNoLayout).GetValueOrDefault();
 
                 var isConfirmDelete = false;
                 // Without an earlier snapshot, every category counts as changed. Otherwise a
@@ -3156,11 +3155,11 @@ namespace DraroDex.Plugins.Logic.Common
                     AIPluginViewModel.AttributeSettings = attributeSettingItems;
                     if (!string.IsNullOrEmpty(mess))
                     {
-                        MessageBoxHub.Show(mess, string.Empty, messageLayoutType: Constants.MessageLayoutType.OKLayout, messageContent: Resources.ReopenEventMonitorMessage);
+                        MessageBoxHub.Show(mess, string.Empty, Constants.MessageLayoutType.OKLayout, Resources.ReopenEventMonitorMessage);
                     }
                     else
                     {
-                        MessageBoxHub.Show(Resources.ReopenDraroDexMessage, string.Empty, messageLayoutType: Constants.MessageLayoutType.OKLayout);
+                        MessageBoxHub.Show(Resources.ReopenDraroDexMessage, string.Empty, Constants.MessageLayoutType.OKLayout);
                     }
                     // User attribute lists keep only checked names whose Type matches the
                     // category.
@@ -3280,7 +3279,7 @@ namespace DraroDex.Plugins.Logic.Common
             if (!string.IsNullOrEmpty(strMessage))
             {
                 MessageBoxHub.ShowBasicDialog(strMessage,
-                    Resources.OCRCodeTitle, Constants.MessageLayoutType.OKLayout, strMessage2, isVertical: true);
+                    Resources.OCRCodeTitle, Constants.MessageLayoutType.OKLayout, strMessage2);
             }
         }
 
@@ -3321,7 +3320,7 @@ namespace DraroDex.Plugins.Logic.Common
                     // far stay in ocrCodes.
                     if (fields.Length != 1)
                     {
-                        MessageBoxHub.ShowBasicDialog(Properties.Resources.DataInputFileInvalid, Properties.Resources.OCRWatchlist, Constants.MessageLayoutType.OKLayout, string.Empty, isVertical: true);
+                        MessageBoxHub.ShowBasicDialog(Properties.Resources.DataInputFileInvalid, Properties.Resources.OCRWatchlist, Constants.MessageLayoutType.OKLayout, string.Empty);
                         return;
                     }
 
@@ -3937,7 +3936,7 @@ namespace DraroDex.Plugins.Logic.Common
                     if (needInstallX64 || needInstallX86)
                     {
                         var isInstall = await MessageBoxHub.ShowAsync(Resources.UpdateVCRestributableMessage,
-                        messageLayoutType: Constants.MessageLayoutType.OKLayout, isVertical: true);
+                        string.Empty, Constants.MessageLayoutType.OKLayout);
                         // The result of an OK-only message box is used as consent. A null result
                         // would throw here inside the async lambda.
                         if (isInstall.Value)
@@ -3945,7 +3944,7 @@ namespace DraroDex.Plugins.Logic.Common
                             if (RunVCRedistInstaller(checkVCRedis, needInstallX64, needInstallX86))
                             {
                                 IsVCRedistInstalledInCurrentSession = true;
-                                MessageBoxHub.ShowDialog(Resources.ApplicationRestartRequiredMessage, isVertical: true);
+                                MessageBoxHub.ShowDialog(Resources.ApplicationRestartRequiredMessage);
                             }
                         }
                     }

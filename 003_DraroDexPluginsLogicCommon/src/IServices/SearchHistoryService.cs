@@ -1,5 +1,4 @@
 using DraroDex.Plugins.Logic.Common.Domain.Classes;
-using DraroDex.Plugins.Logic.Common.Log;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 

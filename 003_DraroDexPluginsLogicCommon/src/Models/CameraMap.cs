@@ -1,5 +1,5 @@
 using System;
-using DraroDex.Plugins.Logic.Common.Domain.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 
 namespace DraroDex.Plugins.Logic.Common.Models
 {

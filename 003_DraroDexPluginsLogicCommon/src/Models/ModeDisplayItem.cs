@@ -1,4 +1,4 @@
-using DraroDex.Plugins.Logic.Common.Models.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 
 namespace DraroDex.Plugins.Logic.Common.Models
 {

@@ -209,7 +209,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         /// passed in is a copy made with ToList, but its items are the originals, so setting
         /// IsSelect reaches the bound filter.
         /// </summary>
-        private void UpdateFilterItemSearch(List<FeatureItem.FeatureItem> lstFeatureItem, string attributeValue)
+        private void UpdateFilterItemSearch(IEnumerable<FeatureItem.FeatureItem> lstFeatureItem, string attributeValue)
         {
             var itemFinded = lstFeatureItem.FirstOrDefault(a => a.ValueRequest.ToLower().Equals(attributeValue.ToLower()));
             if (itemFinded != null)

@@ -1472,6 +1472,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     // stays as two entries. The result is sorted by display text, which is
                     // case-sensitive here.
                     AppDataItems = allAIAppInfos.GroupBy(x => new { x1 = x.DisplayText.ToLower(), x2 = x.ServerName.ToLower() }).Select(x => x.FirstOrDefault()).OrderBy(x => x.DisplayText).ToList();
+                    AIAppDataChanged?.Invoke(AppDataItems, Constants.LPRDataType.Brand);
                 }
             }
             catch (Exception ex)

@@ -13,14 +13,11 @@ using DraroDex.Plugins.Logic.Common.Domain.Models;
 
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using DraroDex.Plugins.Logic.Common.IServices;
-using DraroDex.Plugins.Logic.Common.Diagnostic;
 using DraroDex.Plugins.Logic.Common.Properties;
 using DraroDex.Plugins.Logic.Common.Domain.Response.ThumbnailResponse;
 using System.Drawing;
 using Drawing = System.Drawing;
 using Common = DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using Utilities = DraroDex.Plugins.Logic.Common.Common.Utitlity.Utilities;
-using AppConstant = DraroDex.Plugins.Logic.Common.Common.Constants.AppConstants;
 using Newtonsoft.Json;
 using DraroDex.Plugins.Logic.Common.Models.Class;
 using DraroDex.Plugins.Logic.Common.ViewModels.CameraSearch;
@@ -1505,7 +1502,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                         // skipped.
                         if (mapItem.FacilityMapItems == null) continue;
 
-                        foreach (var facilityItem in mapItem.FacilityMapItems)
+                        foreach (FacilityMapItemInfo facilityItem in mapItem.FacilityMapItems)
                         {
                             // Check compare
                             if (facilityItem.ItemId.Equals(cameraId))

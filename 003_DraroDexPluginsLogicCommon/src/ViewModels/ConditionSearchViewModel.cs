@@ -21,7 +21,6 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
     using Domain.Request.ThumbnailRequest;
     using Domain.Response.MatchingResponse;
     using Domain.Response.ThumbnailResponse;
-    using Domain.Settings;
     using DraroDex.Plugins.Logic.Common.Models.Class;
     using Models;
     using Properties;

@@ -1,4 +1,3 @@
-using DraroDex.Plugins.Logic.Common.Application.EventAggregator;
 using DraroDex.Plugins.Logic.Common.Common.CSVHelper;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using DraroDex.Plugins.Logic.Common.Domain.Request.Common;
@@ -10,8 +9,6 @@ using DraroDex.Plugins.Logic.Common.Models.Class;
 using DraroDex.Plugins.Logic.Common.Models.Class.Container;
 using DraroDex.Plugins.Logic.Common.Models.ContainerMap;
 using DraroDex.Plugins.Logic.Common.ViewModels.CameraSearch;
-using DraroDex.Plugins.Logic.Common.Views.CameraSearch;
-using DraroDex.Plugins.Logic.Common.Views.ContainerGroup;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

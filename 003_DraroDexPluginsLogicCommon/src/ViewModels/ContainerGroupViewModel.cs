@@ -5,10 +5,9 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reflection;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Response.Common;
 using DraroDex.Plugins.Logic.Common.Domain.Response.MatchingResponse;
-using DraroDex.Plugins.Logic.Common.Helper;
 using DraroDex.Plugins.Logic.Common.Models.Class.Container;
 using Constants = DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Request.MatchingRequest.SetMatchingRequest;
@@ -236,7 +235,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     DraroDexFactory.SendRequestTo3rdServerCB(message);
                     // This blocks until the relay agent answers or the timeout passes. If it times
                     // out, the response stays null and the list below loads empty.
-                    Utilities.WaitForReceiveRespone(message, timeout: 1800);
+                    Utilities.WaitForReceiveRespone(message, secondWait: 1800);
 
                     // [Agent client] get response message from message dictionary
                     var responseMessage = Utilities.GetProgressingMessage(messageId);
@@ -552,7 +551,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                                 DraroDexFactory.DraroDexMessage.Add(message);
 
                                 DraroDexFactory.SendRequestTo3rdServerCB(message);
-                                Utilities.WaitForReceiveRespone(message, timeout: 1800);
+                                Utilities.WaitForReceiveRespone(message, secondWait: 1800);
 
                                 // [Agent client] get response message from message dictionary
                                 var responseMessage = Utilities.GetProgressingMessage(messageId);
@@ -614,7 +613,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                                 DraroDexFactory.DraroDexMessage.Add(message);
 
                                 DraroDexFactory.SendRequestTo3rdServerCB(message);
-                                Utilities.WaitForReceiveRespone(message, timeout: 1800);
+                                Utilities.WaitForReceiveRespone(message, secondWait: 1800);
 
                                 // [Agent client] get response message from message dictionary
                                 var responseMessage = Utilities.GetProgressingMessage(messageId);
@@ -676,7 +675,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                             DraroDexFactory.DraroDexMessage.Add(message);
 
                             DraroDexFactory.SendRequestTo3rdServerCB(message);
-                            Utilities.WaitForReceiveRespone(message, timeout: 1800);
+                            Utilities.WaitForReceiveRespone(message, secondWait: 1800);
 
                             // [Agent client] get response message from message dictionary
                             var responseMessage = Utilities.GetProgressingMessage(messageId);

@@ -431,7 +431,12 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         {
             Original = 0,
             CustomWithListValues = 1,
-            CustomWithHourListValues = 2
+            CustomWithHourListValues = 2,
+            // The names the time pickers use: two-digit minutes/seconds, hours, and AM/PM.
+            MinSec = Original,
+            OtherDate = Original,
+            Hour = CustomWithHourListValues,
+            TT = CustomWithListValues
         }
     }
 }

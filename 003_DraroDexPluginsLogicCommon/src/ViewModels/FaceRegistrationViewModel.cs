@@ -12,8 +12,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using TextModeration;
-using static DraroDex.Plugins.Logic.Common.Constants;
 using Input = System.Windows.Input;
+using static DraroDex.Plugins.Logic.Common.Constants;
 
 namespace DraroDex.Plugins.Logic.Common.ViewModels
 {

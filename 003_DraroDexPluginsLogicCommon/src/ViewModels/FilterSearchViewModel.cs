@@ -9,7 +9,6 @@ using DraroDex.Plugins.Logic.Common.Models.Class.OCR;
 using DraroDex.Plugins.Logic.Common.Models.Parameter;
 using DraroDex.Plugins.Logic.Common.Properties;
 using DraroDex.Plugins.Logic.Common.ThumbnailSearchPlugin.Models.Class;
-using DraroDex.Plugins.Logic.Common.ViewModels.Enum;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -13,7 +13,6 @@ using DraroDex.Plugins.Logic.Common.Domain.Response.MatchingResponse;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Models.Parameter;
 using DraroDex.Plugins.Logic.Common.Properties;
-using static DraroDex.Plugins.Logic.Common.Constants;
 using System.Windows.Controls;
 using DraroDex.Plugins.Logic.Common.Domain.Request.Common;
 using System.Text.RegularExpressions;
@@ -25,6 +24,7 @@ using DraroDex.Plugins.Logic.Common.Domain.Response.Common;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 using Newtonsoft.Json;
+using static DraroDex.Plugins.Logic.Common.Constants;
 
 namespace DraroDex.Plugins.Logic.Common.ViewModels
 {

@@ -17,7 +17,6 @@ using System.Windows.Media;
 using DraroDex.Plugins.Logic.Common.Common.CSVHelper;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
-using DraroDex.Plugins.Logic.Common.Domain.Models.AI;
 using DraroDex.Plugins.Logic.Common.Domain.Request.Common;
 using DraroDex.Plugins.Logic.Common.Domain.Request.LicensePlateRequest;
 using DraroDex.Plugins.Logic.Common.Domain.Response.Common;

@@ -1308,7 +1308,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 o.Filter = "Image Files (*.bmp;*.jpg;*.jpeg,*.png)|*.BMP;*.JPG;*.JPEG;*.PNG";
                 using (System.Windows.Forms.OpenFileDialog openFileDialog1 = o)
                 {
-                    if (openFileDialog1.ShowDialog(Application.Current.MainWindow.Owner) == System.Windows.Forms.DialogResult.OK)
+                    if (openFileDialog1.ShowDialog((System.Windows.Forms.IWin32Window)Application.Current.MainWindow.Owner) == System.Windows.Forms.DialogResult.OK)
                     {
                         OnSelectPhoto?.Invoke(openFileDialog1.FileName,ccollections.Canvas,ccollections.Rectangle);
 

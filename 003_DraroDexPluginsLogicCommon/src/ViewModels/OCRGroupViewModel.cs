@@ -14,8 +14,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Windows;
-using JALVEDOR.DraroDex.Plugins.Common.Models.Class;
-using static DraroDex.Plugins.Logic.Common.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 
 namespace DraroDex.Plugins.Logic.Common.ViewModels
 {
@@ -388,8 +387,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                         Resources.DeleteGroupConfirmMessage,
                         Resources.ExtensionPluginName,
                         MessageLayoutType.YesNoLayout,
-                        isShowCheckBox: false,
-                        ownerWindow: OwnerWindow);
+                        currentWindowOwner: OwnerWindow);
                     if (result == true)
                     {
                         // Only groups that already exist on the server (they have a GroupId) are
@@ -411,8 +409,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                         Resources.NoGroupSelectedMessage,
                         Resources.ExtensionPluginName,
                         MessageLayoutType.OKLayout,
-                        isShowCheckBox: true,
-                        ownerWindow: OwnerWindow);
+                        currentWindowOwner: OwnerWindow);
                 }
             }
             catch (Exception ex)
@@ -678,8 +675,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                         messageBox,
                         Resources.ExtensionPluginName,
                         MessageLayoutType.OKLayout,
-                        isShowCheckBox: false,
-                        ownerWindow: OwnerWindow);
+                        currentWindowOwner: OwnerWindow);
                 }
 
                 // The list is reloaded from the server, and the next reload replaces both the
@@ -717,8 +713,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     Resources.GroupNameExceedMessage,
                     Resources.ExtensionPluginName,
                     MessageLayoutType.OKLayout,
-                    isShowCheckBox: true,
-                    ownerWindow: ownerWindow);
+                    currentWindowOwner: ownerWindow);
                 isValid = false;
             }
         }
@@ -737,8 +732,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     Resources.GroupNameInvalidMessage,
                     Resources.ExtensionPluginName,
                     MessageLayoutType.OKLayout,
-                    isShowCheckBox: true,
-                    ownerWindow: OwnerWindow);
+                    currentWindowOwner: OwnerWindow);
                 return false;
             }
             else if (groupName.Trim().Length > 255)
@@ -748,8 +742,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     Resources.GroupNameExceedMessage,
                     Resources.ExtensionPluginName,
                     MessageLayoutType.OKLayout,
-                    isShowCheckBox: true,
-                    ownerWindow: OwnerWindow);
+                    currentWindowOwner: OwnerWindow);
                 return false;
             }
             else
@@ -766,8 +759,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                         string.Format(Resources.GroupNameDuplicateMessage, groupName),
                         Resources.ExtensionPluginName,
                         MessageLayoutType.OKLayout,
-                        isShowCheckBox: true,
-                        ownerWindow: OwnerWindow);
+                        currentWindowOwner: OwnerWindow);
                     return false;
                 }
             }

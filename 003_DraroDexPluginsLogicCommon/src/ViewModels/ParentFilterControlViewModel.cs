@@ -285,7 +285,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
 
                 // The task is discarded, so exceptions thrown after the first await are not caught
                 // by the surrounding catch.
-                _ = SearchHistoryService.Instance.UpdateAndSaveHistoryAsync(strUID, strText, "ADD");
+                SearchHistoryService.Instance.UpdateAndSaveHistoryAsync(strUID, strText, "ADD");
             }
             catch (Exception ex)
             {
@@ -306,7 +306,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 string strText = param.GetType().GetProperty("Item")?.GetValue(param)?.ToString();
 
                 // Fire-and-forget like the save path; only synchronous failures reach the catch.
-                _ = SearchHistoryService.Instance.UpdateAndSaveHistoryAsync(strUID, strText, "DELETE");
+                SearchHistoryService.Instance.UpdateAndSaveHistoryAsync(strUID, strText, "DELETE");
             }
             catch (Exception ex)
             {

@@ -18,7 +18,6 @@ using DraroDex.Plugins.Logic.Common.Models.Parameter;
 using Newtonsoft.Json.Linq;
 using BitmapImage = System.Windows.Media.Imaging.BitmapImage;
 using DraroDex.Plugins.Logic.Common.ViewModels.FeatureParam;
-using DraroDex.Plugins.Logic.Common.Common.Utils;
 using System.Windows.Input;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
 using DraroDex.Plugins.Logic.Common.Domain.Request.Common;

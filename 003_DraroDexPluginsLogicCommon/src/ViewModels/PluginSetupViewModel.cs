@@ -1,11 +1,9 @@
 #region Using Directives
-using DraroDex.Plugins.Logic.Common.Common.Communication;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using DraroDex.Plugins.Logic.Common.Domain.Response.Models;
 using DraroDex.Plugins.Logic.Common.IServices;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Models.Parameter;
-using DraroDex.Plugins.Logic.Common.Popup;
 using DraroDex.Plugins.Logic.Common.Properties;
 using Newtonsoft.Json;
 using System;
@@ -1427,7 +1425,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
 
             if (!String.IsNullOrEmpty(message))
             {
-                _messageBoxService.ShowMessageBoxAsync(message);
+                _messageBoxService.ShowMessageBoxAsync(message, string.Empty);
                 return false;
             }
 

@@ -2,7 +2,7 @@ using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using DraroDex.Plugins.Logic.Common.IServices;
 using DraroDex.Plugins.Logic.Common.Models.Parameter;
 using DraroDex.Plugins.Logic.Common.Properties;
-using Constants = DraroDex.Plugins.Logic.Common.Common.Utitlity.Constants;
+using Constants = DraroDex.Plugins.Logic.Common.Constants;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -552,7 +552,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     {
                         string displayName = Resources.OCRTitle + " " + Resources.OCRFilterName + ", " + Resources.OCRCodeName;
                         message = string.Format(Resources.OCRNumberBlankMessage, displayName);
-                        MessageBoxHub.Show(message, layout: Constants.MessageLayoutType.OKLayout);
+                        MessageBoxHub.Show(message, string.Empty, Constants.MessageLayoutType.OKLayout);
 
                         return false;
                     }
@@ -560,7 +560,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     {
                         string displayName = Resources.OCRTitle + " " + Resources.OCRFilterName;
                         message = string.Format(Resources.OCRNumberBlankMessage, displayName);
-                        MessageBoxHub.Show(message, layout: Constants.MessageLayoutType.OKLayout);
+                        MessageBoxHub.Show(message, string.Empty, Constants.MessageLayoutType.OKLayout);
 
                         return false;
                     }
@@ -568,7 +568,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     {
                         string displayName = Resources.OCRTitle + " " + Resources.OCRCodeName;
                         message = string.Format(Resources.OCRNumberBlankMessage, displayName);
-                        MessageBoxHub.Show(message, layout: Constants.MessageLayoutType.OKLayout);
+                        MessageBoxHub.Show(message, string.Empty, Constants.MessageLayoutType.OKLayout);
 
                         return false;
                     }

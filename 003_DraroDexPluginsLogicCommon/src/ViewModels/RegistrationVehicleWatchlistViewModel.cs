@@ -20,7 +20,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Globalization;
 using System.Windows.Media;
-using static DraroDex.Plugins.Logic.Common.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 
 namespace DraroDex.Plugins.Logic.Common.ViewModels
 {

@@ -1,16 +1,12 @@
 using DraroDex.Plugins.Logic.Common.Common;
-using DraroDex.Plugins.Logic.Common.Common.Enums;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using DraroDex.Plugins.Logic.Common.Domain.Request.Models;
 using DraroDex.Plugins.Logic.Common.Domain.Request.ThumbnailRequest;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Models.Class;
 using DraroDex.Plugins.Logic.Common.Models.Class.SearchInterest;
-using DraroDex.Plugins.Logic.Common.Plugin.LogModel;
 using DraroDex.Plugins.Logic.Common.Properties;
-using DraroDex.Plugins.Logic.Common.Repositories.VideoSettingsRepository;
 using DraroDex.Plugins.Logic.Common.ThumbnailSearchPlugin.ViewModels.FreeText;
-using DraroDex.Plugins.Logic.Common.View;
 using DraroDex.Plugins.Logic.Common.ViewModels.CameraSearch;
 using DraroDex.Plugins.Logic.Common.ViewModels.Container;
 using DraroDex.Plugins.Logic.Common.ViewModels.FaceSearch;

@@ -11,14 +11,12 @@ using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Models.Class.SearchInterest;
 using DraroDex.Plugins.Logic.Common.ThumbnailSearchPlugin.ViewModels;
 using DraroDex.Plugins.Logic.Common.ThumbnailSearchPlugin.ViewModels.FreeText;
-using DraroDex.Plugins.Logic.Common.Timeline.Models.Class;
 using DraroDex.Plugins.Logic.Common.ViewModels.CameraSearch;
 using DraroDex.Plugins.Logic.Common.ViewModels.Container;
 using DraroDex.Plugins.Logic.Common.ViewModels.FaceSearch;
 using DraroDex.Plugins.Logic.Common.ViewModels.OCRSearch;
 using DraroDex.Plugins.Logic.Common.ViewModels.VehicleSearch;
 using DraroDex.Plugins.Logic.Common.Properties ;
-using DraroDex.Plugins.Logic.Common.SharedModel.Dictionary;
 namespace DraroDex.Plugins.Logic.Common.ViewModels
 {
     public partial class ThumbnailSearchViewModel : AIPluginViewModel, IDisposable

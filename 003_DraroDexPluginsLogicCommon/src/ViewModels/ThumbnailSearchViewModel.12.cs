@@ -1,6 +1,5 @@
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using DraroDex.Plugins.Logic.Common.Domain.Request.ThumbnailRequest;
-using DraroDex.Plugins.Logic.Common.Domain.Response.ThumbnailResult;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Models.Class;
 using DraroDex.Plugins.Logic.Common.ThumbnailSearchPlugin.ViewModels.FreeText;
@@ -708,22 +707,22 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
 
             if (this.LPRSearchModel != null)
             {
-                this.LPRSearchModel.ResetValueToDefault(isResetCamera: false);
+                this.LPRSearchModel.ResetValueToDefault(false);
             }
 
             if (this.OCRSearchModel != null)
             {
-                this.OCRSearchModel.ResetValueToDefault(isResetCamera: false);
+                this.OCRSearchModel.ResetValueToDefault(false);
             }
 
             if (this.ContainerSearchModel != null)
             {
-                this.ContainerSearchModel.ResetValueToDefault(isResetCamera: false);
+                this.ContainerSearchModel.ResetValueToDefault(false);
             }
 
             if (this.FreeTextSearchModel != null)
             {
-                this.FreeTextSearchModel.ResetValueToDefault(isResetCamera: false);
+                this.FreeTextSearchModel.ResetValueToDefault(false);
             }
         }
         #endregion

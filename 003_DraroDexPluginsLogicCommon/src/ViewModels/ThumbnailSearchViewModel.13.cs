@@ -1,20 +1,21 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
 using DraroDex.Plugins.Logic.Common.Domain.Response.ThumbnailResponse;
 using System.Windows;
 using System.Windows.Threading;
+using System.Windows.Media.Imaging;
 using DraroDex.Plugins.Logic.Common.ViewModels.VehicleSearch;
 using DraroDex.Plugins.Logic.Common.ViewModels.FaceSearch;
 using DraroDex.Plugins.Logic.Common.ViewModels.OCRSearch;
 using DraroDex.Plugins.Logic.Common.ViewModels.Container;
 using DraroDex.Plugins.Logic.Common;
+using static DraroDex.Plugins.Logic.Common.Constants;
 
 namespace DraroDex.Plugins.Logic.Common.ViewModels
 {
-    public partial class ThumbnailSearchViewModel : Domain.Models.AIPluginViewModel, IDisposable
+    public partial class ThumbnailSearchViewModel : AIPluginViewModel, IDisposable
     {
         /// <summary>
         /// Thực hiện đẩy dữ liệu qua để tìm kiếm Face
@@ -71,7 +72,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     // neither branch, leaving the photo unset and the box zeroed.
                     if (thumbnail.GetType() == typeof(FaceThumbnail))
                     {
-                        FaceSearchModel.PhotoUpload = BaseViewModel.Base64ToImage(thumbnail.ThumbnailBase64);
+                        FaceSearchModel.PhotoUpload = BaseViewModel.Base64ToImage(thumbnail.ThumbnailBase64) as BitmapImage;
 
                         // When photo upload is disabled, the thumbnail also becomes the watchlist
                         // image so the face search still has a source picture.
@@ -106,7 +107,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                                 peopleThumbnail.UpperbodyCoordinateY.ToString(), peopleThumbnail.UpperbodyWidth.ToString(), peopleThumbnail.UpperbodyHeight.ToString());
                         }
 
-                        FaceSearchModel.PhotoUpload = BaseViewModel.Base64ToImage(thumbnailString);
+                        FaceSearchModel.PhotoUpload = BaseViewModel.Base64ToImage(thumbnailString) as BitmapImage;
                         FaceSearchModel.PhotoBase64String = thumbnailString;
                         FaceSearchModel.IsPhotoUploadEmpty = false;
 
@@ -340,7 +341,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 this.PeopleSearchModel.SelectedTab = SelectedTabPeopleSearch.PeoplePhoto;
                 this.PeopleSearchModel.SelectedTabIndex = Convert.ToInt32(SelectedTabPeopleSearch.PeoplePhoto);
                 this.PeopleSearchModel.Base64Thumbnal = peopleThumbnail.ThumbnailBase64;
-                this.PeopleSearchModel.PhotoUpload = BaseViewModel.Base64ToImage(peopleThumbnail.ThumbnailBase64);
+                this.PeopleSearchModel.PhotoUpload = BaseViewModel.Base64ToImage(peopleThumbnail.ThumbnailBase64) as BitmapImage;
 
                 // Object ID, camera, time and similarity are only set when searching by object ID;
                 // otherwise only the photo is filled and IsPhotoUploadEmpty is left as it was.
@@ -408,7 +409,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 this.PeopleSearchModel.WholebodyWidth = wholebodyWidth;
                 this.PeopleSearchModel.WholebodyHeight = wholebodyHeight;
                 this.PeopleSearchModel.PhotoSimilarity = photoSimilarity.ToString();
-                this.PeopleSearchModel.PhotoUpload = BaseViewModel.Base64ToImage(base64ThumbnailSelected);
+                this.PeopleSearchModel.PhotoUpload = BaseViewModel.Base64ToImage(base64ThumbnailSelected) as BitmapImage;
                 this.PeopleSearchModel.IsPhotoUploadEmpty = false;
 
                 this.PeopleSearchModel.Base64Thumbnal = base64ThumbnailSelected;
@@ -478,7 +479,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 this.PeopleSearchModel.IsPhotoUploadEmpty = false;
 
                 this.PeopleSearchModel.PhotoSimilarity = photoSimilarity.ToString();
-                this.PeopleSearchModel.PhotoUpload = BaseViewModel.Base64ToImage(base64ThumbnailSelected);
+                this.PeopleSearchModel.PhotoUpload = BaseViewModel.Base64ToImage(base64ThumbnailSelected) as BitmapImage;
                 this.PeopleSearchModel.IsPhotoUploadEmpty = false;
                 this.PeopleSearchModel.IsOnFilterItem = true;
 

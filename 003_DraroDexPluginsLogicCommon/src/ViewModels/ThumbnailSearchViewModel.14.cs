@@ -9,16 +9,11 @@ using System.Windows;
 using System.Windows.Media;
 
 using DraroDex.Plugins.Logic.Common.Domain.Models;
-using DraroDex.Plugins.Logic.Common.Common.Extension;
-using Constants = DraroDex.Plugins.Logic.Common.Common.Utitlity.Constants;
+using Constants = DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Helper;
 
 using DraroDex.Plugins.Logic.Common.ViewModels.FaceSearch;
 using DraroDex.Plugins.Logic.Common.ThumbnailSearchPlugin.ViewModels.FreeText;
-using DraroDex.Domain.Model;
-using DraroDex.Plugins.Logic.Common.Enums;
-using DraroDex.Domain.Model.Search.RequestModel;
 using DraroDex.Plugins.Logic.Common.ViewModels.CameraSearch;
 using DraroDex.Plugins.Logic.Common.ViewModels.Container;
 using DraroDex.Plugins.Logic.Common.ThumbnailSearchPlugin;
@@ -26,13 +21,8 @@ using DraroDex.Plugins.Logic.Common.ViewModels.OCRSearch;
 using DraroDex.Plugins.Logic.Common.ViewModels.VehicleSearch;
 using System.Windows.Threading;
 using System.Windows.Controls;
-using DraroDex.Plugins.Logic.Common.Views.ThumbnailSearch;
 using System.Collections.ObjectModel;
 using AG = DraroDex;
-using DraroDex.Plugins.Logic.Common.Views.FaceSearch;
-using DraroDex.Plugins.Logic.Common.Views.VehicleSearch;
-using DraroDex.Plugins.Logic.Common.Common.Api.Dto.AutoComplete;
-using static DraroDex.Plugins.Logic.Common.ProgressBarWatersStyle;
 
 namespace DraroDex.Plugins.Logic.Common.ViewModels
 {
@@ -309,7 +299,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 }, DispatcherPriority.Loaded);
 
                 // Layout is refreshed after all rows exist.
-                Common.Utitlity.CallBack.SearchTimelineChangelayout();
+                CallBack.SearchTimelineChangelayout();
             }
             catch (Exception ex)
             {

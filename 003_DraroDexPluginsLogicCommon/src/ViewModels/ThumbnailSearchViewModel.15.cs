@@ -1,27 +1,16 @@
-using DraroDex.Plugins.Logic.Common.Common.Controls;
 using DraroDex.Plugins.Logic.Common.Common.Logs;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Domain.MultiAIModel;
-using DraroDex.Plugins.Logic.Common.Domain.Response.RelevantSearch;
 using DraroDex.Plugins.Logic.Common.Domain.Response.ThumbnailResponse;
-using DraroDex.Plugins.Logic.Common.Domain.Response.WatchlistResponse;
-using DraroDex.Plugins.Logic.Common.IModel;
 using DraroDex.Plugins.Logic.Common.IServices;
-using DraroDex.Plugins.Logic.Common.IViewModel;
 using DraroDex.Plugins.Logic.Common.Models;
-using DraroDex.Plugins.Logic.Common.Models.Body;
-using DraroDex.Plugins.Logic.Common.Models.DataSendToDevice;
 using DraroDex.Plugins.Logic.Common.Models.Parameter;
 using DraroDex.Plugins.Logic.Common.Properties;
-using DraroDex.Plugins.Logic.Common.Repositories;
 using DraroDex.Plugins.Logic.Common.ThumbnailSearchPlugin.ViewModels.FreeText;
 using DraroDex.Plugins.Logic.Common.ViewModels.CameraSearch;
 using DraroDex.Plugins.Logic.Common.ViewModels.Container;
 using DraroDex.Plugins.Logic.Common.ViewModels.FaceSearch;
 using DraroDex.Plugins.Logic.Common.ViewModels.OCRSearch;
 using DraroDex.Plugins.Logic.Common.ViewModels.VehicleSearch;
-using DraroDex.Plugins.Logic.Common.Views;
-using DraroDex.Plugins.Logic.Common.Views.ThumbnailSearchPluginView.CameraSearchView;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System;
@@ -34,15 +23,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
-using static DraroDex.Plugins.Logic.Common.Domain.Response.WatchlistResponse.WatchlistMatchResult;
 using Application = System.Windows.Application;
-using DraroDex.Plugins.Logic.Common.Services;
-using DraroDex.Plugins.Logic.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Domain.RequestSentToGateway;
 using System.IO;
-using DraroDex.Plugins.Logic.Common.Domain.Request.RecordingSearchRequest;
 using TextModeration.TM;
-using Constants = DraroDex.Plugins.Logic.Common.Common.Logs.Constants;
+using Constants = DraroDex.Plugins.Logic.Common.Constants;
 using MessageBox = System.Windows.MessageBox;
 using Font = System.Drawing.Font;
 using Control = System.Windows.Controls.Control;
@@ -100,7 +84,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         }
         private async void RunSearchRecording()
         {
-            await SearchRecordingData();
+            await SearchRecordingData(null);
         }
 
         public async void SearchRecordingByDisplayMode()

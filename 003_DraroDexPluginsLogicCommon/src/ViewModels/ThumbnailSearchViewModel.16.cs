@@ -1,7 +1,6 @@
 using System;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Controls;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using System.Windows;
 using DraroDex.Plugins.Logic.Common.Common.Helper;
 using System.Xml.Serialization;
@@ -10,25 +9,14 @@ using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Models.Class;
 using Microsoft.VisualBasic;
 using System.Net.NetworkInformation;
-using DraroDex.Plugins.Logic.Common.Common.Utitlity.DBHelpers;
-using DraroDex.Plugins.Logic.Common.Models.Local;
 using System.Windows.Forms;
-using static DraroDex.Plugins.Logic.Common.Constants.Constants;
-using DraroDex.Plugins.Logic.Common.Common.Utitlity.CustomAlerts;
 using DraroDex.Plugins.Logic.Common.Properties;
-using DraroDex.Plugins.Logic.Common.Common.Models;
 using DraroDex.Plugins.Logic.Common.ViewModels.FaceSearch;
 using DraroDex.Plugins.Logic.Common.ViewModels.VehicleSearch;
 using DraroDex.Plugins.Logic.Common.ViewModels.OCRSearch;
-using DraroDex.Plugins.Logic.Common.Common.Utitlity.VideoUlti;
-using DraroDex.Plugins.Logic.Common.Common.Utitlity.ThumbnailSearchUtil;
 using DraroDex.Plugins.Logic.Common.ViewModels.Container;
 using DraroDex.Plugins.Logic.Common.ThumbnailSearchPlugin.ViewModels.FreeText;
-using DraroDex.Plugins.Logic.Common.ThumbnailSearchPlugin.Views.FreeText;
 using TextModeration;
-using TextModerationRecognizeResult = DraroDex.Plugins.Logic.Common.ThumbnailSearchPlugin.ViewModels.FreeText.TextModerationRecognizeResult;
-using TextLines = DraroDex.Plugins.Logic.Common.ThumbnailSearchPlugin.ViewModels.FreeText.TextLines;
-using AArray = DraroDex.Plugins.Logic.Common.Models.Array;
 
 namespace DraroDex.Plugins.Logic.Common.ViewModels
 {
@@ -37,20 +25,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         private static string baseDir = DraroDexFactory.PluginSettingPath;
         public delegate void OnHandleFilterItemSizeChangedEventHandler();
         public delegate void OnHandleRunSearchRecordingEventHandler();
-        private bool _DisposedValue = false;
-        public DateTimeViewModel DateSearch { get; set; }
-        public PluginResultViewModel ResultSearch { get; set; }
         public static PeopleFeatureUtils FeatureUtils { get; set; } = new PeopleFeatureUtils();
-        public DraroDex.Plugins.Logic.Common.ThumbnailSearchPlugin.ViewModels.FreeText.FreeTextSearchViewModel FreeTextSearchModel { get; set; }
-        public FaceSearchViewModel FaceSearchModel { get; set; }
-        public PeopleSearchViewModel PeopleSearchModel { get; set; }
-        public VehicleSearchViewModel VehicleSearchModel { get; set; }
-        public InterestAreaSearchViewModel InterestAreaSearchModel { get; set; }
-        public LPRSearchViewModel LPRSearchModel { get; set; }
-        public OCRSearchViewModel OCRSearchModel { get; set; }
-        public ContainerSearchViewModel ContainerSearchModel { get; set; }
-        public FilterSearchViewModel FilterSearchModel { get; set; }
-        public string SearchButtonName { get; set; }
         /// <summary>
         /// Tears down everything this view model holds: event hookups first, then each child view
         /// model, then the remaining event fields. Each child is nulled after disposal so a second

@@ -1,20 +1,12 @@
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using DraroDex.Plugins.Logic.Common.Domain.Request.Common;
-using DraroDex.Plugins.Logic.Common.Domain.Request.FilterSearch;
-using DraroDex.Plugins.Logic.Common.Domain.Request.PeopleSearch;
 using DraroDex.Plugins.Logic.Common.Domain.Request.ThumbnailRequest;
-using DraroDex.Plugins.Logic.Common.Domain.Request.ThumbnailSearchRequest;
-using DraroDex.Plugins.Logic.Common.Domain.Request.VehicleSeacrch;
 using DraroDex.Plugins.Logic.Common.Domain.Response.Common;
-using DraroDex.Plugins.Logic.Common.Domain.Response.ThumbnailSearchResponse;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Properties;
-using DraroDex.Plugins.Logic.Common.ThumbnailSearchPlugin.ViewModels.FaceSearch;
 using DraroDex.Plugins.Logic.Common.ThumbnailSearchPlugin.ViewModels.FreeText;
-using DraroDex.Plugins.Logic.Common.ThumbnailSearchPlugin.ViewModels.Retail;
 using DraroDex.Plugins.Logic.Common.ViewModels.CameraSearch;
 using DraroDex.Plugins.Logic.Common.ViewModels.VehicleSearch;
-using Microsoft.Xaml.Behaviors.Core;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Concurrent;
@@ -26,7 +18,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Input;
-using Utilities = DraroDex.Plugins.Logic.Common.Common.Utitlity.Utilities;
 
 namespace DraroDex.Plugins.Logic.Common.ViewModels
 {

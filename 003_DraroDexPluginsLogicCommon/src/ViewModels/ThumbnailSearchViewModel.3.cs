@@ -1,18 +1,12 @@
-using DraroDex.Plugins.Logic.Common.Api.KeyManager;
-using DraroDex.Plugins.Logic.Common.Api.SearchHub;
-using DraroDex.Plugins.Logic.Common.Api.VLS;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
 using DraroDex.Plugins.Logic.Common.Domain.Request.Common;
 using DraroDex.Plugins.Logic.Common.Domain.Request.ThumbnailRequest;
 using DraroDex.Plugins.Logic.Common.Domain.Response.Common;
 using DraroDex.Plugins.Logic.Common.Domain.Response.ThumbnailResponse;
-using DraroDex.Plugins.Logic.Common.Info;
 using DraroDex.Plugins.Logic.Common.Properties;
-using DraroDex.Plugins.Logic.Common.VLP;
 using Newtonsoft.Json;
-using DraroDex.Plugins.Logic.Common.Domain.Response.RecordingResponse;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -22,10 +16,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Interop;
-using static DraroDex.Plugins.Logic.Common.Constants.Constants;
-using iAGClientSearchHubConstants = DraroDex.Plugins.Logic.Common.Constants.Constants;
 using MessageBox = System.Windows.Forms.MessageBox;
-using SearchSessionInfo = DraroDex.Plugins.Logic.Common.Info.SearchSessionInfo;
 using Timer = System.Timers.Timer;
 
 namespace DraroDex.Plugins.Logic.Common.ViewModels

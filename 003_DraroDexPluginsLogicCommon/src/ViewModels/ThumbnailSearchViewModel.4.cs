@@ -7,19 +7,14 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using DraroDex.Plugins.Logic.Common.Common.Converter;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Common.Utitlity.ExtensionsMethod;
-using DraroDex.Plugins.Logic.Common.Common.Utitlity.ReconnectModel;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
 using DraroDex.Plugins.Logic.Common.Domain.Request;
 using DraroDex.Plugins.Logic.Common.Domain.Request.ThumbnailRequest;
 using DraroDex.Plugins.Logic.Common.Domain.Response;
 using DraroDex.Plugins.Logic.Common.Domain.Response.ThumbnailResponse;
-using DraroDex.Plugins.Logic.Common.Interfaces.Events.Media;
-using DraroDex.Plugins.Logic.Common.Interfaces.ViewModels.Thumbnails;
 using DraroDex.Plugins.Logic.Common.Models;
-using Constants = DraroDex.Plugins.Logic.Common.Common.Utitlity.Constants;
+using Constants = DraroDex.Plugins.Logic.Common.Constants;
 
 namespace DraroDex.Plugins.Logic.Common.ViewModels
 {

@@ -1,16 +1,10 @@
-using DraroDex.Plugins.Logic.Common.Common.Collections;
-using DraroDex.Plugins.Logic.Common.Common.Contract;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
 using DraroDex.Plugins.Logic.Common.Domain.Request;
 using DraroDex.Plugins.Logic.Common.Domain.Response;
 using DraroDex.Plugins.Logic.Common.Domain.Response.ThumbnailResponse;
-using DraroDex.Plugins.Logic.Common.Logic;
-using DraroDex.Plugins.Logic.Common.Logic.ControlUILogic;
-using DraroDex.Plugins.Logic.Common.Logic.GenericFaceGroup;
 using DraroDex.Plugins.Logic.Common.Properties;
-using DraroDex.Plugins.Logic.Common.Utils;
-using Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -14,15 +14,11 @@ using DraroDex.Plugins.Logic.Common.Domain.Response.ThumbnailResponse;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Properties;
 using DraroDex.Plugins.Logic.Common.ViewModels.CameraSearch;
-using DraroDex.Plugins.Logic.Common.ViewModels.ContainerSearch;
 using DraroDex.Plugins.Logic.Common.ViewModels.FaceSearch;
-using DraroDex.Plugins.Logic.Common.ViewModels.LicensePlateSearch;
 using DraroDex.Plugins.Logic.Common.ViewModels.OCRSearch;
-using DraroDex.Plugins.Logic.Common.ViewModels.PeopleSearch;
 using DraroDex.Plugins.Logic.Common.ViewModels.VehicleSearch;
-using Constants = DraroDex.Plugins.Logic.Common.Common.Utitlity.ConstantValue.Constants;
+using Constants = DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Request.Common;
-using DraroDex.Plugins.Logic.Common.Domain.Response.FilterControlResponse;
 using DraroDex.Plugins.Logic.Common.Domain.Response.Common;
 
 namespace DraroDex.Plugins.Logic.Common.ViewModels

@@ -14,9 +14,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using Newtonsoft.Json.Linq;
-using DraroDex.Plugins.Logic.Common.Models.SearchResult;
-using DraroDex.Plugins.Logic.Common.Factory;
-using DraroDex.Plugins.Logic.Common.Models.PresetItem;
 using DraroDex.Plugins.Logic.Common.Models.Class.OCR;
 using DraroDex.Plugins.Logic.Common.Models.Class.Container;
 

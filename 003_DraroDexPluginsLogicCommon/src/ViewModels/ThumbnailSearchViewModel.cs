@@ -1,38 +1,16 @@
 using DraroDex.Plugins.Logic.Common.Common;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Common.Utitlity.Mappings;
 using DraroDex.Plugins.Logic.Common.Domain.Classes;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
-using DraroDex.Plugins.Logic.Common.Domain.Request.FaceSearch;
-using DraroDex.Plugins.Logic.Common.Domain.Request.FreeTextSearch;
-using DraroDex.Plugins.Logic.Common.Domain.Request.OCRSearch;
-using DraroDex.Plugins.Logic.Common.Domain.Response.AdvancedAIPersonSearchResponse;
-using DraroDex.Plugins.Logic.Common.Domain.Response.AIServerResponse;
 using DraroDex.Plugins.Logic.Common.Domain.Response.ThumbnailResponse;
-using DraroDex.Plugins.Logic.Common.Domain.Response.VehiclePropertiesResponse;
 using DraroDex.Plugins.Logic.Common.IServices;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Models.Class;
-using DraroDex.Plugins.Logic.Common.Repositories.ApisV1;
-using DraroDex.Plugins.Logic.Common.Repositories.ChaincodeRepository;
-using DraroDex.Plugins.Logic.Common.Services;
 using DraroDex.Plugins.Logic.Common.ThumbnailSearchPlugin.ViewModels.FreeText;
 using DraroDex.Plugins.Logic.Common.ViewModels.Container;
 using DraroDex.Plugins.Logic.Common.ViewModels.FaceSearch;
 using DraroDex.Plugins.Logic.Common.ViewModels.OCRSearch;
-using DraroDex.Plugins.Logic.Common.ViewModels.Util;
 using DraroDex.Plugins.Logic.Common.ViewModels.VehicleSearch;
-using AvalonDock;
-using Microsoft.AIPlugins.Plugin.ViewModels.Util;
-using Microsoft.SharingResources.ComponentEngine.Contracts;
-using Microsoft.SharingResources.GeneralManager.Contracts;
-using Microsoft.SharingResources.GeneralManager.Contracts.Model;
-using Microsoft.SharingResources.GeneralManager.Models.Class;
-using Microsoft.SharingResources.GeneralManager.Utility;
-using Microsoft.SharingResources.StorageManager.Contracts;
-using Microsoft.SharingResources.StorageManager.Engine.Model;
-using Microsoft.SharingResources.StorageManager.Engine.Query;
-using Microsoft.SharingResources.StorageManager.Engine.Service;
 using Microsoft.VisualBasic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -56,7 +34,7 @@ using Brush = System.Windows.Media.Brush;
 using Color = System.Windows.Media.Color;
 using PictureBox = System.Windows.Controls.Image;
 using TextBox = System.Windows.Controls.TextBox;
-using TextModeration;
+using TM = TextModeration.TM;
 
 namespace DraroDex.Plugins.Logic.Common.ViewModels
 {
@@ -846,7 +824,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 AIServerHelper.TestConnectAIServer();
             }
 
-            CameraSearchModel.DisplaySelectedCamera();
+            CameraSearchModel.DisplaySelectedCamera(false);
             CameraSearchModel.CreateCameraSupportedList(Constants.PluginWorkspaceType.RecordingSearch);
             // Builds the country list by copying the shared Countries, adding the extra "ADR"
             // entry, then re-sorting by display text so that entry does not stay at the end.
@@ -878,7 +856,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             InitTimeRanges();
             LoadPreset();
 
-            DisplaySearchButtonCenterScreen();
+            DisplaySearchButtonCenterScreen(false);
 
             // DisplayTabControl reads the CameraViewModel support flags, so it must run after the
             // camera supported list is created above.

@@ -11,12 +11,10 @@ using System.ComponentModel;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
-using DraroDex.Plugins.Logic.Common.Controls;
 using System.Reflection;
 using DraroDex.Plugins.Logic.Common.IServices;
-using DraroDex.Plugins.Logic.Common.Common.DataBaseUtility;
 using DraroDex.Plugins.Logic.Common.Properties;
-using static DraroDex.Plugins.Logic.Common.Constants.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 
 namespace DraroDex.Plugins.Logic.Common.ViewModels
 {

@@ -1,11 +1,8 @@
-using DraroDex.Plugins.Logic.Common.Common.Api.Deserialize;
-using DraroDex.Plugins.Logic.Common.Common.HTTP;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Request.Common;
 using DraroDex.Plugins.Logic.Common.Domain.Request.LicensePlateRequest;
 using DraroDex.Plugins.Logic.Common.Domain.Response.Common;
-using DraroDex.Plugins.Logic.Common.Domain.Response.container;
 using DraroDex.Plugins.Logic.Common.Domain.Response.LicensePlateResponse;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Models.Class;

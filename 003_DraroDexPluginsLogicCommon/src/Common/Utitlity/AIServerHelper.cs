@@ -1,4 +1,3 @@
-using DraroDex.Plugins.Logic.Common.Common.Exceptions;
 using DraroDex.Plugins.Logic.Common.Domain.Response.Models;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Properties;

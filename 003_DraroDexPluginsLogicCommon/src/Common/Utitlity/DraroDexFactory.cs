@@ -6,7 +6,6 @@ using DraroDex.Plugins.Logic.Common.Domain.Models;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Models.Class;
-using DraroDex.Plugins.Logic.Common.Models.WindowSetting;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -14,8 +13,7 @@ using System.Drawing;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using static DraroDex.Plugins.Logic.Common.Common.Constants;
-using static DraroDex.Plugins.Logic.Common.Common.Utitlity.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Response.Models;
 using DraroDex.Plugins.Logic.Common.Domain.Response.MatchingResponse;
 using DraroDex.Plugins.Logic.Common.Domain.Response.ThumbnailResponse;
@@ -137,7 +135,7 @@ namespace DraroDex.Plugins.Logic.Common.Common.Utitlity
         /// <summary>
         /// The list starts empty, so no system type is excluded until a host fills it.
         /// </summary>
-        public static List<Common.Constants.SystemType> UnsupportedSystemType { get; set; } = new List<Common.Constants.SystemType>();
+        public static List<Constants.SystemType> UnsupportedSystemType { get; set; } = new List<Constants.SystemType>();
 
         /// <summary>
         /// FA, Smart Guard -> true. AG -> False

@@ -4,7 +4,6 @@ using DraroDex.Plugins.Logic.Common.IServices;
 using DraroDex.Plugins.Logic.Common.SampleApp.ViewModels;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using DraroDex.Plugins.Logic.Common.ViewModels.CameraSearch;
-using DraroDex.Plugins.Logic.Common.Views;
 using System.Collections.Generic;
 using System.Windows;
 

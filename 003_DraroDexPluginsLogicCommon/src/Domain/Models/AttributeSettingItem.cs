@@ -17,6 +17,9 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Models
 
         public event NotifyChangeData NotifyAttributeSettingChanged;
 
+        /// <summary>Type of the LPR search attributes (owner, countrystates, …) that the LPR alarms read.</summary>
+        public enum GroupType { Search = Constants.AttributeType.LPR }
+
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
         /// <summary>
         /// The setters pass explicit names, so the CallerMemberName default applies only to outside

@@ -16,7 +16,7 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Models
         
         public void ConvertObjectToModel(object obj, string base64Thumbnail)
         {
-            var item = (ThumbnailResponse.ThumbnailItemResult)obj;
+            var item = (Domain.Response.ThumbnailResponse.ThumbnailItemResult)obj;
             SystemType = item.SystemType;
             SourceType = item.SourceType;
             ThumbnailKey = item.ThumbnailKey;

@@ -2,7 +2,6 @@ using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using DraroDex.Plugins.Logic.Common.Domain.Classes;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Models;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.AlarmItem;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Views.AlarmItem;
 using DraroDex.Plugins.Logic.Common.Properties;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using System;

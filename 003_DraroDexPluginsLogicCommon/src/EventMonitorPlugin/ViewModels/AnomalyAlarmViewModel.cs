@@ -7,7 +7,7 @@ using DraroDex.Plugins.Logic.Common.Properties;
 using System;
 using System.Reflection;
 using System.Text;
-using static DraroDex.Plugins.Logic.Common.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 
 namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
 {
@@ -26,7 +26,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
         /// throws at alarmSearch.AlarmType, and the caught error is logged and null is returned.
         /// </summary>
         public static AlarmItemViewModel CreateAlarmPastEventTab(Constants.SystemType eventType,
-            AlarmResponse.AlarmItemResult alarmSearch, DateTime alarmDefaultDate)
+            Domain.Response.AlarmResponse.AlarmItemResult alarmSearch, DateTime alarmDefaultDate)
         {
             var anomalyAlarmViewModel = new AnomalyAlarmViewModel();
 

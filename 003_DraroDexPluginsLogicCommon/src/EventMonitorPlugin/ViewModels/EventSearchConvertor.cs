@@ -1,4 +1,3 @@
-using DraroDex.Plugins.Logic.Common.Domain.Configs;
 using DraroDex.Plugins.Logic.Common.Domain.Request;
 using DraroDex.Plugins.Logic.Common.Domain.Request.Common;
 using DraroDex.Plugins.Logic.Common.Domain.Response.AlarmResponse;

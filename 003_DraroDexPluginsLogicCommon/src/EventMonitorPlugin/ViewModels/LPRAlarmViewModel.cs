@@ -1,4 +1,3 @@
-using DraroDex.Plugins.Logic.Common.Common.Security;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
 using DraroDex.Plugins.Logic.Common.Domain.Request.Common;

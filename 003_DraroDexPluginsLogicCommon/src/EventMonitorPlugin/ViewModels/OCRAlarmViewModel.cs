@@ -1,3 +1,5 @@
+using DraroDex.Plugins.Logic.Common.Models.Class;
+
 namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
 {
     using System;
@@ -11,7 +13,6 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
     using Domain.Request.LicensePlateRequest;
     using Domain.Response.AlarmResponse;
     using Domain.Response.ThumbnailResponse;
-    using Models.Class;
     using Properties;
 
     public class OCRAlarmViewModel : AlarmItemViewModel

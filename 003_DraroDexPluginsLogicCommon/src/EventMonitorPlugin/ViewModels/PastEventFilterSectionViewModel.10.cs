@@ -1,10 +1,7 @@
 using DraroDex.Plugins.Logic.Common.Common.Logs;
-using DraroDex.Plugins.Logic.Common.Common.WPFControls.DateTimePicker;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
-using DraroDex.Plugins.Logic.Common.Domain.Response.GetAlarmResponse;
 using DraroDex.Plugins.Logic.Common.Domain.Response.ThumbnailResponse;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.SectionAlarmViewModels;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Views;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using DraroDex.Plugins.Logic.Common.ViewModels.CameraSearch;
@@ -16,8 +13,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows;
-using DraroDex.Plugins.Logic.Common.ViewModels.MediaDisplayWindow;
-using DraroDex.Plugins.Logic.Common.Domain.Request.GetAlarmRequest;
 
 namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
 {
@@ -80,7 +75,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
             OnRequestGetServers(Constants.PluginWorkspaceType.EventMonitor);
             CameraSearchModel.DisplaySelectedCamera(false);
             Task taskGetCameraList = Task.Factory.StartNew(() => CameraSearchModel.CreateCameraSupportedList(Constants.PluginWorkspaceType.EventMonitor));
-            Task taskGetAlarmTypes = Task.Factory.StartNew(() => { _ = InitializeControlEventTab(AlarmTypes); InitializeControlPastEventTab(); });
+            Task taskGetAlarmTypes = Task.Factory.StartNew(() => { InitializeControlEventTab(AlarmTypes); InitializeControlPastEventTab(); });
             Task.WaitAll(taskGetAlarmTypes, taskGetCameraList);
         }
         /// <summary>

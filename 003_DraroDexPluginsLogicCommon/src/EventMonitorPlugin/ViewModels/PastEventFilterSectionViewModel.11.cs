@@ -1,23 +1,14 @@
 using DraroDex.Plugins.Logic.Common.Common.Logs;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Classes;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
-using DraroDex.Plugins.Logic.Common.Domain.Models.ThumbnailAlarmModels;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.APIs;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.AlarmItem;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.AlarmSearch;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.SectionAlarmViewModels;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.SectionAlarmViewModels.Common;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.SectionAlarmViewModels.ComboboxFilter;
-using DraroDex.Plugins.Logic.Common.ExportClip.ViewModels;
 using DraroDex.Plugins.Logic.Common.Properties;
 using DraroDex.Plugins.Logic.Common.ViewModels;
-using DraroDex.Plugins.Logic.Common.ViewModels.AIPlayback;
 using DraroDex.Plugins.Logic.Common.ViewModels.CameraSearch;
-using DraroDex.Plugins.Logic.Common.ViewModels.Common.PrintPdf;
-using DraroDex.Plugins.Logic.Common.ViewModels.DateTimeControl;
-using DraroDex.Plugins.Logic.Common.ViewModels.VideoPlayer;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -27,7 +18,6 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Threading;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Models.AlarmParam;
 
 namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
 {

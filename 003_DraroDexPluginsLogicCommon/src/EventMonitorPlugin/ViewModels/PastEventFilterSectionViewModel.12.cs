@@ -1,25 +1,14 @@
-using DraroDex.GOSDK;
-using DraroDex.Plugins.Logic.Common.AIPluginViewModels;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Classes;
 using DraroDex.Plugins.Logic.Common.Domain.Request.Common;
-using DraroDex.Plugins.Logic.Common.Domain.Request.EventSearch;
 using DraroDex.Plugins.Logic.Common.Domain.Response.AlarmResponse;
 using DraroDex.Plugins.Logic.Common.Domain.Response.Common;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.AlarmItem;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.MapItem;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Properties;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using DraroDex.Plugins.Logic.Common.ViewModels.CameraSearch;
-using DraroDex.Plugins.Logic.Common.ViewModels.SystemConfigurationModels;
-using DraroDex.Plugins.Logic.Common.Views.EventMonitor.Maps;
-using DraroDex.Plugins.Logic.Common.Views.SystemConfiguration;
-using DraroDex.RestApiWrapper;
-using DraroDex.Plugins.Logic.Common.Views.EventMonitor;
-using DraroDex.Plugins.Logic.Common.Views.EventMonitor.Playbacks;
-using Controls.Transitionals;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using System;
@@ -34,8 +23,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using System.Timers;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Models;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Interfaces;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.AlarmCore;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
 
 namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels

@@ -4,38 +4,16 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using DraroDex.Plugins.Logic.Common.Domain.Classes;
-using DraroDex.Plugins.Logic.Common.Domain.Interfaces;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
 using System.Windows;
-using DraroDex.Plugins.Logic.Common.Domain.Services.CameraService;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Domain.Interfaces;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.EventFilter;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.AlarmList;
 using DraroDex.Plugins.Logic.Common.ViewModels;
-using DraroDex.Plugins.Logic.Common.Domain.Services.AIPluginRestService;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.GroupSelect;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Domain.Helpers;
-using DraroDex.Plugins.Logic.Common.Domain.Services.AIPluginStorageService.AIPluginRestService.Response;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Domain.Sever.AIPluginRestService;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Domain.Services;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.AlarmItem;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.SectionAlarmViewModels;
 using DraroDex.Plugins.Logic.Common.Properties;
-using DraroDex.Plugins.Logic.Common.Domain.Services.AIPluginStorageService;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Domain.Classes;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Domain.Classes.Filter;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Domain.Classes.AlarmItem;
 using System.Windows.Controls;
 using System.Runtime.CompilerServices;
 using System.ComponentModel;
-using DraroDex.Plugins.Logic.Common.Domain.Constants;
-using AIPI = DraroDex.Plugins.Logic.Common.Domain.Services.AIPluginRestService;
-using AIPS = DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Domain.Sever.AIPluginRestService;
-using AIPIS = DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Domain.Services;
-using AIPIU = DraroDex.Plugins.Logic.Common.Domain.Services.AIActiveUtilities;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.MapView;
-using AlarmItem = DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Domain.Interfaces.AlarmItem;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Domain.Classes.Filter.Past;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using System.Windows.Threading;
 #endregion Assemblies
 
@@ -43,23 +21,6 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
 {
     public partial class PastEventFilterSectionViewModel : AIPluginViewModel, IDisposable
     {
-        #region Properties
-
-        /// <summary>
-        /// These section view models supply the per-type tooltip text. When one is null, its helper
-        /// simply yields no row.
-        /// </summary>
-        public SectionPeopleAlarmViewModel PeoplePastEventModel { get; set; }
-        public SectionAIVMDAlarmViewModel AIVMDPastEventModel { get; set; }
-        public SectionSoundAlarmViewModel SoundPastEventModel { get; set; }
-        public SectionVehicleAlarmViewModel VehiclePastEventModel { get; set; }
-        public SectionCustomAlarmViewModel CustomPastEventModel { get; set; }
-        public SectionLPRAlarmViewModel LPRPastEventModel { get; set; }
-        public SectionOCRAlarmViewModel OCRPastEventModel { get; set; }
-        public SectionContainerAlarmViewModel ContainerPastEventModel { get; set; }
-
-        #endregion
-
         #region Customize configuration setting
 
         /// <summary>

@@ -1,6 +1,3 @@
-using AlarmSearchingUserControl;
-using DraroDex.Plugins.Logic.Common.BaseClass;
-using DraroDex.Plugins.Logic.Common.Common.Const;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.AlarmItem;
 using DraroDex.Plugins.Logic.Common.ViewModels;
@@ -8,13 +5,7 @@ using DraroDex.Plugins.Logic.Common.ViewModels.CameraSearch;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using DraroDex.Plugins.Logic.Common.Domain.Request.AlarmRequest;
-using DraroDex.Plugins.Logic.Common.Common.Const.ConfigurationConst;
-using DraroDex.Plugins.Logic.Common.Domain.ApiResult.AlarmResult;
-using DraroDex.Plugins.Logic.Common.Models.Authentication;
 using DraroDex.Plugins.Logic.Common.Properties;
-using DraroDex.Plugins.Logic.Common.SyncPlugin.ViewModels;
-using DraroDex.Plugins.Logic.Common.Common.Const.DiaglogConst;
-using DraroDex.Plugins.Logic.Common.Themes;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -29,18 +20,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
 using System.Windows.Input;
-using Microsoft.Xaml.Behaviors.Media;
-using DraroDex.Plugins.Logic.Common.Common.Utitlity.Websocket;
-using DraroDex.Plugins.Logic.Common.Domain.ApiResult.MatchingListResult;
-using DraroDex.Plugins.Logic.Common.Domain.Models.DashBoard;
 using DraroDex.Plugins.Logic.Common.Domain.Request.Common;
-using DraroDex.Plugins.Logic.Common.Domain.Request.UsersGroups;
-using DraroDex.Plugins.Logic.Common.LiveEventTabPlugin;
-using WpfFlatTreeView;
-using DraroDex.Plugins.Logic.Common.Common.Const.InformationDialogConst;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Services;
-using NotificationControl.Translate;
-using DraroDex.Plugins.Logic.Common.ViewModels.CameraComponent;
 
 namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
 {

@@ -10,22 +10,17 @@ using System.Xml.Serialization;
 using DraroDex.Plugins.Logic.Common.Domain.Response.AlarmResponse;
 using System.Windows.Input;
 using System.Threading.Tasks;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Views;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.AlarmItem;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.SectionAlarmViewModels;
 using Newtonsoft.Json;
 using System.Threading;
 using System.Collections.Concurrent;
-using DraroDex.Plugins.Logic.Common.Domain.ModelToSave;
 using DraroDex.Plugins.Logic.Common.Domain.Response.Common;
 using System.Linq;
 using System.Drawing.Imaging;
 using System.Windows.Media;
 using System.Windows;
 using System.Windows.Documents;
-using DraroDex.Plugins.Logic.Common.Common.Exceptions;
-using DraroDex.Plugins.Logic.Common.Common.Interface;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.DetailAlarmViewModel;
 using System.Windows.Media.Media3D;
 using Brush = System.Drawing.Brush;
 using Brushes = System.Windows.Media.Brushes;
@@ -36,55 +31,8 @@ using Rectangle = System.Windows.Shapes.Rectangle;
 
 namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
 {
-    public class PastEventFilterSectionViewModel : AIPluginViewModel, IDisposable
+    public partial class PastEventFilterSectionViewModel : AIPluginViewModel, IDisposable
     {
-        #region Property
-
-        public Constants.EventMonitorTabSelected SelectedTab { get; set; }
-        public bool IsLoadingDataPastEventTab { get; set; }
-
-        public SectionAIVMDAlarmViewModel AIVMDPastEventModel { get; set; }
-        public SectionSoundAlarmViewModel SoundPastEventModel { get; set; }
-        public SectionVehicleAlarmViewModel VehiclePastEventModel { get; set; }
-        public SectionCustomAlarmViewModel CustomPastEventModel { get; set; }
-        public SectionLPRAlarmViewModel LPRPastEventModel { get; set; }
-        public SectionOCRAlarmViewModel OCRPastEventModel { get; set; }
-        public SectionContainerAlarmViewModel ContainerPastEventModel { get; set; }
-        public PastEventResultViewModel PastEventResultModel { get; set; }
-
-        /// <summary>
-        /// Use this flag to determine when alarm search on second scroll
-        /// </summary>
-        protected bool _IsPastEventThreadRunning;
-
-        /// <summary>
-        /// This is a list of result blocks kept for scroll requests. A scroll fetches new data only
-        /// when it is empty.
-        /// </summary>
-        protected List<List<AlarmItemViewModel>> _LocalCachePastAlarmModels;
-
-        /// <summary>
-        /// This holds, for each server name, the number of results already received. It is used to
-        /// compute ResultFrom for the next page.
-        /// </summary>
-        protected ConcurrentDictionary<string, int> _PageIndexByAIServer;
-        protected ConcurrentDictionary<string, string> _SessionIDByAIServer;
-
-        //Use this flag to retry 30 times while the search is still processing
-        protected int _RetryTime;
-
-        //Flag to check sessions exceed limit result
-        protected bool _ExceedSearchResultConfig;
-        protected bool _SessionExceedLimit;
-
-        //Flag to check session is expired
-        protected bool _SessionExpiredTime;
-
-        //Flag to check connection have exceeded limit
-        protected bool _ExceedMaxConnection;
-
-        #endregion Property
-
         /// <summary>
         /// Create search alarm request for Vehicle Detection section
         /// </summary>

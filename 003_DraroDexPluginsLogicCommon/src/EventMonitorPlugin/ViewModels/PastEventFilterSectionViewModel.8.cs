@@ -1,4 +1,3 @@
-using DraroDex.Plugins.Logic.Common.Domain.Common.DraroDexDomain.UserSetting.SearchEvents;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
 using DraroDex.Plugins.Logic.Common.Domain.Request.AlarmRequest;
 using DraroDex.Plugins.Logic.Common.Domain.Request.Common;
@@ -6,21 +5,11 @@ using DraroDex.Plugins.Logic.Common.Domain.Request.ThumbnailRequest;
 using DraroDex.Plugins.Logic.Common.Domain.Response.AlarmResponse;
 using DraroDex.Plugins.Logic.Common.Domain.Response.Common;
 using DraroDex.Plugins.Logic.Common.Domain.Response.ThumbnailResponse;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Views.ControlUserAlert.Behaviors;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Views.ControlUserAlert.Models;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Views.ControlUserAlert.Template;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Views.ControlUserAlert.ViewModels;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Views.FilterControl.Options;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Views.FilterControl.Options.SearchLPR;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Views.FilterControl.Options.SearchOCR;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Views.FilterControl.Options.SearchPeople;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Views.QuickTimeRange;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Properties;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using DraroDex.Plugins.Logic.Common.ViewModels.CameraSearch;
-using DraroDex.Plugins.Logic.Common.WatchListPlugin.Base;
-using Constants = DraroDex.Plugins.Logic.Common.Domain.Common.Constants;
+using Constants = DraroDex.Plugins.Logic.Common.Constants;
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -34,9 +23,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls.Primitives;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Domain.Models.LicenceModel;
-using DraroDex.Plugins.Logic.Common.Views.DisplayTabControl;
-using DraroDex.Plugins.Logic.Common.Domain.Common;
 
 namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
 {
@@ -445,7 +431,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
             if (IsQuickSearchDate == false && (SearchTimePastEventModel.DateFrom > SearchTimePastEventModel.DateTo
                                                || (SearchTimePastEventModel.DateTo - SearchTimePastEventModel.DateFrom).TotalDays > 31))
             {
-                MessageBoxHub.ShowBasicDialog(Resources.InvalidTimeRange, string.Empty, Constants.MessageLayoutType.OKLayout, isIgnorePopup: true);
+                MessageBoxHub.ShowBasicDialog(Resources.InvalidTimeRange, string.Empty, Constants.MessageLayoutType.OKLayout);
                 return false;
             }
 
@@ -535,7 +521,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
             }
             if (invalidSelectCamera)
             {
-                MessageBoxHub.ShowBasicDialog(message, string.Empty, Constants.MessageLayoutType.OKLayout, title, isIgnorePopup: true);
+                MessageBoxHub.ShowBasicDialog(message, string.Empty, Constants.MessageLayoutType.OKLayout, title);
             }
             return !invalidSelectCamera;
         }

@@ -1,12 +1,9 @@
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
-using DraroDex.Plugins.Logic.Common.Domain.Request.Alarm;
 using DraroDex.Plugins.Logic.Common.Domain.Request.Common;
 using DraroDex.Plugins.Logic.Common.Domain.Request.MatchingRequest;
-using DraroDex.Plugins.Logic.Common.Domain.Request.PeopleMatchingRequest;
 using DraroDex.Plugins.Logic.Common.Domain.Response.Common;
 using DraroDex.Plugins.Logic.Common.Domain.Response.MatchingResponse;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Models.AlarmEvent;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.AlarmItem;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.SectionAlarmViewModels;
 using DraroDex.Plugins.Logic.Common.Models.Class;
@@ -21,8 +18,8 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Input;
-using static DraroDex.Plugins.Logic.Common.Constants;
 using static DraroDex.Plugins.Logic.Common.Utilities;
+using static DraroDex.Plugins.Logic.Common.Constants;
 
 namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
 {

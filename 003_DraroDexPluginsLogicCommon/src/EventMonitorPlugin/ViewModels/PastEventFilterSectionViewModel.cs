@@ -1,15 +1,12 @@
 using DraroDex.Plugins.Logic.Common.Models.Class;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Classes;
-using DraroDex.Plugins.Logic.Common.Domain.Request.Search;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.AlarmSearch;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.SectionAlarmViewModels;
-using DraroDex.Plugins.Logic.Common.Message.Notify;
 using DraroDex.Plugins.Logic.Common.Properties;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using DraroDex.Plugins.Logic.Common.ViewModels.CameraSearch;
-using DraroDex.Plugins.Logic.Common.ViewModels.Watchlist;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Concurrent;
@@ -485,9 +482,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
         }
         #endregion
         #region Events
-        public delegate void OnHandleRefreshBorderBrushColorEventHandler();
         public event OnHandleRefreshBorderBrushColorEventHandler OnHandleRefreshBorderBrushColor;
-        public delegate void OnHandleEventMonitorSizeChangedEventHandler();
         public event OnHandleEventMonitorSizeChangedEventHandler OnHandleEventMonitorSizeChanged;
         #endregion
         #region Variable

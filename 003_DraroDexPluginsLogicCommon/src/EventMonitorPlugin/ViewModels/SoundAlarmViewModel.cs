@@ -1,4 +1,3 @@
-using DraroDex.Plugins.Logic.Common.CommunicationAPI.v3_1;
 using DraroDex.Plugins.Logic.Common.Domain.Response.AlarmResponse;
 using DraroDex.Plugins.Logic.Common.Properties;
 using System;

@@ -1,4 +1,3 @@
-using DraroDex.Plugins.Logic.Common.Model.FilterCriteria;
 using DraroDex.Plugins.Logic.Common.Properties;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using DraroDex.Plugins.Logic.Common.Model.FilterCriteria;
 
 namespace DraroDex.Plugins.Logic.Common.Models.Class
 {

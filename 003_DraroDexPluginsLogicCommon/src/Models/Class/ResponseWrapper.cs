@@ -7,7 +7,6 @@ using DraroDex.Plugins.Logic.Common.Domain.Response.Common;
 using DraroDex.Plugins.Logic.Common.Domain.Response.LicensePlateResponse;
 using DraroDex.Plugins.Logic.Common.Domain.Response.MatchingResponse;
 using DraroDex.Plugins.Logic.Common.Domain.Response.ThumbnailResponse;
-using DraroDex.Plugins.Logic.Common.Domain.Response.VehicleMatching;
 using DraroDex.Plugins.Logic.Common.Models.Class;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using System;

@@ -1,4 +1,3 @@
-using DraroDex.Plugins.Logic.Common.Models.Enum;
 using System;
 using System.Collections.Generic;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using Object = System.Object;
-using static DraroDex.Plugins.Logic.Common.Models.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 
 namespace DraroDex.Plugins.Logic.Common.Models.Parameter
 {

@@ -1,3 +1,4 @@
+using DraroDex.Plugins.Logic.Common.ViewModels.VXToolLib;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using DraroDex.Plugins.Logic.Common.Domain.Request.Common;
 using DraroDex.Plugins.Logic.Common.Domain.Request.MatchingRequest;
@@ -2275,7 +2276,7 @@ namespace DraroDex.Plugins.Logic.Common.Models.SyncFace
                     .Append(port);
                 responseString.Url.Append("/ai/");
 
-                var request = (HttpWebRequest)WebRequest.Create($"{responseString.Url.ToString()}{"system/info"}");
+                var request = (System.Net.HttpWebRequest)WebRequest.Create($"{responseString.Url.ToString()}{"system/info"}");
                 request.AutomaticDecompression = System.Net.DecompressionMethods.GZip | System.Net.DecompressionMethods.Deflate;
                 request.KeepAlive = false;
                 WebRequest.DefaultWebProxy = null;

@@ -18,7 +18,6 @@ using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Models.Class;
 using DraroDex.Plugins.Logic.Common.Models.Parameter;
 using DraroDex.Plugins.Logic.Common.ViewModels.CameraSearch;
-using DraroDex.Plugins.Logic.Common.ViewModels.Domain.Models;
 
 namespace DraroDex.Plugins.Logic.Common.ViewModels.CameraSearch
 {

@@ -9,13 +9,10 @@ using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using DraroDex.Plugins.Logic.Common.Domain.Request.ThumbnailRequest;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Models.Class;
-using DraroDex.Plugins.Logic.Common.Models.Class.SurgeDetect;
 using DraroDex.Plugins.Logic.Common.Models.ContainerMap;
-using DraroDex.Plugins.Logic.Common.Models.Class.LPR;
 using DraroDex.Plugins.Logic.Common.Models.Parameter;
 using DraroDex.Plugins.Logic.Common.Properties;
 using System.Collections.ObjectModel;
-using DraroDex.Plugins.Logic.Common.ViewModels.AISearch;
 
 #endregion
 

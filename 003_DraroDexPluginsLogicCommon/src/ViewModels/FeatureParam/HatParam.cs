@@ -7,7 +7,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels.FeatureParam
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Linq;
-    using static DraroDex.Plugins.Logic.Common.Models.Constants;
+    using static DraroDex.Plugins.Logic.Common.Constants;
     using DraroDex.Plugins.Logic.Common.Models;
 
     /// <summary>

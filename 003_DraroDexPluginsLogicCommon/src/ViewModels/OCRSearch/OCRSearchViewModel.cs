@@ -13,8 +13,6 @@ using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Models.Class.OCR;
 using DraroDex.Plugins.Logic.Common.Models.Parameter;
 using DraroDex.Plugins.Logic.Common.Properties;
-using DraroDex.Plugins.Logic.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.ViewModels.AISearch;
 using System.Windows.Controls.Primitives;
 
 #endregion

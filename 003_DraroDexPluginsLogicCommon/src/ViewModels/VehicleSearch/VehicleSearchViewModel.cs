@@ -23,7 +23,7 @@ using DraroDex.Plugins.Logic.Common.Properties;
 using DraroDex.Plugins.Logic.Common.ViewModels.FeatureItem;
 using DraroDex.Plugins.Logic.Common.ViewModels.FeatureParam;
 using Newtonsoft.Json;
-using Constants = DraroDex.Plugins.Logic.Common.Common.Utitlity.Constants;
+using Constants = DraroDex.Plugins.Logic.Common.Constants;
 
 namespace DraroDex.Plugins.Logic.Common.ViewModels.VehicleSearch
 {
@@ -1128,7 +1128,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels.VehicleSearch
             // Sent regardless of the colour section's visibility.
             if (VehicleParam.IsColorImageOnly)
             {
-                request.SectionVehicle.DayNight = DraroDex.Plugins.Logic.Common.Common.Utitlity.Constants.ColorImageOnlyParameter.color.ToString();
+                request.SectionVehicle.DayNight = Constants.ColorImageOnlyParameter.color.ToString();
             }
         }
 
@@ -1185,7 +1185,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels.VehicleSearch
 
         public void LoadBorderBrush()
         {
-            OnHandleLoadBorderBrush?.Invoke(true, DraroDex.Plugins.Logic.Common.Common.Utitlity.Constants.FilterSearchItemType.VehicleSearch);
+            OnHandleLoadBorderBrush?.Invoke(true, Constants.FilterSearchItemType.VehicleSearch);
         }
 
         private void OpenAdvanceFilter()

@@ -120,7 +120,7 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Request.Common
             return null;
         }
 
-        public string GetMethodWithBodyRequest(string strUri, string strJsonData, string x_mddb_id)
+        public string GetMethodWithBodyRequest(string strUri, string strJsonData, string x_mddb_id = null)
         {
             StringBuilder request = new StringBuilder();
             request.AppendLine("====================================================================");

@@ -15,10 +15,9 @@ using DraroDex.Plugins.Logic.Common.ViewModels;
 using DraroDex.Plugins.Logic.Common.Models.Parameter;
 using Newtonsoft.Json;
 using DraroDex.Plugins.Logic.Common.Properties;
-using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Domain.Classes;
-using static DraroDex.Plugins.Logic.Common.Constants;
 using System.Windows.Controls.Primitives;
 using System.Collections.ObjectModel;
+using static DraroDex.Plugins.Logic.Common.Constants;
 
 namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.AlarmSearch
 {

@@ -1,4 +1,3 @@
-using DraroDex.Plugins.Logic.Common.Domain.AI.FreeText;
 using DraroDex.Plugins.Logic.Common.Domain.Classes;
 using DraroDex.Plugins.Logic.Common.Domain.Response.AlarmResponse;
 using System;

@@ -6,7 +6,7 @@ using DraroDex.Plugins.Logic.Common.Domain.Response.Models;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.AlarmItem;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Properties;
-using Constants = DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Common.Constants;
+using Constants = DraroDex.Plugins.Logic.Common.Constants;
 
 namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.SectionAlarmViewModels;
 

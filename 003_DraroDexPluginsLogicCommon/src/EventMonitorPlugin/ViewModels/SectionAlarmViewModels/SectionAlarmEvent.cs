@@ -1,4 +1,3 @@
-using DraroDex.Plugins.Logic.Common.Application;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.AlarmItem;
 using DraroDex.Plugins.Logic.Common.Models;
@@ -294,7 +293,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.SectionAla
             {
                 if (FilterDataAlarmList == null)
                 {
-                    FilterDataAlarmList = new ObservableCollection<Models.FilterDataItem>();
+                    FilterDataAlarmList = new ObservableCollection<FilterDataItem>();
                 }
 
                 // The list is rebuilt from scratch on every call, which drops every previous
@@ -307,7 +306,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.SectionAla
                     {
                         case Constants.SystemType.People:
                             {
-                                FilterDataAlarmList.Add(new Models.FilterDataItem()
+                                FilterDataAlarmList.Add(new FilterDataItem()
                                 {
                                     DisplayText = item.EventItemName,
                                     MatchingListId = item.MatchingListId,
@@ -317,7 +316,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.SectionAla
                             break;
                         case Constants.SystemType.Vehicle:
                             {
-                                FilterDataAlarmList.Add(new Models.FilterDataItem()
+                                FilterDataAlarmList.Add(new FilterDataItem()
                                 {
                                     DisplayText = item.EventItemName,
                                     MatchingListId = item.MatchingListId,
@@ -327,7 +326,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.SectionAla
                             break;
                         case Constants.SystemType.LPR:
                             {
-                                FilterDataAlarmList.Add(new Models.FilterDataItem()
+                                FilterDataAlarmList.Add(new FilterDataItem()
                                 {
                                     DisplayText = item.EventItemName,
                                     MatchingListId = item.MatchingListId,
@@ -337,7 +336,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.SectionAla
                             break;
                         case Constants.SystemType.Genesis:
                             {
-                                FilterDataAlarmList.Add(new Models.FilterDataItem()
+                                FilterDataAlarmList.Add(new FilterDataItem()
                                 {
                                     DisplayText = item.EventItemName,
                                     MatchingListId = item.MatchingListId,
@@ -347,7 +346,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.SectionAla
                             break;
                         case Constants.SystemType.Container:
                             {
-                                FilterDataAlarmList.Add(new Models.FilterDataItem()
+                                FilterDataAlarmList.Add(new FilterDataItem()
                                 {
                                     DisplayText = item.EventItemName,
                                     MatchingListId = item.MatchingListId,
@@ -360,7 +359,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.SectionAla
                         // two is non-empty.
                         default:
                             {
-                                FilterDataAlarmList.Add(new Models.FilterDataItem()
+                                FilterDataAlarmList.Add(new FilterDataItem()
                                 {
                                     DisplayText = item.EventItemName,
                                     EventItemValue = item.EventItemValue,
@@ -554,7 +553,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.SectionAla
 
                     if (FilterDataAlarmList != null)
                     {
-                        foreach (Models.FilterDataItem item in FilterDataAlarmList)
+                        foreach (FilterDataItem item in FilterDataAlarmList)
                         {
                             item.Dispose();
                         }

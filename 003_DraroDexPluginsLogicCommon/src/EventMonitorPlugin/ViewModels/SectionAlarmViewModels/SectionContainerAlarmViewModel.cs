@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
-using DraroDex.Plugins.Logic.Common.Common.MessageDefine;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Classes;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
 using DraroDex.Plugins.Logic.Common.Domain.Request.Common;
@@ -9,7 +8,6 @@ using DraroDex.Plugins.Logic.Common.Domain.Request.MatchingRequest;
 using DraroDex.Plugins.Logic.Common.Domain.Response.MatchingResponse;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.AlarmItem;
 using DraroDex.Plugins.Logic.Common.Models;
-using DraroDex.Plugins.Logic.Common.Notifications;
 using DraroDex.Plugins.Logic.Common.Properties;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using System;

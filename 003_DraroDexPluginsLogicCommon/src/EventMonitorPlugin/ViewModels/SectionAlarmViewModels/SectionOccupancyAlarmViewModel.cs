@@ -1,4 +1,3 @@
-using DraroDex.Plugins.Logic.Common.Enums;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.AlarmItem;
 using DraroDex.Plugins.Logic.Common.Models;
 

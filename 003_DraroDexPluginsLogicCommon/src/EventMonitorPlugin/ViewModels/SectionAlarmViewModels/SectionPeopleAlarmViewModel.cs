@@ -15,7 +15,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reflection;
-using Constants = DraroDex.Plugins.Logic.Common.Domain.Models.Constants;
+using Constants = DraroDex.Plugins.Logic.Common.Constants;
 namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.SectionAlarmViewModels;
 
 public class SectionPeopleAlarmViewModel : SectionAlarmEvent
@@ -155,7 +155,7 @@ public class SectionPeopleAlarmViewModel : SectionAlarmEvent
               string watchListItemBase64 = ResponseWrapper.GetThumbnailImageToBase64(responseItem.ImageIdList.FirstOrDefault<PeopleImageResponseItem>()?.ThumbnailKey, key);
               if (!string.IsNullOrEmpty(watchListItemBase64))
               {
-                peopleAlarmEventItem.BitmapWatchlistItem = SectionPeopleAlarmViewModel.Base64ToImage(watchListItemBase64);
+                peopleAlarmEventItem.BitmapWatchlistItem = this.Base64ToImage(watchListItemBase64);
                 peopleAlarmEventItem.base64Watchlist = watchListItemBase64;
               }
             }

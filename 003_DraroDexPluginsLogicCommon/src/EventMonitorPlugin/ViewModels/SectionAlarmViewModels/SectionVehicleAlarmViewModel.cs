@@ -1,6 +1,5 @@
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using DraroDex.Plugins.Logic.Common.Domain.Classes;
-using DraroDex.Plugins.Logic.Common.Domain.Common;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
 using DraroDex.Plugins.Logic.Common.Domain.Request.Common;
 using DraroDex.Plugins.Logic.Common.Domain.Request.MatchingRequest;
@@ -20,7 +19,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Media;
-using Constants = DraroDex.Plugins.Logic.Common.Domain.Models.Constants;
+using Constants = DraroDex.Plugins.Logic.Common.Constants;
 
 namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.SectionAlarmViewModels
 {

@@ -1,5 +1,5 @@
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Domain.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
 using DraroDex.Plugins.Logic.Common.Domain.Response;
 using System;
@@ -18,7 +18,7 @@ namespace DraroDex.Plugins.Logic.Common.Models.Class.Container
         /// </summary>
         public void ConvertObjectToModel(object obj, string base64Thumbnail)
         {
-            ThumbnailResponse.ThumbnailItemResult result = (ThumbnailResponse.ThumbnailItemResult)obj;
+            Domain.Response.ThumbnailResponse.ThumbnailItemResult result = (Domain.Response.ThumbnailResponse.ThumbnailItemResult)obj;
             this.SystemType = result.SystemType;
             this.SourceType = result.SourceType;
             this.ThumbnailKey = result.ThumbnailKey;

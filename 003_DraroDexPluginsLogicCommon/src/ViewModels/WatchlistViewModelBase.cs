@@ -1,0 +1,329 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using DraroDex.Plugins.Logic.Common.Common.Utitlity;
+using DraroDex.Plugins.Logic.Common.Domain.Request.Common;
+using DraroDex.Plugins.Logic.Common.Domain.Request.MatchingRequest;
+using DraroDex.Plugins.Logic.Common.Domain.Response.MatchingResponse;
+using DraroDex.Plugins.Logic.Common.Properties;
+using DraroDex.Plugins.Logic.Common.ViewModels.CameraSearch;
+using Newtonsoft.Json;
+
+namespace DraroDex.Plugins.Logic.Common.ViewModels
+{
+    /// <summary>
+    /// Shared part of the vehicle, people, LPR, OCR and container watch-list tabs: the AI servers
+    /// offered, the watch lists (matching lists) each server holds, the camera selection for the
+    /// chosen server, and the additions, edits and removals kept until they are saved.
+    /// </summary>
+    public abstract class WatchlistViewModelBase<TItem> : ViewModelBase, IDisposable where TItem : class
+    {
+        private readonly ConcurrentDictionary<string, List<TItem>> _WatchlistByServer = new ConcurrentDictionary<string, List<TItem>>();
+        private readonly List<KeyValuePair<string, TItem>> _RemovedItems = new List<KeyValuePair<string, TItem>>();
+        private ObservableCollection<string> _AIServerList;
+        private readonly ObservableCollection<TItem> _WatchlistItems = new ObservableCollection<TItem>();
+        private string _AIServerSelectedItem;
+        private CameraSearchViewModel _CameraWatchlistModel;
+        private bool _IsLoadingProgress;
+        private bool _IsChangedData;
+        private bool _DisposedValue;
+
+        public event LicensePlateListViewModel.OnHandleGetCameraSearchViewModelEventHandler OnHandleGetCameraSearchViewModel;
+        public event Action OnHandleUpdateCameraSearchDataContext;
+
+        protected WatchlistViewModelBase(List<string> serverList)
+        {
+            _AIServerList = new ObservableCollection<string>((serverList ?? new List<string>()).Distinct().OrderBy(a => a.Trim().ToLower()));
+            SaveCommand = new RelayCommand<object>(param => IsChangedData, param => SaveDataChanged());
+            CancelCommand = new RelayCommand<object>(param => true, async param => await LoadWatchlistFromServerAsync());
+            NewRegistrationCommand = new RelayCommand<object>(param => !string.IsNullOrEmpty(AIServerSelectedItem), param => AddOrCopyItem(null));
+        }
+
+        #region Type specific
+
+        /// <summary>The section name the server uses for these lists ("vehicle", "people", …).</summary>
+        protected abstract string Section { get; }
+        protected abstract Constants.SystemType CameraSupportedType { get; }
+        protected abstract Constants.PluginWorkspaceType WorkspaceType { get; }
+        protected abstract List<TItem> RequestWatchlist(string serverName);
+        /// <summary>Prefix of the names proposed for new lists ("Suspicious vehicle 01", …).</summary>
+        protected abstract string NamePrefix { get; }
+        /// <summary>A new item for the server, copied from <paramref name="source"/> when it is given.</summary>
+        protected abstract TItem CreateItem(TItem source, string serverName, string name);
+        protected abstract string GetName(TItem item);
+        protected abstract string GetMatchingListId(TItem item);
+        protected virtual bool IsEdited(TItem item) => false;
+        protected abstract SetMatchingRequests CreateSetRequest(TItem item);
+
+        #endregion
+
+        #region Properties
+
+        public ICommand SaveCommand { get; }
+        public ICommand CancelCommand { get; }
+        public ICommand NewRegistrationCommand { get; }
+
+        public ObservableCollection<string> AIServerList
+        {
+            get => _AIServerList;
+            set { _AIServerList = value; OnPropertyChanged(); }
+        }
+
+        /// <summary>Choosing a server shows its watch lists and rebuilds the camera selection for it.</summary>
+        public string AIServerSelectedItem
+        {
+            get => _AIServerSelectedItem;
+            set
+            {
+                _AIServerSelectedItem = value;
+                OnPropertyChanged();
+                OnServerSelectionChanged(value);
+            }
+        }
+
+        /// <summary>The watch lists of the selected server.</summary>
+        public ObservableCollection<TItem> WatchlistItems => _WatchlistItems;
+
+        protected CameraSearchViewModel CameraWatchlistModel
+        {
+            get => _CameraWatchlistModel;
+            set { _CameraWatchlistModel = value; OnPropertyChanged(); }
+        }
+
+        public bool IsLoadingProgress
+        {
+            get => _IsLoadingProgress;
+            set { _IsLoadingProgress = value; OnPropertyChanged(); }
+        }
+
+        /// <summary>True while additions, edits or removals wait to be saved.</summary>
+        public bool IsChangedData
+        {
+            get => _IsChangedData;
+            set { _IsChangedData = value; OnPropertyChanged(); }
+        }
+
+        public bool StopParentScrollCameraList { get; set; }
+        public bool StopParentScrollMapList { get; set; }
+        public bool StopParentScrollMapContainer { get; set; }
+
+        #endregion
+
+        #region Methods
+
+        /// <summary>Keeps the selected server if it is offered, otherwise selects the first one.</summary>
+        public void OpenDefaultAIServerSelected()
+        {
+            if (AIServerList == null || !AIServerList.Any())
+                return;
+            AIServerSelectedItem = AIServerList.Contains(AIServerSelectedItem) ? AIServerSelectedItem : AIServerList.First();
+        }
+
+        /// <summary>Reads the watch lists of every offered server; pending changes are dropped.</summary>
+        protected async Task LoadWatchlistFromServerAsync()
+        {
+            var servers = AIServerList.ToList();
+            await Task.Run(() =>
+            {
+                foreach (var serverName in servers)
+                {
+                    _WatchlistByServer[serverName] = RequestWatchlist(serverName) ?? new List<TItem>();
+                }
+            });
+            _RemovedItems.Clear();
+            IsChangedData = false;
+            ShowServerItems(AIServerSelectedItem);
+        }
+
+        protected TItem AddOrCopyItem(TItem source)
+        {
+            if (string.IsNullOrEmpty(AIServerSelectedItem))
+                return null;
+            var item = CreateItem(source, AIServerSelectedItem, NextWatchlistName());
+            _WatchlistByServer.GetOrAdd(AIServerSelectedItem, _ => new List<TItem>()).Add(item);
+            WatchlistItems.Add(item);
+            IsChangedData = true;
+            return item;
+        }
+
+        /// <summary>Takes the item off the list; one that exists on the server is deleted there on save.</summary>
+        protected void RemoveItem(TItem item)
+        {
+            if (item == null || string.IsNullOrEmpty(AIServerSelectedItem))
+                return;
+            WatchlistItems.Remove(item);
+            if (_WatchlistByServer.TryGetValue(AIServerSelectedItem, out var items))
+                items.Remove(item);
+            if (!string.IsNullOrEmpty(GetMatchingListId(item)))
+                _RemovedItems.Add(new KeyValuePair<string, TItem>(AIServerSelectedItem, item));
+            IsChangedData = true;
+        }
+
+        /// <summary>
+        /// Deletes the removed lists, creates the new ones and updates the edited ones on their
+        /// servers. The changes stay pending when any request fails.
+        /// </summary>
+        public bool SaveDataChanged()
+        {
+            var isSuccess = true;
+            try
+            {
+                foreach (var removed in _RemovedItems.ToList())
+                {
+                    var id = GetMatchingListId(removed.Value);
+                    var response = SendRequest(API.DeleteMatchingList, null, removed.Key,
+                        () => RequestApi.GetInstance().DeleteMatchingList(Section, id, removed.Key), id);
+                    if (IsSuccess(response?.StatusBody?.Status))
+                        _RemovedItems.Remove(removed);
+                    else
+                        isSuccess = false;
+                }
+
+                foreach (var server in _WatchlistByServer)
+                {
+                    foreach (var item in server.Value.Where(a => string.IsNullOrEmpty(GetMatchingListId(a)) || IsEdited(a)).ToList())
+                    {
+                        var request = CreateSetRequest(item);
+                        var id = GetMatchingListId(item);
+                        var response = string.IsNullOrEmpty(id)
+                            ? SendRequest(API.SetMatchingList, request, server.Key, () => RequestApi.GetInstance().SetMatchingList(request, server.Key))
+                            : SendRequest(API.UpdateMatchingList, request, server.Key, () => RequestApi.GetInstance().UpdateMatchingList(request, id, server.Key), id);
+                        if (IsSuccess(response?.StatusBody?.Status))
+                            OnItemSaved(item, request, response.ResultBody?.MatchingListID);
+                        else
+                            isSuccess = false;
+                    }
+                }
+                IsChangedData = !isSuccess;
+                // A full success re-reads the lists, so they show what the servers now hold.
+                if (isSuccess)
+                    _ = LoadWatchlistFromServerAsync();
+            }
+            catch (Exception ex)
+            {
+                isSuccess = false;
+                Utilities.WriteLogException(ex.Message, MethodBase.GetCurrentMethod().Name);
+            }
+            MessageBoxHub.ShowDialog(isSuccess ? Resources.DisplayTextSaveSuccess : Resources.DisplayTextSaveFailure, string.Empty, Constants.MessageLayoutType.OKLayout, null, !isSuccess);
+            return isSuccess;
+        }
+
+        /// <summary>Stores the id of a new list (the server's, else the one sent) and clears its edited mark.</summary>
+        protected abstract void OnItemSaved(TItem item, SetMatchingRequests request, string matchingListId);
+
+        /// <summary>The first "prefix NN" not taken on the selected server, counting on from the list size.</summary>
+        protected string NextWatchlistName()
+        {
+            var names = new HashSet<string>(WatchlistItems.Select(GetName).Where(a => a != null));
+            var index = WatchlistItems.Count;
+            string name;
+            do
+            {
+                name = $"{NamePrefix} {(++index).ToString().PadLeft(2, '0')}";
+            } while (names.Contains(name));
+            return name;
+        }
+
+        /// <summary>
+        /// Sends a request as a message through the host relay when the setting selects it,
+        /// otherwise calls the server directly. Null when no answer came.
+        /// </summary>
+        protected static TResponse SendRequest<TResponse>(string apiName, object request, string serverName, Func<TResponse> direct, string matchingListId = null) where TResponse : class
+        {
+            if (Utilities.GetNetworkCommunicationMode() != Constants.NetworkCommunicationMode.IAG)
+                return direct();
+
+            var message = new iAGMessage
+            {
+                MessageId = Guid.NewGuid(),
+                ApiName = apiName,
+                Request = request,
+                ServerName = serverName,
+                MatchingListId = matchingListId
+            };
+            DraroDexFactory.DraroDexMessage.Add(message);
+            DraroDexFactory.SendRequestTo3rdServerCB(message);
+            Utilities.WaitForReceiveRespone(message);
+            if (message.Response == null)
+                return null;
+            DraroDexFactory.DraroDexMessage.Remove(message);
+            return JsonConvert.DeserializeObject<TResponse>(message.Response.ToString());
+        }
+
+        protected static bool IsSuccess(string status) => "true".Equals(status);
+
+        protected static GetMatchingRequests CreateGetRequest() => new GetMatchingRequests();
+
+        private void ShowServerItems(string serverName)
+        {
+            // The collection is refilled, not replaced, so views bound to it follow.
+            WatchlistItems.Clear();
+            if (!string.IsNullOrEmpty(serverName) && _WatchlistByServer.TryGetValue(serverName, out var items))
+            {
+                foreach (var item in items)
+                    WatchlistItems.Add(item);
+            }
+        }
+
+        private void OnServerSelectionChanged(string serverName)
+        {
+            try
+            {
+                if (string.IsNullOrEmpty(serverName))
+                    return;
+                CameraSearchViewModel cameraSearchModel = null;
+                OnHandleGetCameraSearchViewModel?.Invoke(ref cameraSearchModel);
+                if (cameraSearchModel != null)
+                {
+                    // A copy, so that cameras picked here do not change the caller's selection.
+                    CameraWatchlistModel = (CameraSearchViewModel)Utilities.DeepCopy(cameraSearchModel);
+                    CameraWatchlistModel.IsExpandMapContainer = false;
+                    CameraWatchlistModel.CreateCameraSupportedList(WorkspaceType, CameraSupportedType, serverName);
+                    CameraWatchlistModel.DisplaySelectedCamera(false);
+                }
+                OnHandleUpdateCameraSearchDataContext?.Invoke();
+                ShowServerItems(serverName);
+                OnServerChanged(serverName);
+            }
+            catch (Exception ex)
+            {
+                Utilities.WriteLogException(ex.ToString(), MethodBase.GetCurrentMethod().Name);
+            }
+        }
+
+        protected virtual void OnServerChanged(string serverName) { }
+
+        #endregion
+
+        #region IDisposable
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (_DisposedValue)
+                return;
+            if (disposing)
+            {
+                OnHandleGetCameraSearchViewModel = null;
+                OnHandleUpdateCameraSearchDataContext = null;
+                CameraWatchlistModel?.Dispose();
+                CameraWatchlistModel = null;
+                _WatchlistByServer.Clear();
+                _RemovedItems.Clear();
+                WatchlistItems.Clear();
+            }
+            _DisposedValue = true;
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+        }
+
+        #endregion
+    }
+}
