@@ -18,6 +18,14 @@ namespace VMSManagedDevices.Onvif
 			OnvifLogger.Initialize();
 		}
 
+		/// <summary>
+		/// Where the probe is sent: the WS-Discovery multicast address, unless the environment
+		/// variable VMS_ONVIF_DISCOVERY_ADDRESS names another (e.g. soap.udp://127.0.0.1:3702 to
+		/// search this machine only).
+		/// </summary>
+		public static Uri DiscoveryAddress { get; set; } =
+			new Uri(Environment.GetEnvironmentVariable("VMS_ONVIF_DISCOVERY_ADDRESS") ?? "soap.udp://239.255.255.250:3702");
+
 		public async void StartSearch(IDeviceSearchEventHandler handler)
 		{
 			Logger.Default.LogDebug("");
@@ -61,7 +69,7 @@ namespace VMSManagedDevices.Onvif
 				Duration = TimeSpan.FromSeconds(8)
 			};
 
-			var endpoint = new UdpDiscoveryEndpoint(DiscoveryVersion.WSDiscoveryApril2005);
+			var endpoint = new UdpDiscoveryEndpoint(DiscoveryVersion.WSDiscoveryApril2005, DiscoveryAddress);
 			var discoveryClient = new DiscoveryClient(endpoint);
 
 			using (discoveryClient)

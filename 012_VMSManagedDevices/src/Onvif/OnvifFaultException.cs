@@ -6,7 +6,7 @@ namespace VMSManagedDevices.Onvif
 	public class OnvifFaultException : FaultException
     {
 		public OnvifFaultException(MessageFault fault)
-			: base(fault)
+			: base(fault.Reason, fault.Code, null)
 		{
 		}
 	}

@@ -5,23 +5,16 @@ namespace VMSManagedDevices.Onvif.Clients
     using System.Collections.Generic;
     using System.Linq;
 
-    using Consts;
-
-    using Events;
-
-    using Infrastructure;
-    using Infrastructure.Management.Credentials;
-
     using Logging;
 
     using Serialization.Data;
-    using Serialization.Exceptions;
-    using Serialization.Input.Base;
-    using Serialization.Output.Base;
 
     using VMSManagedDevices.Misc;
 
     using Wcf.MessageContracts.Onvif;
+
+    using ProfileConfiguration = VMSManagedDevices.Onvif.ProfileConfiguration;
+    using VideoSourceConfiguration = Wcf.MessageContracts.Onvif.VideoSourceConfiguration;
 
     internal class OnvifClient
     {
