@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using DraroDex.Plugins.Logic.Common;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.IServices;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using System.Windows.Media;

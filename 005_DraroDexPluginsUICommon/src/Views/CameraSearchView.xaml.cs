@@ -11,7 +11,7 @@ using System.Windows.Media;
 using DraroDex.Plugins.Logic.Common;
 using DraroDex.Plugins.Logic.Common.Common.Logs;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using DraroDex.Plugins.Logic.Common.ViewModels.CameraSearch;

@@ -1,6 +1,6 @@
 using DraroDex.Plugins.Logic.Common;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Properties;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using System;
@@ -186,7 +186,7 @@ namespace DraroDex.Plugins.UI.Common.Views
             if (_ViewModel != null)
             {
                 bool isInValid = false;
-                _ViewModel.ValidationGroupName(((System.Windows.Controls.TextBox)sender).Text, out isInValid);
+                _ViewModel.ValidationGroupName(((System.Windows.Controls.TextBox)sender).Text, ref isInValid);
                 if (!isInValid)
                 {
                     e.Handled = true;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Models.Class;
 using DraroDex.Plugins.Logic.Common.ViewModels.Container;
 using DraroDex.Plugins.UI.Common.Common.Utility;

@@ -1,10 +1,6 @@
 using DraroDex.Plugins.Logic.Common;
-using DraroDex.Plugins.Logic.Common.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Common.Utitlity.AxCloudServices;
-using DraroDex.Plugins.Logic.Common.Common.Utitlity.AxCloudServices.Applciations.Authentication.Models;
-using DraroDex.Plugins.Logic.Common.Constants;
-using DraroDex.Plugins.Logic.Common.Interfaces;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Models.Class;
 using DraroDex.Plugins.Logic.Common.Models.Class.SearchInterest;

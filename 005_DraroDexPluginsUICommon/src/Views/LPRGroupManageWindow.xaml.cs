@@ -1,11 +1,10 @@
 using DraroDex.Plugins.Logic.Common.ViewModels;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using System;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using DraroDex.Plugins.UI.Common.Common.Constant;
 using System.Threading.Tasks;
 using System.Threading;
 using System.Windows.Threading;
@@ -178,7 +177,7 @@ namespace DraroDex.Plugins.UI.Common.Views
                 // Validates the current text before the new character is appended; an invalid
                 // result cancels the keystroke. Pasted text does not raise this event and is not
                 // checked here.
-                this._ViewModel.ValidationGroupName(((TextBox)sender).Text, out isCorrect);
+                this._ViewModel.ValidationGroupName(((TextBox)sender).Text, ref isCorrect);
 
                 if (isCorrect == false)
                     e.Handled = true;

@@ -1,6 +1,5 @@
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.ViewModels;
-using DraroDex.Plugins.Logic.Common.Services;
 using System;
 using System.Reflection;
 using System.Windows;
@@ -10,7 +9,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using DraroDex.Plugins.UI.Common.Common.Utility;
 using DraroDex.Plugins.UI.Common.Views.UserControls;
-using DraroDex.Plugins.UI.Common.Common.Constant;
 using System.Windows.Threading;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using System.Windows.Media.Effects;

@@ -7,14 +7,12 @@ using System.Windows;
 using System.Windows.Controls;
 using DraroDex.Plugins.Logic.Common;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
-using DraroDex.Plugins.Logic.Common.Domain.ViewModels;
-using DraroDex.Plugins.Logic.Common.Interfaces.ViewModels;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 
 using Rectangle = System.Windows.Shapes.Rectangle;
 using DraroDex.Plugins.UI.Common.Common.Utility;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using Path = System.Windows.Shapes.Path;
 
 namespace DraroDex.Plugins.UI.Common.Views

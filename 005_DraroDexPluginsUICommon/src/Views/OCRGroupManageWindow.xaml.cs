@@ -6,9 +6,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using DraroDex.Plugins.Logic.Common;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
-using DraroDex.Plugins.Logic.Common.Domain.ViewModels;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
@@ -97,7 +96,7 @@ namespace DraroDex.Plugins.UI.Common.Views
                 if (_ViewModel.IsChangedData)
                 {
                     Window owner = Application.Current.Windows.OfType<Window>().FirstOrDefault(w => w is OCRGroupManageWindow);
-                    MessageBoxHub.ShowDialog(DraroDex.Plugins.Logic.Common.Properties.Resources.GroupUnsavedChanges, string.Empty, owner: owner);
+                    MessageBoxHub.ShowDialog(DraroDex.Plugins.Logic.Common.Properties.Resources.GroupUnsavedChanges, string.Empty, currentWindowOwner: owner);
                 }
                 else
                 {

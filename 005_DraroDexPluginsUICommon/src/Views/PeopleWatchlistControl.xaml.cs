@@ -2,7 +2,7 @@ namespace DraroDex.Plugins.UI.Common.Views
 {
     using DraroDex.Plugins.Logic.Common;
     using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-    using DraroDex.Plugins.Logic.Common.Constants;
+    using static DraroDex.Plugins.Logic.Common.Constants;
     using DraroDex.Plugins.Logic.Common.Models;
     using DraroDex.Plugins.Logic.Common.Models.Class;
     using DraroDex.Plugins.Logic.Common.Properties;

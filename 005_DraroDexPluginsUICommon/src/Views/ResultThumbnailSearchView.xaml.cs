@@ -20,11 +20,10 @@ using DraroDex.Plugins.Logic.Common;
 using DraroDex.Plugins.Logic.Common.Common.Helper;
 using DraroDex.Plugins.Logic.Common.Common.Logs;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
 using DraroDex.Plugins.Logic.Common.Domain.Response.ThumbnailResponse;
 using DraroDex.Plugins.Logic.Common.Models;
-using DraroDex.Plugins.Logic.Common.Models.CameraSearch;
 using DraroDex.Plugins.Logic.Common.Models.Class;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using DraroDex.Plugins.Logic.Common.ViewModels.CameraSearch;
@@ -40,8 +39,6 @@ using Thumb = System.Windows.Controls.Primitives.Thumb;
 using UserControl = System.Windows.Controls.UserControl;
 using Logger = DraroDex.Plugins.Logic.Common.Common.Logs.Logger;
 using Utilities = DraroDex.Plugins.UI.Common.Common.Utility.Utilities;
-using DraroDex.Plugins.Logic.Common.Common.Utility;
-using DraroDex.Plugins.Logic.Common.ViewModels.ContainerMap;
 using DraroDex.Plugins.Logic.Common.Models.Class.Container;
 
 namespace DraroDex.Plugins.UI.Common.Views
@@ -627,6 +624,30 @@ namespace DraroDex.Plugins.UI.Common.Views
         }
 
         /// <summary>
+        /// The pointer is on a thumbnail picture: the picture may be dragged out as a file (see
+        /// ListViewExpandItem), whether or not the item is selected or open.
+        /// </summary>
+        private void ImageViewer_MouseMove(object sender, MouseEventArgs e)
+        {
+            if ((sender as FrameworkElement)?.DataContext is BaseThumbnail thumbnailItem)
+            {
+                thumbnailItem.IsCanSaveThumbnail = true;
+            }
+        }
+
+        /// <summary>
+        /// The pointer is on the open detail panel (playback, buttons): pressing and moving there
+        /// must not start a file drag of the open thumbnail.
+        /// </summary>
+        private void MainDetail_MouseMove(object sender, MouseEventArgs e)
+        {
+            if (DataContext is ThumbnailSearchViewModel viewModel && viewModel.ResultSearch?.DetailThumbnailSelectedItem is BaseThumbnail detailItem)
+            {
+                detailItem.IsCanSaveThumbnail = false;
+            }
+        }
+
+        /// <summary>
         /// Restores the unselected border under the same conditions that allowed the hover
         /// highlight.
         /// </summary>
@@ -819,17 +840,17 @@ namespace DraroDex.Plugins.UI.Common.Views
 
             if (viewModel.DateSearch.IsCheckedTimeSlot & isSameTime)
             {
-                MessageBoxHub.Show(Properties.Resources.TimeSlotSameTimeMessage);
+                MessageBoxHub.Show(Properties.Resources.TimeSlotSameTimeMessage, string.Empty);
                 e.Handled = true;
             }
             else if ((viewModel.DateSearch.DateTo - viewModel.DateSearch.DateFrom).TotalDays > 31)
             {
-                MessageBoxHub.ShowBasicDialog(Properties.Resources.InvalidTimeRange);
+                MessageBoxHub.ShowBasicDialog(Properties.Resources.InvalidTimeRange, string.Empty);
                 e.Handled = true;
             }
             else if (viewModel.DateSearch.DateFrom > viewModel.DateSearch.DateTo)
             {
-                MessageBoxHub.Show(Properties.Resources.StartTimeLessThanEndTimeMessage);
+                MessageBoxHub.Show(Properties.Resources.StartTimeLessThanEndTimeMessage, string.Empty);
                 e.Handled = true;
             }
             else if (viewModel.PeopleSearchModel != null && viewModel.PeopleSearchModel.IsOnFilterItem &&
@@ -2750,7 +2771,7 @@ namespace DraroDex.Plugins.UI.Common.Views
                     {
                         var messageChangeSortItem =
                             string.Format(Properties.Resources.OnlyHighRelevanceMessage1, Environment.NewLine);
-                        var isDoneChangeSortItem = MessageBoxHub.ShowBasicDialog(messageChangeSortItem).GetValueOrDefault();
+                        var isDoneChangeSortItem = MessageBoxHub.ShowBasicDialog(messageChangeSortItem, string.Empty).GetValueOrDefault();
                         if (isDoneChangeSortItem)
                             viewModel.ResultSearch.SortItemSelected = viewModel.ResultSearch.ListSortItems.FirstOrDefault();
                         e.Handled = true;
@@ -2763,7 +2784,7 @@ namespace DraroDex.Plugins.UI.Common.Views
                     if (!viewModel.ValidLimitTimeOfFaceRelevance())
                     {
                         var megChangeModeDisplay = string.Format(Properties.Resources.SearchRelevanceLimit24Hours, Environment.NewLine);
-                        var isDoneChangeModeDisplay = MessageBoxHub.ShowBasicDialog(megChangeModeDisplay).GetValueOrDefault();
+                        var isDoneChangeModeDisplay = MessageBoxHub.ShowBasicDialog(megChangeModeDisplay, string.Empty).GetValueOrDefault();
                         if (isDoneChangeModeDisplay)
                             viewModel.ResultSearch.SortItemSelected = viewModel.ResultSearch.ListSortItems.FirstOrDefault();
                         e.Handled = true;
@@ -2858,7 +2879,7 @@ namespace DraroDex.Plugins.UI.Common.Views
                     }
 
                     var cameraname = baseThumbnail?.CameraInfo?.CameraName is null
-                        ? viewModel.ResultSearch.ListThumbnailResult?.FirstOrDefault()?.Camera?.CameraName
+                        ? viewModel.ResultSearch.ListThumbnailResult?.FirstOrDefault()?.ListThumbnail?.FirstOrDefault()?.CameraInfo?.CameraName
                         : baseThumbnail.CameraInfo.CameraName;
 
                     if (cameraname is null)

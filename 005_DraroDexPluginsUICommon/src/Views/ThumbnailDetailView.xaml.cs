@@ -1,12 +1,13 @@
 using DraroDex.Plugins.Logic.Common;
 using DraroDex.Plugins.Logic.Common.Common.Logs;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
 using DraroDex.Plugins.Logic.Common.Domain.Response.ThumbnailResponse;
 using DraroDex.Plugins.Logic.Common.Models.Class;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using DraroDex.Plugins.UI.Common.Common.Utility;
+using Utilities = DraroDex.Plugins.UI.Common.Common.Utility.Utilities;
 using DraroDex.Plugins.UI.Common.Views.UserControls;
 using System;
 using System.Collections.Generic;

@@ -1,28 +1,14 @@
-using DraroDex.Plugins.Logic.Common.CinemaCommon.Utils;
-using DraroDex.Plugins.Logic.Common.Common.IVASCommand;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Models.Class;
-using DraroDex.Plugins.Logic.Common.Models.Items;
-using DraroDex.Plugins.Logic.Common.Models.Items.DataAdapter;
-using DraroDex.Plugins.Logic.Common.Models.Items.ResultSetStream;
-using DraroDex.Plugins.Logic.Common.Models.Items.ResultSetStream.ADAttribute;
-using DraroDex.Plugins.Logic.Common.Models.Items.StreamingArea;
 using DraroDex.Plugins.Logic.Common.Properties;
-using DraroDex.Plugins.Logic.Common.Servers;
-using DraroDex.Plugins.Logic.Common.ThumbnailSearchPlugin.ConfigFile;
 using DraroDex.Plugins.Logic.Common.ThumbnailSearchPlugin.Models;
 using DraroDex.Plugins.Logic.Common.ThumbnailSearchPlugin.Models.Class;
-using DraroDex.Plugins.Logic.Common.ThumbnailSearchPlugin.Models.Items.DataAdapter;
-using DraroDex.Plugins.Logic.Common.ThumbnailSearchPlugin.Models.Items.DataAdapter.Request;
-using DraroDex.Plugins.Logic.Common.ThumbnailSearchPlugin.Models.Items.DataAdapter.Response;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using DraroDex.Plugins.Logic.Common.ViewModels.CameraSearch;
 using DraroDex.Plugins.Logic.Common.ViewModels.FeatureParam;
 using DraroDex.Plugins.UI.Common.Common.Utility;
-using DraroDex.Plugins.UI.Common.CustomControls;
-using DraroDex.Plugins.UI.Common.ViewModels;
 using DraroDex.Plugins.UI.Common.Views.UserControls;
 using Microsoft.VisualBasic.Devices;
 using Newtonsoft.Json;
@@ -539,7 +525,7 @@ namespace DraroDex.Plugins.UI.Common.Views
 
                 if (viewModel.RelationThumbnailParam == null)
                 {
-                    viewModel.RelationThumbnailParam = new RelationThumbnailParam(SystemType.LPR);
+                    viewModel.RelationThumbnailParam = new RelationThumbnailParam(SystemType.Vehicle);
                 }
 
                 // A null detection leaves the thumbnail and attributes unchanged. The dialog is

@@ -1,12 +1,13 @@
 using DraroDex.Plugins.Logic.Common;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using static DraroDex.Plugins.Logic.Common.Utilities;
+using PluginWorkspaceType = DraroDex.Plugins.Logic.Common.Constants.PluginWorkspaceType;
 
 namespace DraroDex.Plugins.UI.Common.Views
 {

@@ -1,3 +1,4 @@
+using CallBack = DraroDex.Plugins.Logic.Common.CallBack;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using DraroDex.Plugins.Logic.Common.Domain.Classes;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
@@ -21,7 +22,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using LogicUtilities = DraroDex.Plugins.Logic.Common.Utilities;
 
 namespace DraroDex.Plugins.UI.Common.Views
@@ -294,7 +295,7 @@ namespace DraroDex.Plugins.UI.Common.Views
                         // true argument.
                         if (optionSearch)
                         {
-                            view.SearchViewModel.ResearchPeople(customPeopleAlarm.PeopleAttributes, systemType);
+                            view.SearchViewModel.ResearchPeople(customPeopleAlarm.PeopleAttributes, systemType, false);
                         }
                         else
                         {

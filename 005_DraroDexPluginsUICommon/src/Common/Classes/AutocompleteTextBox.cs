@@ -1,4 +1,5 @@
 using DraroDex.Plugins.Logic.Common;
+using DraroDex.Plugins.Logic.Common.Commands;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using DraroDex.Plugins.UI.Common.Services;
 using System;

@@ -1,5 +1,5 @@
 using DraroDex.Plugins.Logic.Common;
-using DraroDex.Plugins.Logic.Common.Configs;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using System;
 using System.Globalization;
 using System.Linq;

@@ -1,5 +1,5 @@
 using DraroDex.Plugins.Logic.Common;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
 using DraroDex.Plugins.Logic.Common.Properties;
 using System;

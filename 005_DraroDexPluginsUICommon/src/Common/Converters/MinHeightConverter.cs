@@ -1,4 +1,4 @@
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using System;
 using System.Globalization;
 using System.Windows.Data;

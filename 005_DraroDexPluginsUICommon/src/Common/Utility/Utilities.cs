@@ -9,7 +9,7 @@ using System.Windows.Media.Imaging;
 using DraroDex.Plugins.Logic.Common.Common.Logs;
 using DraroDex.Plugins.Logic.Common.Models.Class;
 using DraroDex.Plugins.Logic.Common.ViewModels;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.UI.Common.Views.UserControls;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -275,7 +275,7 @@ namespace DraroDex.Plugins.UI.Common.Common.Utility
         /// </summary>
         /// <param name="window"></param>
         /// <returns></returns>
-        public static bool? ShowDialogWatchlistOwner(Window window)
+        public static bool? ShowDialogWatchlistOwner(this Window window)
         {
             if (window == null)
             {
@@ -524,7 +524,7 @@ namespace DraroDex.Plugins.UI.Common.Common.Utility
         /// Returns the element's top-left corner plus its ActualWidth and ActualHeight. On any
         /// exception it logs and returns an empty Rect at 0,0.
         /// </summary>
-        public static Rect GetAbsolutePlacement(FrameworkElement element, bool relativeToScreen = false)
+        public static Rect GetAbsolutePlacement(this FrameworkElement element, bool relativeToScreen = false)
         {
             try
             {
@@ -769,7 +769,7 @@ namespace DraroDex.Plugins.UI.Common.Common.Utility
         /// </summary>
         /// <param name="dateConvert">dateConvert</param>
         /// <returns>the UTC time</returns>
-        public static DateTime ConvertServerTimeToUTCTime(DateTime dateConvert)
+        public static DateTime ConvertServerTimeToUTCTime(this DateTime dateConvert)
         {
             // Without server OS info, the value is returned unchanged.
             if (AIPluginViewModel.OSInfo == null)
@@ -793,7 +793,7 @@ namespace DraroDex.Plugins.UI.Common.Common.Utility
         /// </summary>
         /// <param name="dateConvert">dateConvert</param>
         /// <returns>the local time</returns>
-        public static DateTime ConvertUTCTimeToLocalTime(DateTime dateConvert)
+        public static DateTime ConvertUTCTimeToLocalTime(this DateTime dateConvert)
         {
             // Applies the local base offset, then one extra hour if the shifted time falls in
             // local DST. Example: UTC 10:00 at base +60 becomes 11:00, or 12:00 in summer.
@@ -827,7 +827,7 @@ namespace DraroDex.Plugins.UI.Common.Common.Utility
         /// </summary>
         /// <param name="dateConvert"></param>
         /// <returns></returns>
-        public static DateTime ConvertUTCTimeToServerTime(DateTime dateConvert)
+        public static DateTime ConvertUTCTimeToServerTime(this DateTime dateConvert)
         {
             if (AIPluginViewModel.OSInfo == null) return dateConvert;
 
@@ -888,7 +888,7 @@ namespace DraroDex.Plugins.UI.Common.Common.Utility
         /// <typeparam name="childItem"></typeparam>
         /// <param name="obj"></param>
         /// <returns></returns>
-        public static childItem FindVisualChild<childItem>(DependencyObject obj) where childItem : DependencyObject
+        public static childItem FindVisualChild<childItem>(this DependencyObject obj) where childItem : DependencyObject
         {
             for (int i = 0; i <= VisualTreeHelper.GetChildrenCount(obj) - 1; i++)
             {
@@ -952,7 +952,7 @@ namespace DraroDex.Plugins.UI.Common.Common.Utility
         /// </summary>
         /// <param name="parent"></param>
         /// <returns></returns>
-        public static List<ScrollViewer> GetScrollViewerFromPopup(DependencyObject parent)
+        public static List<ScrollViewer> GetScrollViewerFromPopup(this DependencyObject parent)
         {
             List<ScrollViewer> resultScrollViewers = new List<ScrollViewer>();
 

@@ -1,21 +1,16 @@
-using DraroDex.Plugins.Logic.Common.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Common.Logs;
-using DraroDex.Plugins.Logic.Common.Common.Utility;
+using CallBack = DraroDex.Plugins.Logic.Common.CallBack;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
 using DraroDex.Plugins.Logic.Common.Domain.Request.Common;
-using DraroDex.Plugins.Logic.Common.Domain.Response.Auth;
 using DraroDex.Plugins.Logic.Common.Domain.Response.Common;
-using DraroDex.Plugins.Logic.Common.Domain.Response.ContainerCode;
 using DraroDex.Plugins.Logic.Common.Domain.Response.ThumbnailResponse;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.Models;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels;
 using DraroDex.Plugins.Logic.Common.ViewModels;
-using DraroDex.Plugins.UI.Common.Common.Constants;
 using DraroDex.Plugins.UI.Common.Common.Utility;
 using DraroDex.Plugins.UI.Common.EventMonitorPlugin.Views.Controls;
-using DraroDex.Plugins.UI.Common.EventMonitorPlugin.Views.Windows;
 using DraroDex.Plugins.UI.Common.Views.UserControls;
 using Microsoft.VisualBasic;
 using System;
@@ -29,7 +24,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using static DraroDex.Plugins.Logic.Common.Domain.Response.Auth.GroupUserPermResponse;
 using ServiceHub = DraroDex.Plugins.Logic.Common.Common.Utitlity.ServiceHub;
 using MessageBoxHub = DraroDex.Plugins.Logic.Common.Common.Utitlity.MessageBoxHub;
 using Resources = DraroDex.Plugins.Logic.Common.Properties.Resources;
@@ -1085,7 +1079,7 @@ namespace DraroDex.Plugins.UI.Common.EventMonitorPlugin.Views
                         // Exact-photo search uses similarity 55, while ordinary photo search below
                         // uses 44.
                         itemAlarm.SimilarityPhotoSearch = 55;
-                        CallBack.ResearchThumbnailCB(tabWorkspaceID, itemAlarm, SystemType.People, isSearchByPhoto: true);
+                        CallBack.ResearchThumbnailCB(tabWorkspaceID, itemAlarm, SystemType.People, isResearchPhoto: true);
                     }
                 }
             }
@@ -1114,7 +1108,7 @@ namespace DraroDex.Plugins.UI.Common.EventMonitorPlugin.Views
                     {
                         var tabWorkspaceID = Guid.Parse(this.Tag.ToString());
                         itemAlarm.SimilarityPhotoSearch = 44;
-                        CallBack.ResearchThumbnailCB(tabWorkspaceID, itemAlarm, SystemType.People, isSearchByPhoto: true);
+                        CallBack.ResearchThumbnailCB(tabWorkspaceID, itemAlarm, SystemType.People, isResearchPhoto: true);
                     }
                 }
             }

@@ -7,7 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using DraroDex.Plugins.Logic.Common;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Models.Class;
 using DraroDex.Plugins.Logic.Common.ThumbnailSearchPlugin.ViewModels.FreeText;
 using DraroDex.Plugins.UI.Common.Views.UserControls;

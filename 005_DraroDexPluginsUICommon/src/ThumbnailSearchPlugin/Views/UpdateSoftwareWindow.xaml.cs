@@ -94,7 +94,8 @@ namespace DraroDex.Plugins.UI.Common.ThumbnailSearchPlugin.Views
         }
         private void BtnOpenLink_Click(object sender, RoutedEventArgs e)
         {
-            Process.Start(AIPluginViewModel.PluginVersionSetting.URLDownloadDraroDexPlugin);
+            // A URL opens in the default browser only through the shell.
+            Process.Start(new ProcessStartInfo(AIPluginViewModel.PluginVersionSetting.URLDownloadDraroDexPlugin) { UseShellExecute = true });
         }
 
         private void WindowHeader_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -108,7 +109,8 @@ namespace DraroDex.Plugins.UI.Common.ThumbnailSearchPlugin.Views
 
         private void BtnGotoUpdate_Click(object sender, RoutedEventArgs e)
         {
-            Process.Start(AIPluginViewModel.PluginVersionSetting.URLDownloadDraroDexPlugin);
+            // A URL opens in the default browser only through the shell.
+            Process.Start(new ProcessStartInfo(AIPluginViewModel.PluginVersionSetting.URLDownloadDraroDexPlugin) { UseShellExecute = true });
         }
     }
 }

@@ -1,10 +1,10 @@
+using CallBack = DraroDex.Plugins.Logic.Common.CallBack;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
 using DraroDex.Plugins.Logic.Common.IServices;
 using DraroDex.Plugins.Logic.Common.Models.Class;
 using DraroDex.Plugins.Logic.Common.Models.ContainerMap;
-using DraroDex.Plugins.Logic.Common.Services;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using DraroDex.Plugins.UI.Common.Services;
 using System.Linq;

@@ -54,7 +54,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
             if (this.DataContext != null && this.DataContext.GetType() == typeof(ConditionSearchViewModel))
             {
                 var listbox = (ListBox)sender;
-                ScrollViewer scrollViewer = listbox.FindVisualChild<ScrollViewer>();
+                ScrollViewer scrollViewer = FindVisualChild<ScrollViewer>(listbox);
 
                 if (scrollViewer != null && (scrollViewer.VerticalOffset == scrollViewer.ScrollableHeight) && scrollViewer.VerticalOffset > 0)
                 {

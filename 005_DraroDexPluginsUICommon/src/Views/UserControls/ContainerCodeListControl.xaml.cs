@@ -1,11 +1,9 @@
 using DraroDex.Plugins.Logic.Common.Common.CSVHelper;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Request.Common;
 using DraroDex.Plugins.Logic.Common.Domain.Request.LicensePlateRequest;
-using DraroDex.Plugins.Logic.Common.Domain.Response.Camera;
 using DraroDex.Plugins.Logic.Common.Domain.Response.LicensePlateResponse;
-using DraroDex.Plugins.Logic.Common.Domain.Services.AIConfigurationService;
 using DraroDex.Plugins.Logic.Common.Models.Class;
 using DraroDex.Plugins.Logic.Common.Models.Class.Container;
 using DraroDex.Plugins.Logic.Common.Models.ContainerMap;

@@ -1,8 +1,7 @@
 namespace DraroDex.Plugins.UI.Common.Views.UserControls
 {
     using DraroDex.Plugins.Logic.Common.Common.Logs;
-    using DraroDex.Plugins.Logic.Common.Common.Utility;
-    using DraroDex.Plugins.Logic.Common.Constants;
+    using static DraroDex.Plugins.Logic.Common.Constants;
     using DraroDex.Plugins.Logic.Common.Domain.Models;
     using DraroDex.Plugins.Logic.Common.Domain.Response;
     using DraroDex.Plugins.Logic.Common.Domain.Response.Common;

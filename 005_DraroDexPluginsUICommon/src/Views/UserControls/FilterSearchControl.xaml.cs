@@ -1,5 +1,4 @@
 using DraroDex.Plugins.Logic.Common.Common.Logs;
-using DraroDex.Plugins.Logic.Common.Common.Utility;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using DraroDex.Plugins.UI.Common.Common.Utility;

@@ -7,12 +7,8 @@ using System.Windows.Input;
 using System.Security.Policy;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using DraroDex.Plugins.Logic.Common.Models;
-using DraroDex.Plugins.Logic.Common.Common.Utility;
-using DraroDex.Plugins.Logic.Common.Common.Extensions;
-using DraroDex.Plugins.Logic.Common.Common.License;
 using System.IO.IsolatedStorage;
 using System.Windows.Controls.Primitives;
-using DraroDex.Plugins.UI.Common.Views.Dialogs;
 
 namespace DraroDex.Plugins.UI.Common.Views.UserControls
 {

@@ -6,9 +6,6 @@ using System.Security.Policy;
 
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using DraroDex.Plugins.Logic.Common.Models;
-using DraroDex.Plugins.Logic.Common.Common.Utility;
-using DraroDex.Plugins.Logic.Common.Common.Extensions;
-using DraroDex.Plugins.UI.Common.Views.Dialogs;
 using DraroDex.Plugins.UI.Common.Common.Utility;
 
 namespace DraroDex.Plugins.UI.Common.Views.UserControls

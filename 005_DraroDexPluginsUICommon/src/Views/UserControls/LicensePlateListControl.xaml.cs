@@ -338,7 +338,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                 if (this._ViewModel == null)
                     return;
 
-                bool? confirmDialog = MessageBoxHub.Show(Properties.Resources.DeleteLicensePlateConfirmMessage);
+                bool? confirmDialog = MessageBoxHub.Show(Properties.Resources.DeleteLicensePlateConfirmMessage, string.Empty, MessageLayoutType.OkCancel);
 
                 if (confirmDialog == true)
                 {

@@ -1,8 +1,6 @@
-using DraroDex.Plugins.Logic.Common.Common.ExtensionMethods;
 using DraroDex.Plugins.Logic.Common.Common.Logs;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
-using DraroDex.Plugins.Logic.Common.Extensions;
 using DraroDex.Plugins.Logic.Common.Models.Class;
 using System;
 using System.Collections.Generic;
@@ -1196,7 +1194,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
             }
             else
             {
-                foreach (var mapItem in _Map.FacilityMapItems)
+                foreach (FacilityMapItemInfo mapItem in _Map.FacilityMapItems)
                 {
                     switch (mapItem.LinkType)
                     {
@@ -1230,7 +1228,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                     // ToDictionary throws on duplicate CameraIds, and the exception is logged.
                     var cameraFilterDict = FilterCameras != null ? FilterCameras.ToDictionary(x => x.CameraId) : new Dictionary<string, MapCameraItem>();
 
-                    foreach (var facilityMapItem in _Map.FacilityMapItems)
+                    foreach (FacilityMapItemInfo facilityMapItem in _Map.FacilityMapItems)
                     {
                         // iconSize is never set, so each item is tested as a zero-size rectangle
                         // at its point.

@@ -2,7 +2,7 @@ using DraroDex.Plugins.Logic.Common.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Properties;
 
 namespace DraroDex.Plugins.UI.Common.Views.UserControls;

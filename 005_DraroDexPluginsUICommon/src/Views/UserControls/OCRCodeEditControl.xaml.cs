@@ -1,6 +1,6 @@
 using DraroDex.Plugins.Logic.Common;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Models.Class;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using System;

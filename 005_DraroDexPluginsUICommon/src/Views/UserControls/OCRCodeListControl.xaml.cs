@@ -2,7 +2,7 @@ using DraroDex.Plugins.Logic.Common;
 using DraroDex.Plugins.Logic.Common.Common.CSVHelper;
 using DraroDex.Plugins.Logic.Common.Common.Helper;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Request.Common;
 using DraroDex.Plugins.Logic.Common.Domain.Request.LicensePlateRequest;
 using DraroDex.Plugins.Logic.Common.Models.Class;
@@ -26,10 +26,11 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
-using Properties = DraroDex.Plugins.Logic.Common.Properties;
 
 namespace DraroDex.Plugins.UI.Common.Views.UserControls
 {
+    using Properties = DraroDex.Plugins.Logic.Common.Properties;
+
     /// <summary>
     /// Interaction logic for OCRCodeListControl.xaml
     /// </summary>
@@ -368,7 +369,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
             SettingButtonBorder.InvalidateVisual();
             SettingButtonBorder.UpdateLayout();
 
-            var locationSettingBorder = Utilities.GetAbsolutePlacement(SettingButtonBorder, asDrawing: true);
+            var locationSettingBorder = Utilities.GetAbsolutePlacement(SettingButtonBorder, true);
 
             // The popup is placed 37 units below the top of the setting button plus its minimum
             // height; if it would run past the bottom of the screen it is pulled up so its bottom

@@ -11,11 +11,12 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using DraroDex.Plugins.Logic.Common;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Properties;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using DraroDex.Plugins.UI.Common.Common.Utility;
+using Utilities = DraroDex.Plugins.UI.Common.Common.Utility.Utilities;
 
 namespace DraroDex.Plugins.UI.Common.Views.UserControls
 {
@@ -34,6 +35,24 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
         private bool disposedValue;
 
         private SystemType _UploadType { get; set; } = SystemType.People;
+
+        // The control's events, kept in the hand-made copy of its generated code until the .xaml
+        // existed (PeopleUploadPhotoControl.xaml.designer.cs, now out of the build).
+        public event OnSelectPhotoEventHandler OnSelectPhoto;
+
+        public event OnHandleUploadPhotoSelectEventHandler OnHandleUploadPhotoSelect;
+
+        public event OnHandleUploadPhotoCancelEventHandler OnHandleUploadPhotoCancel;
+
+        public event OnSuitableExampleClosingEventHandler OnSuitableExampleClosing;
+
+        public delegate void OnSelectPhotoEventHandler(string imageFile, System.Windows.Controls.Canvas canvas, System.Windows.Shapes.Rectangle rectangle);
+
+        public delegate void OnHandleUploadPhotoSelectEventHandler();
+
+        public delegate void OnSuitableExampleClosingEventHandler();
+
+        public delegate void OnHandleUploadPhotoCancelEventHandler();
 
         public PeopleUploadPhotoControl()
         {

@@ -1,6 +1,7 @@
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Request.Models;
 using DraroDex.Plugins.Logic.Common.Domain.Response;
+using DraroDex.Plugins.Logic.Common.Domain.Response.ThumbnailResponse;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using DraroDex.Plugins.Logic.Common.ViewModels.CameraSearch;
 using System.Collections.Generic;
@@ -18,7 +19,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
         private readonly RegistrationWatchlistViewModel _ViewModel = null;
         private readonly List<ServerViewModel> _ServerItemAvailables = null;
         private readonly string _DayNight;
-        public RegistrationWatchlistControl(List<ServerViewModel> serverItems, string peopleBase64Thumbnail = null, List<ThumbnailResponse.HighScoreAttribute> peopleAttributes = null, string dayNight = "")
+        public RegistrationWatchlistControl(List<ServerViewModel> serverItems, string peopleBase64Thumbnail = null, List<HighScoreAttribute> peopleAttributes = null, string dayNight = "")
         {
             InitializeComponent();
             _ServerItemAvailables = serverItems;

@@ -1,6 +1,6 @@
 using DraroDex.Plugins.Logic.Common.Common.Logs;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Models.Class;
@@ -253,7 +253,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
             }
             else if (thumbnailSearchItem.GetType() == typeof(FaceThumbnail))
             {
-                viewModel.PhotoUpload = BaseViewModel.Base64ToImage(thumbnailSearchItem.ThumbnailBase64);
+                viewModel.PhotoUpload = (BitmapImage)BaseViewModel.Base64ToImage(thumbnailSearchItem.ThumbnailBase64);
 
                 if(!DraroDex.Plugins.Logic.Common.Utilities.GetEnableUploadphoto())
                 {
@@ -295,7 +295,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                 Bitmap bitmapPeople = BaseViewModel.Base64StringToBitmap(peopleThumbnail.ThumbnailBase64);
                 // The upper-body region becomes the search photo, not the full thumbnail.
                 string base64CroppedImage = BaseViewModel.CropImage(bitmapPeople, peopleThumbnail.UpperbodyCoordinateX, peopleThumbnail.UpperbodyCoordinateY, peopleThumbnail.UpperbodyWidth, peopleThumbnail.UpperbodyHeight);
-                viewModel.PhotoUpload = BaseViewModel.Base64ToImage(base64CroppedImage);
+                viewModel.PhotoUpload = (BitmapImage)BaseViewModel.Base64ToImage(base64CroppedImage);
                 viewModel.PhotoBase64String = base64CroppedImage;
 
                 if (!DraroDex.Plugins.Logic.Common.Utilities.GetEnableUploadphoto())

@@ -12,7 +12,7 @@ using System.Windows.Media.Imaging;
 
 using DraroDex.Plugins.Logic.Common;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Response.MatchingResponse;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Models.Class;
@@ -836,7 +836,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                 // each new selection.
                 if (viewModel.RelationThumbnailParam == null)
                 {
-                    viewModel.RelationThumbnailParam = new RelationThumbnailParam(SystemType.Face);
+                    viewModel.RelationThumbnailParam = new RelationThumbnailParam(SystemType.People);
                 }
                 if (detectFaceItem != null)
                 {

@@ -1,6 +1,6 @@
 using DraroDex.Plugins.Logic.Common;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Models.Class;
 using LogicResources = DraroDex.Plugins.Logic.Common.Properties.Resources;
 using DraroDex.Plugins.Logic.Common.ViewModels;
@@ -321,10 +321,10 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
 
             // Buttons outside the range have their range, search and today highlights hidden;
             // SetStyleCalendarDayButton, queued after this, then draws the range.
-            var calendarDayButtons = CalDisplay.FindVisualChildren<System.Windows.Controls.Primitives.CalendarDayButton>().Where(x => (x.DataContext != null && (DateTime)x.DataContext < startDate) || (DateTime)x.DataContext > endDate).ToList();
+            var calendarDayButtons = Utilities.FindVisualChildren<System.Windows.Controls.Primitives.CalendarDayButton>(CalDisplay).Where(x => (x.DataContext != null && (DateTime)x.DataContext < startDate) || (DateTime)x.DataContext > endDate).ToList();
             foreach (var dayButton in calendarDayButtons)
             {
-              var borderControls = dayButton.FindVisualChildren<Border>().Where(x => x.Tag != null && x.Tag.GetType() == typeof(System.String)).ToList();
+              var borderControls = Utilities.FindVisualChildren<Border>(dayButton).Where(x => x.Tag != null && x.Tag.GetType() == typeof(System.String)).ToList();
               if (borderControls != null)
               {
                 var selectedBG = borderControls.Where(x => x.Tag.ToString() == "CalendarSelectDateButton").FirstOrDefault();
@@ -378,10 +378,10 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                // the loop below decides it.
                if (!(DateTime.Now.Date >= startDate && DateTime.Now.Date <= endDate))
                {
-                 var todayButton = CalDisplay.FindVisualChildren<System.Windows.Controls.Primitives.CalendarDayButton>().Where(x => x.DataContext != null && ((DateTime)x.DataContext).Date == DateTime.Now.Date).FirstOrDefault();
+                 var todayButton = Utilities.FindVisualChildren<System.Windows.Controls.Primitives.CalendarDayButton>(CalDisplay).Where(x => x.DataContext != null && ((DateTime)x.DataContext).Date == DateTime.Now.Date).FirstOrDefault();
                  if (todayButton != null)
                  {
-                   var borderControls = todayButton.FindVisualChildren<Border>().Where(x => x.Tag != null && x.Tag.GetType() == typeof(System.String)).ToList();
+                   var borderControls = Utilities.FindVisualChildren<Border>(todayButton).Where(x => x.Tag != null && x.Tag.GetType() == typeof(System.String)).ToList();
                    if (borderControls != null)
                    {
                      var borderToDay = borderControls.Where(x => x.Tag.ToString() == "CalendarTodayButton").FirstOrDefault();
@@ -392,11 +392,11 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                    }
                  }
                }
-               var calendarDayButtons = CalDisplay.FindVisualChildren<System.Windows.Controls.Primitives.CalendarDayButton>().Where(x => x.DataContext != null && (DateTime)x.DataContext >= startDate && (DateTime)x.DataContext <= endDate).ToList();
+               var calendarDayButtons = Utilities.FindVisualChildren<System.Windows.Controls.Primitives.CalendarDayButton>(CalDisplay).Where(x => x.DataContext != null && (DateTime)x.DataContext >= startDate && (DateTime)x.DataContext <= endDate).ToList();
                foreach (var dayButton in calendarDayButtons)
                {
                  var currentDate = (DateTime)dayButton.DataContext;
-                 var borderControls = dayButton.FindVisualChildren<Border>().Where(x => x.Tag != null && x.Tag.GetType() == typeof(System.String)).ToList();
+                 var borderControls = Utilities.FindVisualChildren<Border>(dayButton).Where(x => x.Tag != null && x.Tag.GetType() == typeof(System.String)).ToList();
                  var selectedBG = borderControls.Where(x => x.Tag.ToString() == "CalendarSelectDateButton").FirstOrDefault();
                  var selectSearchByDateBG = borderControls.Where(x => x.Tag.ToString() == "CalendarSelectDateSearchButton").FirstOrDefault();
                  var todayButton = borderControls.Where(x => x.Tag.ToString() == "CalendarTodayButton").FirstOrDefault();

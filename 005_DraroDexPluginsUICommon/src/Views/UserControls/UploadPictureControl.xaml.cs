@@ -1,7 +1,7 @@
 using DraroDex.Plugins.Logic.Common;
 using DraroDex.Plugins.Logic.Common.Common.Helper;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using DraroDex.Plugins.UI.Common.Views.UserControls;
@@ -17,7 +17,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
-using static DraroDex.Plugins.Logic.Common.Constants.Constant;
 
 namespace DraroDex.Plugins.UI.Common.Views.UserControls
 {

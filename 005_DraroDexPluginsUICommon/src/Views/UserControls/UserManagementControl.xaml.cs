@@ -1,4 +1,3 @@
-using DraroDex.Plugins.Logic.Common.Models.User.View;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,3 +1,4 @@
+using CallBack = DraroDex.Plugins.Logic.Common.CallBack;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.AlarmSearch;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
 using DraroDex.Plugins.Logic.Common.Common.Logs;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
 using DraroDex.Plugins.Logic.Common.Domain.Response;
 using DraroDex.Plugins.Logic.Common.Domain.Response.ThumbnailResponse;

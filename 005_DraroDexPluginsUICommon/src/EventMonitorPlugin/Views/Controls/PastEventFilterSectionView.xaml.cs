@@ -1,5 +1,6 @@
+using CallBack = DraroDex.Plugins.Logic.Common.CallBack;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using DraroDex.Plugins.UI.Common.Common.Utility;

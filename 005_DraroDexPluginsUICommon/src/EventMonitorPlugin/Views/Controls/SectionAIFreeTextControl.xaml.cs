@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Markup;
 using DraroDex.Plugins.Logic.Common;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.SectionAlarmViewModels;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Models.Class;

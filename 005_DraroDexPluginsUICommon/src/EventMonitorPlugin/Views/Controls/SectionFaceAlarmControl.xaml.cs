@@ -1,4 +1,4 @@
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Domain.Models;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.SectionAlarmViewModels;
 using DraroDex.Plugins.Logic.Common.Models;
@@ -360,7 +360,7 @@ namespace DraroDex.Plugins.UI.Common.EventMonitorPlugin.Views.Controls
             FaceRegisteredControl.GridBodyConditonSearch.Background = (SolidColorBrush)new BrushConverter().ConvertFrom("#33353e");
 
             // UI Face detection placement
-            var absolutePlacement = Utilities.GetAbsolutePlacement(BorderFaceRegisteredParent, isBottom: true);
+            var absolutePlacement = Utilities.GetAbsolutePlacement(BorderFaceRegisteredParent, true);
             // The popup is lifted above the anchor border, by 85 on the Category tab and by 200 on
             // the Watchlist tab.
             var verticalOffSet = absolutePlacement.Top - (((SectionFaceAlarmViewModel)this.DataContext).IsBodyContentCategoryType ? 85 : 200);

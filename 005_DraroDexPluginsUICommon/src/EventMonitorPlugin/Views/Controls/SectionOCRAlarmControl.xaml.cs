@@ -1,7 +1,7 @@
+using CallBack = DraroDex.Plugins.Logic.Common.CallBack;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.SectionAlarmViewModels;
-using DraroDex.Plugins.Logic.Common.Extensions;
 using DraroDex.Plugins.Logic.Common.Models;
 using DraroDex.Plugins.Logic.Common.Models.Class;
 using DraroDex.Plugins.UI.Common.Common.Utility;

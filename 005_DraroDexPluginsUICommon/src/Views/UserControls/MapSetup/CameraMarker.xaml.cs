@@ -5,7 +5,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls.MapSetup
     using System.Windows.Controls;
     using System.Windows.Data;
 
-    using Logic.Common.Constants;
+    using static DraroDex.Plugins.Logic.Common.Constants;
 
     /// <summary>
     /// CameraMarker.

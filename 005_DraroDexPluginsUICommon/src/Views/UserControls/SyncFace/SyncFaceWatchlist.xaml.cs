@@ -1,10 +1,8 @@
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Constants;
+using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.Models.SyncFace;
 using DraroDex.Plugins.Logic.Common.Properties;
 using DraroDex.Plugins.UI.Common.Common.Utility;
-using DraroDex.Plugins.UI.Common.Helpers;
-using DraroDex.Plugins.UI.Common.Publisher;
 using DraroDex.Plugins.UI.Common.Services;
 using DraroDex.Plugins.UI.Common.Views.UserControls.SyncFace;
 using System;
