@@ -63,7 +63,7 @@ public static class ControlPanelItemHelper
         };
 
     /// <summary>
-    /// Returns null for item types other than Text, Button and Toggle, so callers must skip those
+    /// Returns null for item types other than Text, Button and Switch, so callers must skip those
     /// items.
     /// </summary>
     public static ControlPanelItemBase? CreateControlPanelItem(ControlPanelItemData item, ItemValueClass itemValueClass) =>
@@ -73,7 +73,7 @@ public static class ControlPanelItemHelper
                 { Title = item.Title },
             ItemType.Button => new ControlPanelButtonItem(item.ResourceId, item.Id, item.ItemId, itemValueClass)
                 { Title = item.Title },
-            ItemType.Toggle => new ControlPanelSwitchItem(item.ResourceId, item.Id, item.ItemId, itemValueClass)
+            ItemType.Switch => new ControlPanelSwitchItem(item.ResourceId, item.Id, item.ItemId, itemValueClass)
                 { Title = item.Title },
             _ => null
         };
@@ -88,7 +88,7 @@ public static class ControlPanelItemHelper
         {
             ItemType.Button => new ControlPanelButtonItem(item.ResourceId, 0, item.Id, item.Class)
                 { Title = item.Title },
-            ItemType.Toggle => new ControlPanelSwitchItem(item.ResourceId, 0, item.Id, item.Class)
+            ItemType.Switch => new ControlPanelSwitchItem(item.ResourceId, 0, item.Id, item.Class)
                 { Title = item.Title },
             _ => new ControlPanelTextItem(item.ResourceId, 0, item.Id, item.Class) { Title = item.Title }
         };
@@ -108,8 +108,8 @@ public static class ControlPanelItemHelper
         {
             // Percent items get a fixed range and the default percent ranges; other classes get
             // one range covering up to Max.
-            colorRangeCustomDataBase.IsFixedRange = item.Class == ItemValueClass.Percent;
-            if (item.Class == ItemValueClass.Percent)
+            colorRangeCustomDataBase.IsFixedRange = item.Class == ItemValueClass.UsageRatio;
+            if (item.Class == ItemValueClass.UsageRatio)
             {
                 var defaultColorRanges = ColorRangeSettings.CreateDefaultPercentColorRanges();
                 colorRangeCustomDataBase.LoadColorRanges(defaultColorRanges.Select(r => new ColorRange

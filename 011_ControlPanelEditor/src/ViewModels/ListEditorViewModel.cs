@@ -5,8 +5,8 @@ using Avalonia.Metadata;
 using Avalonia.Platform;
 using Avalonia.Threading;
 using ControlPanel.Common;
+using ControlPanel.Common.CustomData;
 using ControlPanel.Common.Helpers;
-using ControlPanel.Common.Helpers.ItemDataProvider;
 using ControlPanel.Common.Interface;
 using ControlPanel.Common.Items;
 using ControlPanel.Common.Serialization;
@@ -80,7 +80,7 @@ namespace ControlPanelEditor.ViewModels
             base.Dispose();
         }
 
-        protected override ControlPanelModeType EditorMode { get { return ControlPanelModeType.List; } }
+        protected override ControlPanelModeType EditorMode { get { return ControlPanelModeType.ListMode; } }
 
         #endregion
 
@@ -386,7 +386,7 @@ namespace ControlPanelEditor.ViewModels
 
         public void ToggleViewMode(object param)
         {
-            _mainViewModelCallback.CurrentMode = ControlPanelModeType.View;
+            _mainViewModelCallback.CurrentMode = ControlPanelModeType.TilesMode;
         }
 
         public bool CanToggleViewMode(object param)
@@ -430,6 +430,30 @@ namespace ControlPanelEditor.ViewModels
             settings.MeasurementUnit = viewItem.MeasurementUnit;
             settings.CustomSettings = ControlPanelItemHelper.BuildViewItemCustomSettings(viewItem);
             return settings;
+        }
+
+        /// <summary>
+        /// Appends a new entry built from pasted settings. Nothing is pasted when the host knows
+        /// none of its items.
+        /// </summary>
+        public override async void AddViewItemFromSettings(ViewItemSettingsBase settings)
+        {
+            var items = await CreateItemsAsync(settings.Items);
+            if (items.Count == 0)
+                return;
+
+            var viewItem = new ListViewItem(settings.Title, items, settings.MeasurementUnit, settings.Icon, _iconLoader,
+                ViewItemCustomDataBase.CreateCustomData(settings.CustomSettings, new EditorViewItemCustomDataFactory(_iconLoader, _externalApp)), false) { ItemTitle = items[0].Title };
+            ApplyViewItemColors(viewItem);
+
+            lock (ViewItems)
+            {
+                ViewItems.Add(viewItem);
+            }
+            IsItemsChanged = true;
+            _mainViewModelCallback.OnListViewItemsChanged();
+
+            this.RequestItemsValuesUpdate();
         }
 
         public void UpdateItemData(ViewItemBase viewItem)
@@ -479,14 +503,14 @@ namespace ControlPanelEditor.ViewModels
             var selectedItems = (viewItemType == ViewItemType.ProgressBar || viewItemType == ViewItemType.Gauge ?
                             _externalApp.SelectControlPanelItems(new (ManagedItemType, ManagedItemValueClass)[]
                             {
-                                (ManagedItemType.Value, ManagedItemValueClass.Percentage),
-                                (ManagedItemType.Value, ManagedItemValueClass.Weight),
-                                (ManagedItemType.Value, ManagedItemValueClass.Volume),
-                                (ManagedItemType.Value, ManagedItemValueClass.Level),
-                                (ManagedItemType.Value, ManagedItemValueClass.Pressure),
-                                (ManagedItemType.Value, ManagedItemValueClass.Temperature),
-                                (ManagedItemType.Value, ManagedItemValueClass.FlowRate),
-                                (ManagedItemType.Value, ManagedItemValueClass.Speed)
+                                (ManagedItemType.None, ManagedItemValueClass.UsageRatio),
+                                (ManagedItemType.None, ManagedItemValueClass.Bitrate),
+                                (ManagedItemType.None, ManagedItemValueClass.MemorySize),
+                                (ManagedItemType.None, ManagedItemValueClass.WorkingSet),
+                                (ManagedItemType.None, ManagedItemValueClass.Thread),
+                                (ManagedItemType.None, ManagedItemValueClass.Handle),
+                                (ManagedItemType.None, ManagedItemValueClass.ElapsedTime),
+                                (ManagedItemType.None, ManagedItemValueClass.Frequency)
                             }) :
                             _externalApp.SelectControlPanelItems());
 
@@ -495,7 +519,7 @@ namespace ControlPanelEditor.ViewModels
                 return;
 
             var listItemsViewItems = new List<ListViewItem>();
-            // Each picked item becomes its own entry holding one item, with Tons as the default
+            // Each picked item becomes its own entry holding one item, with Auto as the default
             // unit and no icon.
             foreach (var selectedItem in selectedItems)
             {
@@ -505,7 +529,7 @@ namespace ControlPanelEditor.ViewModels
 
                 items.Add(listItem);
 
-                var viewItem = new ListViewItem(selectedItem.Title, items, MeasurementUnitType.Tons, string.Empty,
+                var viewItem = new ListViewItem(selectedItem.Title, items, MeasurementUnitType.Auto, string.Empty,
                     _iconLoader, ControlPanelItemHelper.CreateViewItemCustomData(viewItemType, selectedItem, new EditorViewItemCustomDataFactory(_iconLoader, _externalApp)), false) { ItemTitle = listItem.Title };
                 ApplyViewItemColors(viewItem);
 

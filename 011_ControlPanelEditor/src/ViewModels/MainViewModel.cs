@@ -2,18 +2,23 @@ using Avalonia.Input.Platform;
 using ControlPanel.Common;
 using ControlPanel.Common.CustomData;
 using ControlPanel.Common.Interface;
+using ControlPanel.Common.Helpers;
 using ControlPanel.Common.Serialization;
 using ControlPanel.Common.ViewItems;
 using ControlPanel.Common.ViewModels;
+using ControlPanelEditor.CustomData;
 using ControlPanelEditor.Helpers;
 using ControlPanelEditor.Interface;
 using ControlPanelEditorIntegration.Data;
 using ControlPanelEditorIntegration.Interface;
+using ControlPanels.Managed;
 using ReactiveUI;
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Drawing;
 using System.Linq;
+using System.Threading.Tasks;
 
 namespace ControlPanelEditor.ViewModels
 {
@@ -122,7 +127,7 @@ namespace ControlPanelEditor.ViewModels
 				needForceUpdate = true;
 			}
 
-			if (mode == ControlPanelModeType.List)
+			if (mode == ControlPanelModeType.ListMode)
 			{
 				// The list is rebuilt from the tiles only when the tiles have changed or a rebuild
 				// is forced. Otherwise the existing list, including its own ordering, is kept.
@@ -212,7 +217,7 @@ namespace ControlPanelEditor.ViewModels
 			viewItem.IsCustomDataInvalid = IsCustomDataInvalid(viewItem.CustomData);
 
 			// Only the inactive editor is updated; the active one already holds the edited item.
-			if (PropertiesVM.ControlPanelMode == ControlPanelModeType.List)
+			if (PropertiesVM.ControlPanelMode == ControlPanelModeType.ListMode)
 			{
 				_tilesEditorVM.UpdateItemData(viewItem);
 			}
@@ -496,7 +501,7 @@ namespace ControlPanelEditor.ViewModels
 
 			// The starting editor follows the mode PropertiesVM was created with, since
 			// OnControlPanelModeChanged has not run yet.
-			if (PropertiesVM.ControlPanelMode == ControlPanelModeType.List)
+			if (PropertiesVM.ControlPanelMode == ControlPanelModeType.ListMode)
 				_currentEditorVM = _listEditorVM;
 			else
 				_currentEditorVM = _tilesEditorVM;
@@ -517,12 +522,12 @@ namespace ControlPanelEditor.ViewModels
 			return _externalApp.LoadIcon(icon);
 		}
 
-		private ViewItemsEditorViewModelBase CurrentEditorVM
+		public ViewItemsEditorViewModelBase CurrentEditorVM
 		{
 			get => _currentEditorVM;
 			set => this.RaiseAndSetIfChanged(ref _currentEditorVM, value);
 		}
-		private PropertiesViewModel PropertiesVM { get; }
+		public PropertiesViewModel PropertiesVM { get; }
 		private readonly IExternalApp _externalApp;
 		private readonly ListEditorViewModel _listEditorVM;
 		private readonly TilesEditorViewModel _tilesEditorVM;
@@ -674,6 +679,79 @@ namespace ControlPanelEditor.ViewModels
 				Items = controlPanelItemDataList.ToArray(),
 				Json = json,
 			};
+		}
+
+		/// <summary>
+		/// Opens a saved panel, the counterpart of GetControlPanelData: both editors, the grid and
+		/// the mode are replaced from the JSON. Items are rebuilt from the item list with the value
+		/// classes the host has now; an item the host no longer has keeps its saved title and marks
+		/// each view item that holds it invalid. One item object per item id is shared by the list
+		/// and the tiles, as the editors match view items by their item objects.
+		/// </summary>
+		public async Task SetControlPanelDataAsync(ControlPanelData controlPanelData)
+		{
+			ControlPanelSettings settings = Newtonsoft.Json.JsonConvert.DeserializeObject<ControlPanelSettings>(controlPanelData.Json)!;
+			Dictionary<string, ControlPanelItem> hostItems = _externalApp != null
+				? await _externalApp.GetItemsAsync()
+				: new Dictionary<string, ControlPanelItem>();
+
+			Dictionary<string, ControlPanel.Common.Items.ControlPanelItemBase> items = [];
+			HashSet<(int, string)> invalidItemKeys = [];
+			foreach (ControlPanelItemData itemData in controlPanelData.Items.OrderBy(i => i.Index))
+			{
+				bool isKnown = hostItems.TryGetValue(itemData.ItemId, out ControlPanelItem? hostItem);
+				var item = ControlPanelItemHelper.CreateControlPanelItem(itemData, isKnown ? hostItem!.Class : ItemValueClass.Undefined);
+				if (item == null) continue;
+
+				item.Index = itemData.Index;
+				items[itemData.ItemId] = item;
+				if (!isKnown) invalidItemKeys.Add((itemData.ResourceId, itemData.ItemId));
+			}
+
+			var factory = new EditorViewItemCustomDataFactory(this, _externalApp);
+			// Old generic settings are migrated against the first item before the custom data and
+			// the title are read from them.
+			(ObservableCollection<ControlPanel.Common.Items.ControlPanelItemBase>, ViewItemCustomDataBase) Read(ViewItemSettingsBase vis)
+			{
+				var viewItemItems = new ObservableCollection<ControlPanel.Common.Items.ControlPanelItemBase>(
+					vis.Items.Where(items.ContainsKey).Select(id => items[id]));
+				if (viewItemItems.Count > 0) MigrationHelper.MigrateItemSettings(vis, viewItemItems[0]);
+				return (viewItemItems, ViewItemCustomDataBase.CreateCustomData(vis.CustomSettings, factory));
+			}
+
+			TilesModeControlPanelSettings tilesSettings = settings.TilesModeSettings;
+			_tilesEditorVM.GridWidth = tilesSettings.GridWidth;
+			_tilesEditorVM.GridHeight = tilesSettings.GridHeight;
+			_tilesEditorVM.ShouldKeepAspectRatio = tilesSettings.ShouldKeepAspectRatio;
+
+			List<ViewItemBase> listViewItems = [];
+			foreach (ListModeViewItemSettings vis in settings.ListModeSettings.ListViewItems)
+			{
+				var (viewItemItems, customData) = Read(vis);
+				var viewItem = new ListViewItem(vis.Title, viewItemItems, vis.MeasurementUnit, vis.Icon, this, customData, false);
+				UpdateViewItemState(viewItem, invalidItemKeys);
+				listViewItems.Add(viewItem);
+			}
+
+			List<ViewItemBase> tileViewItems = [];
+			foreach (TilesModeViewItemSettings vis in tilesSettings.TileViewItems)
+			{
+				var (viewItemItems, customData) = Read(vis);
+				var tile = new TileViewItem(vis.Title, viewItemItems, vis.MeasurementUnit, vis.Icon, this, customData,
+					vis.X, vis.Y, vis.TileWidth, vis.TileHeight,
+					_tilesEditorVM.CellWidth, _tilesEditorVM.CellHeight, _tilesEditorVM.OffsetX, _tilesEditorVM.OffsetY, false);
+				UpdateViewItemState(tile, invalidItemKeys);
+				tileViewItems.Add(tile);
+			}
+
+			_listEditorVM.Initialize(listViewItems);
+			_tilesEditorVM.Initialize(tileViewItems);
+
+			ViewItemsEditorViewModelBase editor = settings.ViewMode == ControlPanelModeType.ListMode ? _listEditorVM : _tilesEditorVM;
+			PropertiesVM.Initialize(settings.ViewMode, editor.ViewItems, tilesSettings.GridWidth, tilesSettings.GridHeight);
+			PropertiesVM.ShouldKeepAspectRatio = tilesSettings.ShouldKeepAspectRatio;
+			CurrentEditorVM = editor;
+			editor.RequestItemsValuesUpdate();
 		}
 
 		public ValidationError[] GetValidationErrors()

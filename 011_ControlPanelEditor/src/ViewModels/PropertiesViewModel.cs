@@ -11,6 +11,7 @@ using ControlPanelEditor.CustomData;
 using ControlPanelEditor.Interface;
 using ControlPanelEditor.Helpers;
 using ControlPanelEditorIntegration.Interface;
+using DynamicData;
 using ReactiveUI;
 using System;
 using System.Collections.ObjectModel;
@@ -21,6 +22,8 @@ using System.Linq;
 
 namespace ControlPanelEditor.ViewModels
 {
+   using Resources = ControlPanel.Common.Resources;
+
    public class PropertiesViewModel : ViewModelBase, IDisposable
    {
       private readonly IExternalApp _externalApp;
@@ -59,8 +62,8 @@ namespace ControlPanelEditor.ViewModels
 
          ControlPanelModes = new ObservableCollection<ControlPanelModeItem>()
          {
-            new ControlPanelModeItem(ControlPanelModeType.Tiles, "Tiles view"),
-            new ControlPanelModeItem(ControlPanelModeType.List, "List view")
+            new ControlPanelModeItem(ControlPanelModeType.TilesMode, "Tiles view"),
+            new ControlPanelModeItem(ControlPanelModeType.ListMode, "List view")
          };
          _selectedControlPanelMode = ControlPanelModes.First();
          _panelViewItem = new ViewItemBase(string.Empty, new ObservableCollection<ControlPanelItemBase>(), MeasurementUnitType.Auto, string.Empty, 
@@ -231,10 +234,10 @@ namespace ControlPanelEditor.ViewModels
             if (SelectedViewItem != null && SelectedViewItem != _panelViewItem &&
                 SelectedViewItem.Item is ControlPanelTextItem textItem)
             {
-               return textItem.ItemValueClass == ControlPanelItemValueClass.Network || 
-                     textItem.ItemValueClass == ControlPanelItemValueClass.Memory ||
-                     textItem.ItemValueClass == ControlPanelItemValueClass.Disk ||
-                     textItem.ItemValueClass == ControlPanelItemValueClass.Time;
+               return textItem.ItemValueClass == ItemValueClass.Bitrate || 
+                     textItem.ItemValueClass == ItemValueClass.MemorySize ||
+                     textItem.ItemValueClass == ItemValueClass.WorkingSet ||
+                     textItem.ItemValueClass == ItemValueClass.ElapsedTime;
             }
 
             return false;
@@ -242,8 +245,8 @@ namespace ControlPanelEditor.ViewModels
       }
       public bool IsSelectedItemInvalid => SelectedViewItem != null && SelectedViewItem != _panelViewItem && SelectedViewItem.IsItemInvalid;
       public bool IsSelectedItemHasIcon => SelectedViewItem != null && SelectedViewItem.Icon != string.Empty;
-      public bool IsTilesModeAndCanvasSelected => ControlPanelMode == ControlPanelModeType.Tiles && SelectedViewItem == _panelViewItem;
-      public bool IsTilesModeAndTileSelected => ControlPanelMode == ControlPanelModeType.Tiles && SelectedViewItem != _panelViewItem;
+      public bool IsTilesModeAndCanvasSelected => ControlPanelMode == ControlPanelModeType.TilesMode && SelectedViewItem == _panelViewItem;
+      public bool IsTilesModeAndTileSelected => ControlPanelMode == ControlPanelModeType.TilesMode && SelectedViewItem != _panelViewItem;
       public string ItemText => (SelectedViewItem == null || !SelectedViewItem.CanHasMultipleItems) ? "Item" : "Items";
       public ItemPropertiesData SelectedItemProperties
       {                    
@@ -411,18 +414,18 @@ namespace ControlPanelEditor.ViewModels
          // may pick any source. The current source id, if there is one, preselects it in the
          // dialog.
          var panelItem =
-            (SelectedViewItem.Type == ViewItemType.Graph || SelectedViewItem.Type == ViewItemType.Numeric) ?
+            (SelectedViewItem.Type == ViewItemType.ProgressBar || SelectedViewItem.Type == ViewItemType.Gauge) ?
             _externalApp.SelectControlPanelItem(
                new[]
                {
-                  (default(ItemType), ItemValueClass.CpuUsage),
-                  (default(ItemType), ItemValueClass.Network),
-                  (default(ItemType), ItemValueClass.Memory),
-                  (default(ItemType), ItemValueClass.Disk),
-                  (default(ItemType), ItemValueClass.Time),
-                  (default(ItemType), ItemValueClass.NetworkBps),
-                  (default(ItemType), ItemValueClass.Fps),
-                  (default(ItemType), ItemValueClass.Msec)
+                  (default(ItemType), ItemValueClass.UsageRatio),
+                  (default(ItemType), ItemValueClass.Bitrate),
+                  (default(ItemType), ItemValueClass.MemorySize),
+                  (default(ItemType), ItemValueClass.WorkingSet),
+                  (default(ItemType), ItemValueClass.Thread),
+                  (default(ItemType), ItemValueClass.Handle),
+                  (default(ItemType), ItemValueClass.ElapsedTime),
+                  (default(ItemType), ItemValueClass.Frequency)
                },
                currentItem?.ItemId)
             : _externalApp.SelectControlPanelItem(currentItem?.ItemId);
@@ -594,15 +597,15 @@ namespace ControlPanelEditor.ViewModels
       private static ControlPanelItemMeasurementUnit[] GetSelectedItemUnits(ControlPanelTextItem textItem)
       {
          var measurementUnits = new List<ControlPanelItemMeasurementUnit>() { AutoUnit };
-         if (textItem.ItemValueClass == ControlPanelItemValueClass.Network)
+         if (textItem.ItemValueClass == ItemValueClass.Bitrate)
          {
-            measurementUnits.Add(new ControlPanelItemMeasurementUnit(MeasurementUnitType.NetSpeedBps, Resources.STR_MeasurementUnit_Bps));
-            measurementUnits.Add(new ControlPanelItemMeasurementUnit(MeasurementUnitType.NetSpeedKbps, Resources.STR_MeasurementUnit_Kbps));
-            measurementUnits.Add(new ControlPanelItemMeasurementUnit(MeasurementUnitType.NetSpeedMbps, Resources.STR_MeasurementUnit_Mbps));
-            measurementUnits.Add(new ControlPanelItemMeasurementUnit(MeasurementUnitType.NetSpeedGbps, Resources.STR_MeasurementUnit_Gbps));
-            measurementUnits.Add(new ControlPanelItemMeasurementUnit(MeasurementUnitType.NetSpeedTbps, Resources.STR_MeasurementUnit_Tbps));
+            measurementUnits.Add(new ControlPanelItemMeasurementUnit(MeasurementUnitType.Bps, Resources.STR_MeasurementUnit_Bps));
+            measurementUnits.Add(new ControlPanelItemMeasurementUnit(MeasurementUnitType.Kbps, Resources.STR_MeasurementUnit_Kbps));
+            measurementUnits.Add(new ControlPanelItemMeasurementUnit(MeasurementUnitType.Mbps, Resources.STR_MeasurementUnit_Mbps));
+            measurementUnits.Add(new ControlPanelItemMeasurementUnit(MeasurementUnitType.Gbps, Resources.STR_MeasurementUnit_Gbps));
+            measurementUnits.Add(new ControlPanelItemMeasurementUnit(MeasurementUnitType.Tbps, Resources.STR_MeasurementUnit_Tbps));
          }
-         else if (textItem.ItemValueClass == ControlPanelItemValueClass.Memory || textItem.ItemValueClass == ControlPanelItemValueClass.Disk)
+         else if (textItem.ItemValueClass == ItemValueClass.MemorySize || textItem.ItemValueClass == ItemValueClass.WorkingSet)
          {
             measurementUnits.Add(new ControlPanelItemMeasurementUnit(MeasurementUnitType.Byte, Resources.STR_MeasurementUnit_Byte));
             measurementUnits.Add(new ControlPanelItemMeasurementUnit(MeasurementUnitType.KByte, Resources.STR_MeasurementUnit_KByte));
@@ -610,9 +613,9 @@ namespace ControlPanelEditor.ViewModels
             measurementUnits.Add(new ControlPanelItemMeasurementUnit(MeasurementUnitType.GByte, Resources.STR_MeasurementUnit_GByte));
             measurementUnits.Add(new ControlPanelItemMeasurementUnit(MeasurementUnitType.TByte, Resources.STR_MeasurementUnit_TByte));
          }
-         else if (textItem.ItemValueClass == ControlPanelItemValueClass.Time)
+         else if (textItem.ItemValueClass == ItemValueClass.ElapsedTime)
          {
-            measurementUnits.Add(new ControlPanelItemMeasurementUnit(MeasurementUnitType.Millisecond, Resources.STR_MeasurementUnit_Ms));
+            measurementUnits.Add(new ControlPanelItemMeasurementUnit(MeasurementUnitType.Ms, Resources.STR_MeasurementUnit_Ms));
             measurementUnits.Add(new ControlPanelItemMeasurementUnit(MeasurementUnitType.Second, Resources.STR_MeasurementUnit_Second));
             measurementUnits.Add(new ControlPanelItemMeasurementUnit(MeasurementUnitType.Minute, Resources.STR_MeasurementUnit_Minute));
             measurementUnits.Add(new ControlPanelItemMeasurementUnit(MeasurementUnitType.Hour, Resources.STR_MeasurementUnit_Hour));

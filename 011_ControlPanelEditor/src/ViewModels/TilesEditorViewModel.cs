@@ -16,7 +16,7 @@ using ControlPanelEditor.Interface;
 
 using ControlPanelEditorIntegration.Interface;
 
-using CentralServerClient.Data.Common;
+using Resources = ControlPanelEditor.Resources;
 
 using Avalonia.Media;
 using Avalonia.Metadata;
@@ -81,7 +81,7 @@ public class TilesEditorViewModel : ViewItemsEditorViewModelBase
         _selectionTile = new TileViewItem(
             string.Empty,
             new ObservableCollection<ControlPanelItemBase>(),
-            MeasurementUnitType.Inch,
+            MeasurementUnitType.Auto,
             string.Empty,
             iconLoader,
             new GenericViewItemCustomData(),
@@ -98,7 +98,7 @@ public class TilesEditorViewModel : ViewItemsEditorViewModelBase
         _dragGhostTile = new TileViewItem(
             string.Empty,
             new ObservableCollection<ControlPanelItemBase>(),
-            MeasurementUnitType.Inch,
+            MeasurementUnitType.Auto,
             string.Empty,
             iconLoader,
             new GenericViewItemCustomData(),
@@ -547,17 +547,17 @@ public class TilesEditorViewModel : ViewItemsEditorViewModelBase
     }
 
     public void AddGenericTile(object? param) =>
-        AddTile(ViewItemType.GenericItem);
+        AddTile(ViewItemType.Generic);
 
     [DependsOn(nameof(IsSelectionVisible))]
     public bool CanAddGenericTile(object? param) =>
         IsSelectionVisible;
 
     public void AddProgressBarTile(object? param) =>
-        AddTile(ViewItemType.ProgressBarItem);
+        AddTile(ViewItemType.ProgressBar);
 
     public void AddGaugeTile(object? param) =>
-        AddTile(ViewItemType.GaugeItem);
+        AddTile(ViewItemType.Gauge);
 
     [DependsOn(nameof(IsSelectionVisible))]
     public bool CanAddProgressBarTile(object? param) =>
@@ -571,7 +571,7 @@ public class TilesEditorViewModel : ViewItemsEditorViewModelBase
         SelectedTile != null;
 
     public void ToggleViewMode(object? param) =>
-        _mainViewModelCallback.CurrentMode = ControlPanelModeType.View;
+        _mainViewModelCallback.CurrentMode = ControlPanelModeType.ListMode;
 
     public bool CanToggleViewMode(object? param) =>
         true;
@@ -1162,7 +1162,57 @@ public class TilesEditorViewModel : ViewItemsEditorViewModelBase
         };
     }
 
-    protected override ControlPanelModeType EditorMode => ControlPanelModeType.Tiles;
+    /// <summary>
+    /// Places a new tile built from pasted settings in the first free region of its size (1x1 for
+    /// settings copied from a list entry) and selects it. Nothing is pasted when no region of that
+    /// size is free or the host knows none of its items.
+    /// </summary>
+    public override async void AddViewItemFromSettings(ViewItemSettingsBase settings)
+    {
+        var (tileWidth, tileHeight) = settings is TilesModeViewItemSettings tileSettings
+            ? (tileSettings.TileWidth, tileSettings.TileHeight)
+            : (1, 1);
+
+        var items = await CreateItemsAsync(settings.Items);
+        if (items.Count == 0 || !TryFindFreeTilesRegion(tileWidth, tileHeight, out var cellX, out var cellY))
+            return;
+
+        var tile = new TileViewItem(
+            settings.Title,
+            items,
+            settings.MeasurementUnit,
+            settings.Icon,
+            IconLoader,
+            ViewItemCustomDataBase.CreateCustomData(settings.CustomSettings, new EditorViewItemCustomDataFactory(IconLoader, _externalApp)),
+            cellX,
+            cellY,
+            tileWidth,
+            tileHeight,
+            CellWidth,
+            CellHeight,
+            OffsetX,
+            OffsetY,
+            false)
+        {
+            ItemTitle = items[0].Title
+        };
+        ApplyViewItemColors(tile);
+
+        lock (ViewItems)
+        {
+            ViewItems.Add(tile);
+        }
+
+        IsTilesChanged = true;
+        _mainViewModelCallback.OnTilesViewItemsChanged();
+
+        IsSelectionVisible = false;
+        SelectedTile = tile;
+
+        RequestItemsValuesUpdate();
+    }
+
+    protected override ControlPanelModeType EditorMode => ControlPanelModeType.TilesMode;
 
     /// <summary>
     /// Scans row by row for the first spot that holds a free width x height block.
@@ -1340,16 +1390,18 @@ public class TilesEditorViewModel : ViewItemsEditorViewModelBase
         // selection takes exactly one item.
         if (SelectionTile.TileWidth == 1 && SelectionTile.TileHeight == 1)
         {
-            var controlPanelItems = viewItemType == ViewItemType.ProgressBarItem || viewItemType == ViewItemType.GaugeItem
+            var controlPanelItems = viewItemType == ViewItemType.ProgressBar || viewItemType == ViewItemType.Gauge
                 ? externalApp.SelectControlPanelItems(
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.ValueClassCurrentBaseSpeed),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.ValueClassCurrentCuttingSpeed),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.ValueClassCurrentCreepSpeed),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.ValueClassInterlock),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.ValueClassBladeGuardDamper),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.ValueClassDrawer),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.ValueClassFeedWheel),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.ValueClassSafetyPusher))
+                [
+                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.UsageRatio),
+                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.Bitrate),
+                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.MemorySize),
+                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.WorkingSet),
+                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.Thread),
+                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.Handle),
+                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.ElapsedTime),
+                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.Frequency)
+                ])
                 : externalApp.SelectControlPanelItems();
 
             if (controlPanelItems == null)
@@ -1380,16 +1432,18 @@ public class TilesEditorViewModel : ViewItemsEditorViewModelBase
         }
         else
         {
-            var controlPanelItem = viewItemType == ViewItemType.ProgressBarItem || viewItemType == ViewItemType.GaugeItem
+            var controlPanelItem = viewItemType == ViewItemType.ProgressBar || viewItemType == ViewItemType.Gauge
                 ? externalApp.SelectControlPanelItem(
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.ValueClassCurrentBaseSpeed),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.ValueClassCurrentCuttingSpeed),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.ValueClassCurrentCreepSpeed),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.ValueClassInterlock),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.ValueClassBladeGuardDamper),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.ValueClassDrawer),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.ValueClassFeedWheel),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.ValueClassSafetyPusher))
+                [
+                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.UsageRatio),
+                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.Bitrate),
+                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.MemorySize),
+                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.WorkingSet),
+                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.Thread),
+                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.Handle),
+                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.ElapsedTime),
+                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.Frequency)
+                ])
                 : externalApp.SelectControlPanelItem();
 
             if (controlPanelItem == null)
@@ -1426,7 +1480,7 @@ public class TilesEditorViewModel : ViewItemsEditorViewModelBase
     }
 
     /// <summary>
-    /// A new tile always starts with inch units and no icon; its custom data is built from the
+    /// A new tile always starts with automatic units and no icon; its custom data is built from the
     /// chosen view type.
     /// </summary>
     private TileViewItem CreateNewTile(ViewItemType viewItemType, ControlPanels.Managed.ControlPanelItem item, int tileX, int tileY, int tileW, int tileH)
@@ -1438,7 +1492,7 @@ public class TilesEditorViewModel : ViewItemsEditorViewModelBase
         return new TileViewItem(
             item.Title,
             controlPanelItems,
-            MeasurementUnitType.Inch,
+            MeasurementUnitType.Auto,
             string.Empty,
             IconLoader,
             ControlPanelItemHelper.CreateViewItemCustomData(

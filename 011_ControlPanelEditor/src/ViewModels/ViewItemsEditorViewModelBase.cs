@@ -12,6 +12,7 @@ using ControlPanelEditorIntegration.Interface;
 using Newtonsoft.Json;
 using ReactiveUI;
 using System;
+using System.Collections.ObjectModel;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -178,6 +179,25 @@ public abstract class ViewItemsEditorViewModelBase : ControlPanel.Common.ViewMod
     public abstract void AddViewItemFromSettings(ViewItemSettingsBase settings);
 
     /// <summary>
+    /// New item objects for the item ids of pasted settings, built from the host's current items;
+    /// ids the host does not know are left out, and without a host there are none.
+    /// </summary>
+    protected async Task<ObservableCollection<ControlPanelItemBase>> CreateItemsAsync(string[] itemIds)
+    {
+        var items = new ObservableCollection<ControlPanelItemBase>();
+        if (_externalApp is null)
+            return items;
+
+        var hostItems = await _externalApp.GetItemsAsync();
+        foreach (string itemId in itemIds)
+        {
+            if (hostItems.TryGetValue(itemId, out var hostItem))
+                items.Add(ControlPanelItemHelper.CreateNewControlPanelItem(hostItem));
+        }
+        return items;
+    }
+
+    /// <summary>
     /// Runs once straight away, then after every RequestItemsValuesUpdate or every five seconds,
     /// until termination. Updates apply only while the main view is in this editor's mode.
     /// </summary>
@@ -242,7 +262,7 @@ public abstract class ViewItemsEditorViewModelBase : ControlPanel.Common.ViewMod
                                     {
                                         // Percent values arrive as fractions, so 0.42 is stored as
                                         // 42 to match the percent colour range bounds.
-                                        textItem.NumberValue = itemValue.Class == ControlPanels.Managed.ItemValueClass.Percent
+                                        textItem.NumberValue = itemValue.Class == ControlPanels.Managed.ItemValueClass.UsageRatio
                                             ? itemValue.DoubleValue * 100
                                             : itemValue.DoubleValue;
                                     }
