@@ -80,7 +80,7 @@ namespace Garvanex.Wizards.Wizards.HardwareWizard
         /// <summary>
         /// Get hardware interface ids
         /// </summary>
-        public string[] GetHardwareInterfaceIds() => this.AdapterData.Where(x => x.type == GpuAdapterData.AdapterType.HardwareAdapter).Select(adapter => adapter.interfaceId).ToArray();
+        public string[] GetHardwareInterfaceIds() => this.AdapterData.Where(x => x.type == GpuAdapterData.AdapterType.AdapterHardware).Select(adapter => adapter.interfaceId).ToArray();
 
         /// <summary>
         /// Check is test configuration was changed or not since last load
@@ -187,6 +187,8 @@ namespace Garvanex.Wizards.Wizards.HardwareWizard
             var json = JsonConvert.SerializeObject(_configuration);
 
             File.WriteAllText(filename, json);
+
+            _json = json;
         }
 
         /// <summary>

@@ -12,6 +12,27 @@ namespace Garvanex.Wizards.Wizards.HardwareWizard
             InitializeComponent();
         }
 
+        /// <summary>
+        /// The page of each wizard step: the GPU table to manage (read-only for View), the choice
+        /// of GPUs to test, and the test progress.
+        /// </summary>
+        protected override Garvanex.Controls.Controls.GarvanexXtraView CreateStepView(object viewKind)
+        {
+            switch ((HardwareWizardStepKind)viewKind)
+            {
+                case HardwareWizardStepKind.View:
+                    return new GpuRenderingStatusView { Mode = GpuTableView.TableMode.View };
+                case HardwareWizardStepKind.Manage:
+                    return new GpuRenderingStatusView();
+                case HardwareWizardStepKind.Test:
+                    return new GpuTestView();
+                case HardwareWizardStepKind.TestProgress:
+                    return new GpuTestProgressView();
+                default:
+                    return null;
+            }
+        }
+
         /// <summary> 
         /// Освободить все используемые ресурсы.
         /// </summary>

@@ -4,7 +4,6 @@ using Garvanex.Infrastructure.Bindings.Commands;
 using Garvanex.Infrastructure.Tools;
 using Garvanex.Infrastructure.Utililities;
 using Garvanex.Infrastructure.Wizards;
-using Garvanex.Resources;
 using Garvanex.Views;
 using Garvanex.Views.Wizards;
 using Garvanex.Wizards.Properties;

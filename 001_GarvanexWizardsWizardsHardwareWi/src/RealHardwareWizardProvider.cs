@@ -90,7 +90,7 @@ namespace Garvanex.Wizards.Wizards.HardwareWizard
             using (var tester = new Tester())
             {
                 // Only local hardware adapters are returned; remote ones are left out.
-                var gpuAdapters = tester.GetStatisticsData(1000).adapterDataArray.Where(x => x.type == GpuAdapterData.AdapterType.HardwareAdapter && !x.IsRemote()).ToArray();
+                var gpuAdapters = tester.GetStatisticsData(1000).adapterDataArray.Where(x => x.type == GpuAdapterData.AdapterType.AdapterHardware && !x.IsRemote()).ToArray();
 
                 return gpuAdapters;
             }

@@ -177,11 +177,11 @@ namespace Garvanex.Wizards.Wizards.HardwareWizard
 			{
 				// Engine types other than decoder and 3D log an empty mapping.
 				string mapping = "";
-				if((int)GpuAdapterData.EngineType.Decoder == engineType)
+				if((int)GpuAdapterData.EngineType.EngineDecoder == engineType)
 				{
 					mapping = adapter.engineDecoder;
 				}
-				else if((int)GpuAdapterData.EngineType._3d == engineType)
+				else if((int)GpuAdapterData.EngineType.Engine3D == engineType)
 				{
 					mapping = adapter.engine3d;
 				}
@@ -220,7 +220,7 @@ namespace Garvanex.Wizards.Wizards.HardwareWizard
 			Result trueAcceptableResult;
 			// Picks the last acceptable result for the log summary only; a null result leaves the
 			// summary text empty and the resolution is still recorded below.
-			Result defaultResult = newPerformance.FindLastAcceptable(decoding: true, result: true);
+			Result defaultResult = newPerformance.FindLastAcceptable(decoding: true, converting: true);
 			string text = "";
 
 			if(defaultResult != null)
@@ -258,7 +258,7 @@ namespace Garvanex.Wizards.Wizards.HardwareWizard
 						// entry is stored with an empty result list.
 						if (!Trace)
 						{
-							trueAcceptableResult = newPerformance.FindLastAcceptable(decoding: true, result: true);
+							trueAcceptableResult = newPerformance.FindLastAcceptable(decoding: true, converting: true);
 							if (trueAcceptableResult == null)
 							{
 								trueAcceptableResult = newPerformance.FindLastValid();

@@ -71,6 +71,29 @@ namespace VMS
 				}
 			}
 
+			/// <summary>
+			/// Copies from the current position, never past the end of the native block; returns 0
+			/// at the end.
+			/// </summary>
+			public override unsafe int Read(byte[] buffer, int offset, int count)
+			{
+				if (null == this._data)
+				{
+					throw new ObjectDisposedException(GetType().Name);
+				}
+
+				ulong available = this._size - this._position;
+				int length = (int)Math.Min((ulong)count, available);
+
+				if (0 < length)
+				{
+					System.Runtime.InteropServices.Marshal.Copy((IntPtr)(this._data + this._position), buffer, offset, length);
+					this._position += (ulong)length;
+				}
+
+				return length;
+			}
+
 			public override void Flush()
 			{
 				throw new NotSupportedException();
