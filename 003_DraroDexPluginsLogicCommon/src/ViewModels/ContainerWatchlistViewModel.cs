@@ -6,7 +6,6 @@ using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using DraroDex.Plugins.Logic.Common.Domain.Request.Common;
 using DraroDex.Plugins.Logic.Common.Domain.Request.MatchingRequest;
 using DraroDex.Plugins.Logic.Common.Domain.Request.MatchingRequest.SetMatchingRequest;
-using DraroDex.Plugins.Logic.Common.Domain.Request.Models;
 using DraroDex.Plugins.Logic.Common.Domain.Response.MatchingResponse;
 using DraroDex.Plugins.Logic.Common.Models.Class;
 using DraroDex.Plugins.Logic.Common.Models.Class.Container;
@@ -19,30 +18,21 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
     /// Container tab of the watch-list set-up: the container watch lists of each AI server and the
     /// container code groups of the selected server, which the code list opened from here uses.
     /// </summary>
-    public class ContainerWatchlistViewModel : WatchlistViewModelBase<ContainerWatchListItem>
+    public class ContainerWatchlistViewModel : GroupWatchlistViewModelBase<ContainerWatchListItem, ContainerGroupViewModel>
     {
         // What the server holds for a list beyond the item's own fields (groups, rule, owner).
         private readonly ConcurrentDictionary<ContainerWatchListItem, SectionContainerResponseItem> _ServerDetails = new ConcurrentDictionary<ContainerWatchListItem, SectionContainerResponseItem>();
-        private ContainerGroupViewModel _GroupViewModel;
         private bool _IsContainerWatchlistPanel = true;
         private bool _IsDetectContainerDetail = true;
 
-        public ContainerWatchlistViewModel(List<string> serverList) : base(serverList)
+        public ContainerWatchlistViewModel(List<string> serverList)
+            : base(serverList, Constants.SystemType.Container, Constants.PluginWorkspaceType.ContainerWatchlistMenu)
         {
         }
 
-        protected override string Section => Constants.SystemType.Container.ToString().ToLower();
-        protected override Constants.SystemType CameraSupportedType => Constants.SystemType.Container;
-        protected override Constants.PluginWorkspaceType WorkspaceType => Constants.PluginWorkspaceType.ContainerWatchlistMenu;
         protected override string NamePrefix => Resources.SuspiciousContainerWatchlistName;
 
         public CameraSearchViewModel CameraContainerWatchlistModel => CameraWatchlistModel;
-
-        public ContainerGroupViewModel GroupViewModel
-        {
-            get => _GroupViewModel;
-            set { _GroupViewModel = value; OnPropertyChanged(); }
-        }
 
         /// <summary>False while the container code list covers the watch-list panel.</summary>
         public bool IsContainerWatchlistPanel
@@ -66,15 +56,6 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
 
         public Task GetContainerMatchingFromServer() => LoadWatchlistFromServerAsync();
 
-        /// <summary>Loads the container code groups of the selected server.</summary>
-        public void GetGroups()
-        {
-            if (string.IsNullOrEmpty(AIServerSelectedItem))
-                return;
-            GroupViewModel?.Dispose();
-            GroupViewModel = new ContainerGroupViewModel(AIServerSelectedItem, Constants.SystemType.Container.ToString().ToLower());
-        }
-
         public void AddOrCopyWatchListItem(ContainerWatchListItem item) => AddOrCopyItem(item);
 
         public void RemoveLPRWachlistItem(ContainerWatchListItem item) => RemoveItem(item);
@@ -83,15 +64,18 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         {
             foreach (var item in WatchlistItems)
                 item.IsDetectContainerDetail = IsDetectContainerDetail;
-            if (GroupViewModel != null)
-                GetGroups();
+            base.OnServerChanged(serverName);
+        }
+
+        /// <summary>The container code groups of a server.</summary>
+        protected override ContainerGroupViewModel CreateGroupViewModel(string serverName)
+        {
+            return new ContainerGroupViewModel(serverName, Constants.SystemType.Container.ToString().ToLower());
         }
 
         protected override List<ContainerWatchListItem> RequestWatchlist(string serverName)
         {
-            var request = CreateGetRequest();
-            var response = SendRequest(API.GetContainerWatchlist, request, serverName,
-                () => RequestApi.GetInstance().GetContainerWatchlist(request, serverName));
+            var response = RequestMatchingLists(API.GetContainerWatchlist, serverName, (request, server) => RequestApi.GetInstance().GetContainerWatchlist(request, server));
             return response?.ResultBody?.MatchingList?.Select(a =>
             {
                 var item = new ContainerWatchListItem
@@ -108,12 +92,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     GroupName = a.TargetGroups?.FirstOrDefault(),
                     MultiAIServerName = serverName,
                     AppType = Section,
-                    GroupRuleCameras = (a.Cameras ?? new List<CameraSectionItem>()).Select(c => new WatchlistCameraItem
-                    {
-                        CameraId = c.CameraId,
-                        ServerId = c.ServerId,
-                        MultiAIServerName = serverName
-                    }).ToList()
+                    GroupRuleCameras = ToWatchlistCameras(a.Cameras, serverName)
                 };
                 _ServerDetails[item] = a;
                 return item;
@@ -159,7 +138,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             {
                 SectionContainer = new SectionContainerSetRequest
                 {
-                    Cameras = (item.GroupRuleCameras ?? new List<WatchlistCameraItem>()).Select(c => new CameraSectionItem { CameraId = c.CameraId, ServerId = c.ServerId }).ToList(),
+                    Cameras = ToSectionCameras(item.GroupRuleCameras),
                     MatchingName = item.MatchingListName,
                     MatchingStatus = item.MatchingStatus,
                     Remarks = item.Remarks,
@@ -185,11 +164,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         protected override void Dispose(bool disposing)
         {
             if (disposing)
-            {
-                GroupViewModel?.Dispose();
-                GroupViewModel = null;
                 _ServerDetails.Clear();
-            }
             base.Dispose(disposing);
         }
     }

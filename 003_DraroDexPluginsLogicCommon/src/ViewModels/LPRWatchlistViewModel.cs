@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using DraroDex.Plugins.Logic.Common.Domain.Request.Common;
@@ -8,7 +7,6 @@ using DraroDex.Plugins.Logic.Common.Domain.Request.Models;
 using DraroDex.Plugins.Logic.Common.Domain.Response.MatchingResponse;
 using DraroDex.Plugins.Logic.Common.Properties;
 using DraroDex.Plugins.Logic.Common.ViewModels.CameraSearch;
-using Newtonsoft.Json;
 
 namespace DraroDex.Plugins.Logic.Common.ViewModels
 {
@@ -16,28 +14,19 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
     /// LPR tab of the watch-list set-up: the LPR watch lists of each AI server and the licence
     /// plate groups of the selected server, which the licence plate list opened from here uses.
     /// </summary>
-    public class LPRWatchlistViewModel : WatchlistViewModelBase<SectionLPRGetResponseItem>
+    public class LPRWatchlistViewModel : GroupWatchlistViewModelBase<SectionLPRGetResponseItem, LPRGroupViewModel>
     {
-        private LPRGroupViewModel _GroupViewModel;
         private bool _IsLPRWatchlistPanel = true;
         private bool _IsDetectVehicleAppearance;
 
-        public LPRWatchlistViewModel(List<string> serverList) : base(serverList)
+        public LPRWatchlistViewModel(List<string> serverList)
+            : base(serverList, Constants.SystemType.LPR, Constants.PluginWorkspaceType.LPRWatchlistMenu)
         {
         }
 
-        protected override string Section => Constants.SystemType.LPR.ToString().ToLower();
-        protected override Constants.SystemType CameraSupportedType => Constants.SystemType.LPR;
-        protected override Constants.PluginWorkspaceType WorkspaceType => Constants.PluginWorkspaceType.LPRWatchlistMenu;
         protected override string NamePrefix => Resources.SuspiciousLPRWatchlistName;
 
         public CameraSearchViewModel CameraLPRWatchlistModel => CameraWatchlistModel;
-
-        public LPRGroupViewModel GroupViewModel
-        {
-            get => _GroupViewModel;
-            set { _GroupViewModel = value; OnPropertyChanged(); }
-        }
 
         /// <summary>False while the licence plate list covers the watch-list panel.</summary>
         public bool IsLPRWatchlistPanel
@@ -55,35 +44,22 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
 
         public Task GetLPRMatchingFromServer() => LoadWatchlistFromServerAsync();
 
-        /// <summary>Loads the licence plate groups of the selected server.</summary>
-        public void GetGroups()
+        /// <summary>The licence plate groups of a server.</summary>
+        protected override LPRGroupViewModel CreateGroupViewModel(string serverName)
         {
-            if (string.IsNullOrEmpty(AIServerSelectedItem))
-                return;
-            GroupViewModel?.Dispose();
-            GroupViewModel = new LPRGroupViewModel(AIServerSelectedItem, Constants.SystemType.LPR.ToString());
-        }
-
-        protected override void OnServerChanged(string serverName)
-        {
-            if (GroupViewModel != null)
-                GetGroups();
+            return new LPRGroupViewModel(serverName, Constants.SystemType.LPR.ToString());
         }
 
         protected override List<SectionLPRGetResponseItem> RequestWatchlist(string serverName)
         {
-            var request = CreateGetRequest();
-            var response = SendRequest(API.GetLPRWatchlist, request, serverName,
-                () => RequestApi.GetInstance().GetLPRWatchlist(request, serverName));
-            return response?.ResultBody?.MatchingList;
+            return RequestMatchingLists(API.GetLPRWatchlist, serverName, (request, server) => RequestApi.GetInstance().GetLPRWatchlist(request, server))?.ResultBody?.MatchingList;
         }
 
         protected override SectionLPRGetResponseItem CreateItem(SectionLPRGetResponseItem source, string serverName, string name)
         {
-            var item = source == null
-                ? new SectionLPRGetResponseItem { MatchingStatus = "disable", Cameras = new List<CameraSectionItem>() }
-                : JsonConvert.DeserializeObject<SectionLPRGetResponseItem>(JsonConvert.SerializeObject(source));
-            item.matchingListId = null;
+            var item = NewOrCopy(source);
+            if (source == null)
+                item.Cameras = new List<CameraSectionItem>();
             item.MatchingName = name;
             return item;
         }
@@ -121,16 +97,6 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         protected override void OnItemSaved(SectionLPRGetResponseItem item, SetMatchingRequests request, string matchingListId)
         {
             item.matchingListId = matchingListId;
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing)
-            {
-                GroupViewModel?.Dispose();
-                GroupViewModel = null;
-            }
-            base.Dispose(disposing);
         }
     }
 }

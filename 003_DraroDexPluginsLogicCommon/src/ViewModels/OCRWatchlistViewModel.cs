@@ -7,7 +7,6 @@ using DraroDex.Plugins.Logic.Common.Domain.Request.Models;
 using DraroDex.Plugins.Logic.Common.Domain.Response.MatchingResponse;
 using DraroDex.Plugins.Logic.Common.Properties;
 using DraroDex.Plugins.Logic.Common.ViewModels.CameraSearch;
-using Newtonsoft.Json;
 
 namespace DraroDex.Plugins.Logic.Common.ViewModels
 {
@@ -15,27 +14,18 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
     /// OCR tab of the watch-list set-up: the OCR watch lists of each AI server and the code groups
     /// of the selected server, which the code list opened from here uses.
     /// </summary>
-    public class OCRWatchlistViewModel : WatchlistViewModelBase<SectionOCRGetResponseItem>
+    public class OCRWatchlistViewModel : GroupWatchlistViewModelBase<SectionOCRGetResponseItem, OCRGroupViewModel>
     {
-        private OCRGroupViewModel _GroupViewModel;
         private bool _IsOCRWatchlistPanel = true;
 
-        public OCRWatchlistViewModel(List<string> serverList) : base(serverList)
+        public OCRWatchlistViewModel(List<string> serverList)
+            : base(serverList, Constants.SystemType.Genesis, Constants.PluginWorkspaceType.OCRWatchlistMenu)
         {
         }
 
-        protected override string Section => Constants.SystemType.Genesis.ToString().ToLower();
-        protected override Constants.SystemType CameraSupportedType => Constants.SystemType.Genesis;
-        protected override Constants.PluginWorkspaceType WorkspaceType => Constants.PluginWorkspaceType.OCRWatchlistMenu;
         protected override string NamePrefix => Resources.SuspiciousOCRWatchlistName;
 
         public CameraSearchViewModel CameraOCRWatchlistModel => CameraWatchlistModel;
-
-        public OCRGroupViewModel GroupViewModel
-        {
-            get => _GroupViewModel;
-            set { _GroupViewModel = value; OnPropertyChanged(); }
-        }
 
         /// <summary>False while the code list covers the watch-list panel.</summary>
         public bool IsOCRWatchlistPanel
@@ -46,28 +36,28 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
 
         public Task GetOCRMatchingFromServer() => LoadWatchlistFromServerAsync();
 
-        /// <summary>The code groups follow the selected server.</summary>
+        /// <summary>The code groups follow the selected server, loaded or not.</summary>
         protected override void OnServerChanged(string serverName)
         {
-            GroupViewModel?.Dispose();
-            // The group window opened from the code list manages these groups as SmartOCR ones.
-            GroupViewModel = new OCRGroupViewModel(serverName, Constants.SystemType.SmartOCR.ToString());
+            LoadGroups(serverName);
+        }
+
+        // The group window opened from the code list manages these groups as SmartOCR ones.
+        protected override OCRGroupViewModel CreateGroupViewModel(string serverName)
+        {
+            return new OCRGroupViewModel(serverName, Constants.SystemType.SmartOCR.ToString());
         }
 
         protected override List<SectionOCRGetResponseItem> RequestWatchlist(string serverName)
         {
-            var request = CreateGetRequest();
-            var response = SendRequest(API.GetOCRWatchlist, request, serverName,
-                () => RequestApi.GetInstance().GetOCRWatchlist(request, serverName));
-            return response?.ResultBody?.MatchingList;
+            return RequestMatchingLists(API.GetOCRWatchlist, serverName, (request, server) => RequestApi.GetInstance().GetOCRWatchlist(request, server))?.ResultBody?.MatchingList;
         }
 
         protected override SectionOCRGetResponseItem CreateItem(SectionOCRGetResponseItem source, string serverName, string name)
         {
-            var item = source == null
-                ? new SectionOCRGetResponseItem { MatchingStatus = "disable", Cameras = new List<CameraSectionItem>() }
-                : JsonConvert.DeserializeObject<SectionOCRGetResponseItem>(JsonConvert.SerializeObject(source));
-            item.matchingListId = null;
+            var item = NewOrCopy(source);
+            if (source == null)
+                item.Cameras = new List<CameraSectionItem>();
             item.MatchingName = name;
             return item;
         }
@@ -98,16 +88,6 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         protected override void OnItemSaved(SectionOCRGetResponseItem item, SetMatchingRequests request, string matchingListId)
         {
             item.matchingListId = matchingListId ?? item.matchingListId;
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing)
-            {
-                GroupViewModel?.Dispose();
-                GroupViewModel = null;
-            }
-            base.Dispose(disposing);
         }
     }
 }

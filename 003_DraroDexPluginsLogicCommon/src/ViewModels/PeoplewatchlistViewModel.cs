@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows.Media;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
-using DraroDex.Plugins.Logic.Common.Domain.Models;
 using DraroDex.Plugins.Logic.Common.Domain.Request.Common;
 using DraroDex.Plugins.Logic.Common.Domain.Request.MatchingRequest;
-using DraroDex.Plugins.Logic.Common.Domain.Request.Models;
 using DraroDex.Plugins.Logic.Common.Domain.Request.ThumbnailRequest;
 using DraroDex.Plugins.Logic.Common.Domain.Response.ThumbnailResponse;
 using DraroDex.Plugins.Logic.Common.Models.Class;
@@ -23,26 +20,14 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
     /// People tab of the watch-list set-up: the people watch lists of each AI server, and for the
     /// selected one its photo, body attributes, matching switch, colour-image-only and expiry flags.
     /// </summary>
-    public class PeoplewatchlistViewModel : WatchlistViewModelBase<PeopleWatchlistItem>
+    public class PeoplewatchlistViewModel : ThumbnailWatchlistViewModelBase<PeopleWatchlistItem>
     {
-        private PeopleWatchlistItem _PeopleItemSelected;
-        private NewRegistrationViewModel _RegistrationViewModel;
-        private RelationThumbnailParam _RelationThumbnailParam;
-        private ImageSource _ImagePeopleThumbnail;
-        private bool _HasImagePeopleThumbnail;
-        private bool _IsEnableMatching;
-        private bool _IsColorImageOnly;
-        private bool _IsCheckedExpiredDate;
-        // Set while the flags are filled from a newly selected item, so that is not taken as an edit.
-        private bool _IsLoadingItem;
-
-        public PeoplewatchlistViewModel(List<string> serverList) : base(serverList)
+        public PeoplewatchlistViewModel(List<string> serverList)
+            : base(serverList, Constants.SystemType.People, Constants.PluginWorkspaceType.PeopleWatchlistMenu,
+                nameof(PeopleItemSelected), nameof(ImagePeopleThumbnail), nameof(HasImagePeopleThumbnail))
         {
         }
 
-        protected override string Section => Constants.SystemType.People.ToString().ToLower();
-        protected override Constants.SystemType CameraSupportedType => Constants.SystemType.People;
-        protected override Constants.PluginWorkspaceType WorkspaceType => Constants.PluginWorkspaceType.PeopleWatchlistMenu;
         protected override string NamePrefix => Resources.SuspiciousPeopleWatchlistName;
 
         public ObservableCollection<PeopleWatchlistItem> PeopleItems => WatchlistItems;
@@ -55,73 +40,9 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             set => AIServerSelectedItem = value;
         }
 
-        public PeopleWatchlistItem PeopleItemSelected
-        {
-            get => _PeopleItemSelected;
-            set
-            {
-                _PeopleItemSelected = value;
-                OnPropertyChanged();
-                LoadSelectedItem();
-            }
-        }
-
-        public NewRegistrationViewModel RegistrationViewModel
-        {
-            get => _RegistrationViewModel;
-            set { _RegistrationViewModel = value; OnPropertyChanged(); }
-        }
-
-        public RelationThumbnailParam RelationThumbnailParam
-        {
-            get => _RelationThumbnailParam;
-            set { _RelationThumbnailParam = value; OnPropertyChanged(); }
-        }
-
-        public ImageSource ImagePeopleThumbnail
-        {
-            get => _ImagePeopleThumbnail;
-            set { _ImagePeopleThumbnail = value; OnPropertyChanged(); }
-        }
-
-        public bool HasImagePeopleThumbnail
-        {
-            get => _HasImagePeopleThumbnail;
-            set { _HasImagePeopleThumbnail = value; OnPropertyChanged(); }
-        }
-
-        public bool IsEnableMatching
-        {
-            get => _IsEnableMatching;
-            set
-            {
-                _IsEnableMatching = value;
-                OnPropertyChanged();
-                EditSelected(item => item.MatchingStatus = value ? "enable" : "disable");
-            }
-        }
-
-        public bool IsColorImageOnly
-        {
-            get => _IsColorImageOnly;
-            set
-            {
-                _IsColorImageOnly = value;
-                OnPropertyChanged();
-                EditSelected(item => item.DayNight = value ? Constants.ColorImageOnlyParameter.color.ToString() : null);
-            }
-        }
-
-        public bool IsCheckedExpiredDate
-        {
-            get => _IsCheckedExpiredDate;
-            set
-            {
-                _IsCheckedExpiredDate = value;
-                OnPropertyChanged();
-                EditSelected(item => item.IsExpiredDateItem = value);
-            }
-        }
+        public PeopleWatchlistItem PeopleItemSelected { get => SelectedItem; set => SelectedItem = value; }
+        public ImageSource ImagePeopleThumbnail { get => ImageThumbnail; set => ImageThumbnail = value; }
+        public bool HasImagePeopleThumbnail { get => HasImageThumbnail; set => HasImageThumbnail = value; }
 
         public Task GetPeopleMatchingFromServer() => LoadWatchlistFromServerAsync();
 
@@ -137,80 +58,28 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         }
 
         /// <summary>
-        /// Clears the photo and the attributes of the item and turns its matching off; with
-        /// <paramref name="isDeleteItem"/> the item is removed as well.
-        /// </summary>
-        public void DeselectAllFeatureItem(PeopleWatchlistItem item, bool isDeleteItem)
-        {
-            if (item == null)
-                return;
-            SetAttributes(item, new PeopleAttributeResponseItem());
-            item.DirectionItems = new List<string>();
-            item.Base64ItemPeoplewatchlist = null;
-            item.ThumbnailKey = null;
-            MarkEdited(item);
-            if (ReferenceEquals(item, PeopleItemSelected))
-            {
-                ImagePeopleThumbnail = null;
-                HasImagePeopleThumbnail = false;
-                RelationThumbnailParam = null;
-                IsEnableMatching = false;
-            }
-            if (isDeleteItem)
-            {
-                RemoveItem(item);
-                if (ReferenceEquals(item, PeopleItemSelected))
-                    PeopleItemSelected = null;
-            }
-        }
-
-        /// <summary>
         /// Puts the photo on the selected item (a new item when none is selected) and takes its
         /// body attributes from the first server that analyses it.
         /// </summary>
         public void SetAttributeThumbnailItem(PeopleRelationThumbnailItem relationThumbnailItem)
         {
-            try
+            if (relationThumbnailItem == null)
+                return;
+            var request = new ThumbnailAttributeRequest
             {
-                if (relationThumbnailItem == null)
-                    return;
-                var item = PeopleItemSelected ?? AddOrCopyItem(null);
-                if (item == null)
-                    return;
-                if (PeopleItemSelected == null)
-                    PeopleItemSelected = item;
-                item.Base64ItemPeoplewatchlist = relationThumbnailItem.Base64RelationThumbnaiItem;
-                item.ThumbnailKey = null;
-                MarkEdited(item);
-
-                var request = new ThumbnailAttributeRequest
-                {
-                    RequestType = "people",
-                    Base64Image = relationThumbnailItem.Base64RelationThumbnaiItem,
-                    CoordinateX = relationThumbnailItem.Wholebody1CoordinateX,
-                    CoordinateY = relationThumbnailItem.Wholebody1CoordinateY,
-                    Width = relationThumbnailItem.Wholebody1Width,
-                    Height = relationThumbnailItem.Wholebody1Height,
-                    Upperbody1CoordinateX = relationThumbnailItem.Upperbody1CoordinateX,
-                    Upperbody1CoordinateY = relationThumbnailItem.Upperbody1CoordinateY,
-                    Upperbody1Width = relationThumbnailItem.Upperbody1Width,
-                    Upperbody1Height = relationThumbnailItem.Upperbody1Height
-                };
-                foreach (var server in AIServerList)
-                {
-                    var response = SendRequest(API.GetPeopleAttributeThumbnail, request, server,
-                        () => RequestApi.GetInstance().GetPeopleAttributeThumbnail(request, server));
-                    if (IsSuccess(response?.StatusBody?.Status) && response.ResultBody != null)
-                    {
-                        SetAttributes(item, response.ResultBody);
-                        break;
-                    }
-                }
-            }
-            catch (Exception ex)
-            {
-                Utilities.WriteLogException(ex.Message, MethodBase.GetCurrentMethod().Name);
-            }
+                RequestType = "people",
+                Base64Image = relationThumbnailItem.Base64RelationThumbnaiItem,
+                CoordinateX = relationThumbnailItem.Wholebody1CoordinateX,
+                CoordinateY = relationThumbnailItem.Wholebody1CoordinateY,
+                Width = relationThumbnailItem.Wholebody1Width,
+                Height = relationThumbnailItem.Wholebody1Height,
+                Upperbody1CoordinateX = relationThumbnailItem.Upperbody1CoordinateX,
+                Upperbody1CoordinateY = relationThumbnailItem.Upperbody1CoordinateY,
+                Upperbody1Width = relationThumbnailItem.Upperbody1Width,
+                Upperbody1Height = relationThumbnailItem.Upperbody1Height
+            };
+            SetThumbnailItem<PeopleAttributeFromResponse, PeopleAttributeResponseItem>(relationThumbnailItem.Base64RelationThumbnaiItem, request,
+                API.GetPeopleAttributeThumbnail, (attributeRequest, server) => RequestApi.GetInstance().GetPeopleAttributeThumbnail(attributeRequest, server), SetAttributes);
         }
 
         private static void SetAttributes(PeopleWatchlistItem item, PeopleAttributeResponseItem attributes)
@@ -240,37 +109,29 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             return string.IsNullOrEmpty(value) ? new List<string>() : new List<string> { value };
         }
 
-        private void LoadSelectedItem()
-        {
-            var item = PeopleItemSelected;
-            _IsLoadingItem = true;
-            IsEnableMatching = item != null && "enable".Equals(item.MatchingStatus);
-            IsColorImageOnly = item != null && Constants.ColorImageOnlyParameter.color.ToString().Equals(item.DayNight);
-            IsCheckedExpiredDate = item != null && item.IsExpiredDateItem;
-            _IsLoadingItem = false;
+        protected override string GetMatchingStatus(PeopleWatchlistItem item) => item.MatchingStatus;
+        protected override void SetMatchingStatus(PeopleWatchlistItem item, string value) => item.MatchingStatus = value;
+        protected override string GetDayNight(PeopleWatchlistItem item) => item.DayNight;
+        protected override void SetDayNight(PeopleWatchlistItem item, string value) => item.DayNight = value;
+        protected override bool GetIsExpiredDate(PeopleWatchlistItem item) => item.IsExpiredDateItem;
+        protected override void SetIsExpiredDate(PeopleWatchlistItem item, bool value) => item.IsExpiredDateItem = value;
+        protected override void SetEdited(PeopleWatchlistItem item) => item.IsEdited = true;
 
-            ImagePeopleThumbnail = null;
-            HasImagePeopleThumbnail = false;
-            if (item == null)
-                return;
-            if (string.IsNullOrEmpty(item.Base64ItemPeoplewatchlist) && !string.IsNullOrEmpty(item.ThumbnailKey))
-                item.Base64ItemPeoplewatchlist = ResponseWrapper.GetThumbnailImageToBase64(item.ThumbnailKey, item.MultiAIServerName);
-            ImagePeopleThumbnail = BaseViewModel.Base64ToImage(item.Base64ItemPeoplewatchlist);
-            HasImagePeopleThumbnail = ImagePeopleThumbnail != null;
+        protected override string LoadImage(PeopleWatchlistItem item)
+        {
+            return item.Base64ItemPeoplewatchlist = ImageOf(item.Base64ItemPeoplewatchlist, item.ThumbnailKey, item.MultiAIServerName);
         }
 
-        private void EditSelected(Action<PeopleWatchlistItem> change)
+        protected override void SetImage(PeopleWatchlistItem item, string base64)
         {
-            if (_IsLoadingItem || PeopleItemSelected == null)
-                return;
-            change(PeopleItemSelected);
-            MarkEdited(PeopleItemSelected);
+            item.Base64ItemPeoplewatchlist = base64;
+            item.ThumbnailKey = null;
         }
 
-        private void MarkEdited(PeopleWatchlistItem item)
+        protected override void ClearAttributes(PeopleWatchlistItem item)
         {
-            item.IsEdited = true;
-            IsChangedData = true;
+            SetAttributes(item, new PeopleAttributeResponseItem());
+            item.DirectionItems = new List<string>();
         }
 
         protected override void OnServerChanged(string serverName)
@@ -280,9 +141,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
 
         protected override List<PeopleWatchlistItem> RequestWatchlist(string serverName)
         {
-            var request = CreateGetRequest();
-            var response = SendRequest(API.GetPeopleWatchlist, request, serverName,
-                () => RequestApi.GetInstance().GetPeopleWatchlist(request, serverName));
+            var response = RequestMatchingLists(API.GetPeopleWatchlist, serverName, (request, server) => RequestApi.GetInstance().GetPeopleWatchlist(request, server));
             return response?.ResultBody?.MatchingList?.Select(a => new PeopleWatchlistItem
             {
                 MatchingListId = a.matchingListId,
@@ -318,12 +177,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 DayNight = a.DayNight,
                 DirectionItems = a.DirectionItems ?? new List<string>(),
                 MultiAIServerName = serverName,
-                WatchlistCameras = (a.Cameras ?? new List<CameraSectionItem>()).Select(c => new WatchlistCameraItem
-                {
-                    CameraId = c.CameraId,
-                    ServerId = c.ServerId,
-                    MultiAIServerName = serverName
-                }).ToList()
+                WatchlistCameras = ToWatchlistCameras(a.Cameras, serverName)
             }).ToList();
         }
 
@@ -346,9 +200,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 item.MatchingStatus = source.MatchingStatus;
                 item.Similarity = source.Similarity;
                 item.Remarks = source.Remarks;
-                item.Base64ItemPeoplewatchlist = string.IsNullOrEmpty(source.Base64ItemPeoplewatchlist) && !string.IsNullOrEmpty(source.ThumbnailKey)
-                    ? ResponseWrapper.GetThumbnailImageToBase64(source.ThumbnailKey, source.MultiAIServerName)
-                    : source.Base64ItemPeoplewatchlist;
+                item.Base64ItemPeoplewatchlist = ImageOf(source.Base64ItemPeoplewatchlist, source.ThumbnailKey, source.MultiAIServerName);
                 item.Gender = source.Gender;
                 item.Age = source.Age;
                 item.HairStyle = source.HairStyle;
@@ -393,7 +245,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     MatchingStatus = item.MatchingStatus,
                     Similarity = item.Similarity,
                     Remarks = item.Remarks,
-                    Cameras = (item.WatchlistCameras ?? new List<WatchlistCameraItem>()).Select(c => new CameraSectionItem { CameraId = c.CameraId, ServerId = c.ServerId }).ToList(),
+                    Cameras = ToSectionCameras(item.WatchlistCameras),
                     Image = string.IsNullOrEmpty(item.ThumbnailKey) ? item.Base64ItemPeoplewatchlist : null,
                     Gender = item.Gender,
                     Age = item.Age,
@@ -425,19 +277,6 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         {
             item.MatchingListId = matchingListId ?? request.SectionPeople.MatchingListId;
             item.IsEdited = false;
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing)
-            {
-                RegistrationViewModel?.Dispose();
-                RegistrationViewModel = null;
-                RelationThumbnailParam?.Dispose();
-                RelationThumbnailParam = null;
-                _PeopleItemSelected = null;
-            }
-            base.Dispose(disposing);
         }
     }
 }
