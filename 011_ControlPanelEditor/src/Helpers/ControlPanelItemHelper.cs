@@ -14,6 +14,22 @@ namespace ControlPanelEditor.Helpers;
 public static class ControlPanelItemHelper
 {
     /// <summary>
+    /// What progress bars and gauges may show in the item pickers: items of any kind (None) with a
+    /// numeric value class.
+    /// </summary>
+    public static readonly (ItemType, ItemValueClass)[] NumericItemFilter =
+    [
+        (ItemType.None, ItemValueClass.UsageRatio),
+        (ItemType.None, ItemValueClass.Bitrate),
+        (ItemType.None, ItemValueClass.MemorySize),
+        (ItemType.None, ItemValueClass.WorkingSet),
+        (ItemType.None, ItemValueClass.Thread),
+        (ItemType.None, ItemValueClass.Handle),
+        (ItemType.None, ItemValueClass.ElapsedTime),
+        (ItemType.None, ItemValueClass.Frequency)
+    ];
+
+    /// <summary>
     /// Converts editor custom data into serialisable settings. Numeric and button data are wrapped
     /// in GenericViewItemSettings, not given their own settings type.
     /// </summary>

@@ -501,17 +501,7 @@ namespace ControlPanelEditor.ViewModels
             // Progress bar and gauge entries need a numeric value, so the picker is limited to
             // value items of these classes; generic entries accept any item.
             var selectedItems = (viewItemType == ViewItemType.ProgressBar || viewItemType == ViewItemType.Gauge ?
-                            _externalApp.SelectControlPanelItems(new (ManagedItemType, ManagedItemValueClass)[]
-                            {
-                                (ManagedItemType.None, ManagedItemValueClass.UsageRatio),
-                                (ManagedItemType.None, ManagedItemValueClass.Bitrate),
-                                (ManagedItemType.None, ManagedItemValueClass.MemorySize),
-                                (ManagedItemType.None, ManagedItemValueClass.WorkingSet),
-                                (ManagedItemType.None, ManagedItemValueClass.Thread),
-                                (ManagedItemType.None, ManagedItemValueClass.Handle),
-                                (ManagedItemType.None, ManagedItemValueClass.ElapsedTime),
-                                (ManagedItemType.None, ManagedItemValueClass.Frequency)
-                            }) :
+                            _externalApp.SelectControlPanelItems(ControlPanelItemHelper.NumericItemFilter) :
                             _externalApp.SelectControlPanelItems());
 
             // An empty or cancelled pick changes nothing and raises no change notification.

@@ -415,19 +415,7 @@ namespace ControlPanelEditor.ViewModels
          // dialog.
          var panelItem =
             (SelectedViewItem.Type == ViewItemType.ProgressBar || SelectedViewItem.Type == ViewItemType.Gauge) ?
-            _externalApp.SelectControlPanelItem(
-               new[]
-               {
-                  (default(ItemType), ItemValueClass.UsageRatio),
-                  (default(ItemType), ItemValueClass.Bitrate),
-                  (default(ItemType), ItemValueClass.MemorySize),
-                  (default(ItemType), ItemValueClass.WorkingSet),
-                  (default(ItemType), ItemValueClass.Thread),
-                  (default(ItemType), ItemValueClass.Handle),
-                  (default(ItemType), ItemValueClass.ElapsedTime),
-                  (default(ItemType), ItemValueClass.Frequency)
-               },
-               currentItem?.ItemId)
+            _externalApp.SelectControlPanelItem(ControlPanelItemHelper.NumericItemFilter, currentItem?.ItemId)
             : _externalApp.SelectControlPanelItem(currentItem?.ItemId);
          // A null result means the user cancelled, and the item is left unchanged.
          if (panelItem == null)

@@ -1391,17 +1391,7 @@ public class TilesEditorViewModel : ViewItemsEditorViewModelBase
         if (SelectionTile.TileWidth == 1 && SelectionTile.TileHeight == 1)
         {
             var controlPanelItems = viewItemType == ViewItemType.ProgressBar || viewItemType == ViewItemType.Gauge
-                ? externalApp.SelectControlPanelItems(
-                [
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.UsageRatio),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.Bitrate),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.MemorySize),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.WorkingSet),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.Thread),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.Handle),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.ElapsedTime),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.Frequency)
-                ])
+                ? externalApp.SelectControlPanelItems(ControlPanelItemHelper.NumericItemFilter)
                 : externalApp.SelectControlPanelItems();
 
             if (controlPanelItems == null)
@@ -1433,17 +1423,7 @@ public class TilesEditorViewModel : ViewItemsEditorViewModelBase
         else
         {
             var controlPanelItem = viewItemType == ViewItemType.ProgressBar || viewItemType == ViewItemType.Gauge
-                ? externalApp.SelectControlPanelItem(
-                [
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.UsageRatio),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.Bitrate),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.MemorySize),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.WorkingSet),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.Thread),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.Handle),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.ElapsedTime),
-                    (ControlPanels.Managed.ItemType.None, ControlPanels.Managed.ItemValueClass.Frequency)
-                ])
+                ? externalApp.SelectControlPanelItem(ControlPanelItemHelper.NumericItemFilter)
                 : externalApp.SelectControlPanelItem();
 
             if (controlPanelItem == null)
