@@ -3,12 +3,15 @@
 // beside this assembly (or the file named by the GPU_STANDIN_FILE environment variable), and a test
 // run walks the given TestParameters on a worker thread, timing each step by the parameters and
 // reporting through the TestEventHandler callbacks with one Adapter object per tested adapter.
+// As on Windows there is always a default adapter: where the file gives none that can be (or is
+// missing or malformed), a software one like the basic render driver is added as the default.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Xml;
 using System.Xml.Linq;
 using DirectX.Performance;
 using Shared = VMS.Shared;
@@ -371,6 +374,9 @@ namespace DecoderPerformance
 			public double Engine3dLoad;
 			public double CpuLoad;
 
+			private static readonly XElement BasicRender = XElement.Parse(
+				@"<gpu interfaceId=""ROOT\BasicRender\STANDIN_DEFAULT"" description=""Stand-in basic render driver"" vendorId=""5140"" deviceId=""140"" type=""AdapterSoftware"" default=""true"" render=""true"" />");
+
 			public static string FileName
 			{
 				get
@@ -389,16 +395,25 @@ namespace DecoderPerformance
 			public static IList<StandInGpu> Load()
 			{
 				var fileName = FileName;
+				IEnumerable<XElement> elements = Enumerable.Empty<XElement>();
 
-				if (!File.Exists(fileName))
+				if (File.Exists(fileName))
 				{
-					return new List<StandInGpu>();
+					try
+					{
+						elements = XDocument.Load(fileName).Root.Elements("gpu");
+					}
+					catch (XmlException)
+					{
+						// A malformed file counts as a missing one.
+					}
 				}
 
 				var gpus = new List<StandInGpu>();
 				int index = 0;
 
-				foreach (var element in XDocument.Load(fileName).Root.Elements("gpu"))
+				// The basic render adapter comes last, and only when the file's adapters give no default.
+				foreach (var element in elements.Concat(new[] { BasicRender }.Where(x => GetDefault(gpus) == null)))
 				{
 					gpus.Add(new StandInGpu
 					{

@@ -159,6 +159,25 @@ namespace Garvanex.Wizards.Tests
         }
 
         [Fact]
+        public void NoGpu_OpensOnTheDefaultSoftwareAdapter_WithAnEmptyTable()
+        {
+            UseGpus();
+
+            Ui.Run(() =>
+            {
+                var wizard = new HardwareWizardViewModel();
+                var form = DialogUtils.CreateDialog(new HardwareWizardDialogView { ViewModel = wizard }, new DialogOptions(true, FormStartPosition.CenterScreen, FormWindowState.Normal, null));
+                form.Show();
+
+                Assert.Empty(wizard.GpuTable.Items);
+                Assert.NotNull(wizard.RenderingDeviceId);
+                wizard.NextCommand.Execute();
+                Assert.False(wizard.NextCommand.CanExecute());
+                return Task.CompletedTask;
+            });
+        }
+
+        [Fact]
         public void ShowLog_OpensTheLogOnce_WhileItIsOpen()
         {
             Ui.Run(() =>
