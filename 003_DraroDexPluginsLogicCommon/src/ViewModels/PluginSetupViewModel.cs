@@ -736,7 +736,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         {
             if (AIWebAccess.Length > "http://".Length)
             {
-                Process.Start(AIWebAccess);
+                Process.Start(new ProcessStartInfo(AIWebAccess) { UseShellExecute = true });
             }
         }
 

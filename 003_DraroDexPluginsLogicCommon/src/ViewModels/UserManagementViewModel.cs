@@ -209,8 +209,8 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     _messageBoxService.ShowDialog("Nothing change !", MessageLayoutType.OKLayout, null, null);
                     return;
                 }
-                // Hides the progress icon for the duration of the save; it is shown again whether
-                // or not the save succeeded.
+                // The flag is false for the duration of the save, which is when the view shows its
+                // progress bar; it is set back whether or not the save succeeded.
                 IsShowProcessIcon = false;
                 await Task.Factory.StartNew(() =>
                 {
@@ -281,7 +281,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             catch (Exception ex)
             {
                 // Exceptions are logged only, so no dialog is shown. If the exception comes after
-                // IsShowProcessIcon was set false, the icon stays hidden.
+                // IsShowProcessIcon was set false, the progress bar stays shown.
                 Utilities.WriteLogException(ex.Message, MethodBase.GetCurrentMethod().Name);
             }
             finally

@@ -502,8 +502,20 @@ namespace DraroDex.Plugins.UI.Common.Views
             return lstServerSupportLPR;
         }
 
+        /// <summary>
+        /// Asks the host for the camera's image of the open item, as the result view's analysis
+        /// button does.
+        /// </summary>
         private void AnalysisImageButton_Click(object sender, RoutedEventArgs e)
         {
+            try
+            {
+                CallBack.RaiseGetImageByCamera(_ViewModel.ResultSearch.DetailThumbnailSelectedItem.CameraInfo.CameraID);
+            }
+            catch (Exception exception)
+            {
+                Utilities.WriteLogException(exception.Message, MethodBase.GetCurrentMethod().Name);
+            }
         }
 
         /// <summary>

@@ -26,12 +26,9 @@ public partial class MessageBoxV2 : Window
         InitializeComponent();
         _ViewModel = new MessageBoxViewModel(message1, message2, layoutType, warning, isWatchlistPermissionMessage, watchlistType);
         
+        // The message lines are bound to Message1/Message2, which the view model replaces with
+        // the watch-list texts for a permission message.
         DataContext = _ViewModel;
-
-        txtMessageContentOne.Text = message1;
-
-        if (!string.IsNullOrEmpty(message2))
-            TxtMessageContentTwo.Text = message2;
 
         // With the single-button layout, OK spans all three columns so it fills the row.
         if (MessageLayoutType.One.Equals(layoutType))
