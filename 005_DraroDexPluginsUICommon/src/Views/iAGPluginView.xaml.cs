@@ -95,6 +95,7 @@ namespace DraroDex.Plugins.UI.Common.Views
             CallBack.OnHandleCollapsedFilterAreaEvent += CollapsedpeFilterArea;
             CallBack.OnhandleOpenPreferenceWindow += OpenPreferenceWindow;
             CallBack.OnhandleOpenPreferenceEventMonitorWindow += OpenPreferenceWindow;
+            CallBack.OnHandleOpenUpdateNewVersionWindowEvent += OpenUpdateNewVersionWindow;
             OnHandleDisplayAlertWorkspace += DisplayAlertWorkspace;
 
             // The handler is attached before SelectedIndex is set, so setting index 0 applies the
@@ -132,6 +133,7 @@ namespace DraroDex.Plugins.UI.Common.Views
             CallBack.OnHandleOpenFilterAreaEvent += OpenFilterArea;
             CallBack.OnHandleCollapsedFilterAreaEvent += CollapsedpeFilterArea;
             CallBack.OnhandleOpenPreferenceWindow += OpenPreferenceWindow;
+            CallBack.OnHandleOpenUpdateNewVersionWindowEvent += OpenUpdateNewVersionWindow;
             OnHandleDisplayAlertWorkspace += DisplayAlertWorkspace;
             this.Loaded += IAGPluginView_Loaded;
         }
@@ -165,6 +167,17 @@ namespace DraroDex.Plugins.UI.Common.Views
             // the dialog is open if ShowPreferenceControl blocks until the dialog closes.
             ServiceHub.ShowPreferenceControl(viewModel);
             viewModel.OnHandleShowAlert -= new PreferenceViewModel.OnHandleShowAlertEventHandler(HandleShowAlert);
+        }
+
+        /// <summary>
+        /// Every view subscribes to the static update callback, so, as for the preference window,
+        /// only a visible view opens the update window.
+        /// </summary>
+        public void OpenUpdateNewVersionWindow()
+        {
+            if (!this.IsVisible)
+                return;
+            ServiceHub.OpenUpdateNewVersionWindow(AIPluginViewModel.PluginVersionSetting);
         }
 
         private void HandleShowAlert(bool isSuccessfully, string message)
@@ -568,6 +581,7 @@ namespace DraroDex.Plugins.UI.Common.Views
                 CallBack.OnHandleOpenFilterAreaEvent -= OpenFilterArea;
                 CallBack.OnHandleCollapsedFilterAreaEvent -= CollapsedpeFilterArea;
                 CallBack.OnhandleOpenPreferenceWindow -= OpenPreferenceWindow;
+                CallBack.OnHandleOpenUpdateNewVersionWindowEvent -= OpenUpdateNewVersionWindow;
                 OnHandleDisplayAlertWorkspace -= DisplayAlertWorkspace;
                 CallBack.OnhandleOpenPreferenceEventMonitorWindow -= OpenPreferenceWindow;
                 SearchHistoryService.OnHandleUpdateAndSaveHistoryEvent -= UpdateAndSaveHistory;

@@ -43,10 +43,17 @@ namespace DraroDex.Plugins.UI.Common.EventMonitorPlugin.Views.Controls
 
             this.SearchTimePastEvent.AddHanlerEventChangeDatetime();
 
-            InitializeScreen();
+            // iAGPluginView hands this view its EventViewModel only after the constructor has run,
+            // so the sections are built when the DataContext arrives.
+            this.DataContextChanged += PastEventFilterSectionView_DataContextChanged;
         }
 
         #region Methods
+
+        private void PastEventFilterSectionView_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            InitializeScreen();
+        }
 
         /// <summary>
         /// Builds the filter sections behind a semi-transparent overlay. The work is started as a
