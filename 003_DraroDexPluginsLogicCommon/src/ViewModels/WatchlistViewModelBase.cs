@@ -187,7 +187,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 {
                     var id = GetMatchingListId(removed.Value);
                     var response = SendRequest(API.DeleteMatchingList, null, removed.Key,
-                        () => RequestApi.GetInstance().DeleteMatchingList(Section, id, removed.Key), id);
+                        () => RequestApi.GetInstance().DeleteMatchingList(Section, id, removed.Key), id, Section);
                     if (IsSuccess(response?.StatusBody?.Status))
                         _RemovedItems.Remove(removed);
                     else
@@ -243,7 +243,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         /// Sends a request as a message through the host relay when the setting selects it,
         /// otherwise calls the server directly. Null when no answer came.
         /// </summary>
-        protected static TResponse SendRequest<TResponse>(string apiName, object request, string serverName, Func<TResponse> direct, string matchingListId = null) where TResponse : class
+        protected static TResponse SendRequest<TResponse>(string apiName, object request, string serverName, Func<TResponse> direct, string matchingListId = null, string appType = null) where TResponse : class
         {
             if (Utilities.GetNetworkCommunicationMode() != Constants.NetworkCommunicationMode.IAG)
                 return direct();
@@ -254,7 +254,8 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 ApiName = apiName,
                 Request = request,
                 ServerName = serverName,
-                MatchingListId = matchingListId
+                MatchingListId = matchingListId,
+                AppType = appType
             };
             DraroDexFactory.DraroDexMessage.Add(message);
             DraroDexFactory.SendRequestTo3rdServerCB(message);

@@ -219,7 +219,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                     // No selection means a new registration: a blank item marked as a creation,
                     // with every selection cleared.
                     _ViewModel.ContainerCodeItemSelected = new LicensePlateItem();
-                    _ViewModel.ContainerCodeItemSelected.ModifiedTextType = ModifiedType.CreateLicensePlate.ToString();
+                    _ViewModel.ContainerCodeItemSelected.ModifiedTextType = ModifiedType.AddNew.ToString();
                     _ViewModel.SelectedGroup = null;
                     _ViewModel.SelectedOwnerCountry = null;
                     _ViewModel.SelectedOwnerCity = null;

@@ -598,7 +598,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                 else
                 {
                     _ViewModel.LicensePlateItemSelected = new LicensePlateItem();
-                    _ViewModel.LicensePlateItemSelected.ModifiedTextType = ModifiedType.ADD.ToString();
+                    _ViewModel.LicensePlateItemSelected.ModifiedTextType = ModifiedType.AddNew.ToString();
                     _ViewModel.SelectedGroup = null;
                     _ViewModel.SelectedCountry = null;
                     _ViewModel.SelectedState = null;

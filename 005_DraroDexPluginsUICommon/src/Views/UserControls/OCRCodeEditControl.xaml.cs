@@ -39,6 +39,7 @@ public partial class OCRCodeEditControl : UserControl, IDisposable
         InitializeComponent();
         _ViewModel = viewModel;
         viewModel.IsNewRegistration = isNewRegistration;
+        viewModel.IsEnableFeatureItem = true;
         DataContext = _ViewModel;
 
         var group = new TransformGroup();
@@ -163,9 +164,9 @@ public partial class OCRCodeEditControl : UserControl, IDisposable
             }
             else
             {
-                // With no item selected, a new manual-input entry is created for registration.
+                // With no item selected, a new entry is created for registration.
                 _ViewModel!.OCRCodeItemSelected = new LicensePlateItem();
-                _ViewModel!.OCRCodeItemSelected!.ModifiedTextType = ModifiedType.ManualInput.ToString();
+                _ViewModel!.OCRCodeItemSelected!.ModifiedTextType = ModifiedType.AddNew.ToString();
                 _ViewModel.SelectedGroup = null;
 
             }
