@@ -980,7 +980,7 @@ namespace DraroDex.Plugins.Logic.Common
         {
             try
             {
-                Process.Start(url);
+                Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
             }
             catch (Exception ex)
             {

@@ -2123,7 +2123,7 @@ namespace DraroDex.Plugins.UI.Common.Views
                         // The editor is limited to servers with LPR capability.
                         LicensePlateListViewModel licensePlateListViewModel = new LicensePlateListViewModel(GetMultiAIServerSupport(SystemType.LPR));
                         licensePlateListViewModel.LicensePlateItemSelected = new LicensePlateItem();
-                        licensePlateListViewModel.LicensePlateItemSelected.ModifiedTextType = ModifiedType.Manually.ToString();
+                        licensePlateListViewModel.LicensePlateItemSelected.ModifiedTextType = ModifiedType.AddNew.ToString();
                         licensePlateListViewModel.LicensePlateItemSelected.LicensePlateNumber = baseThumbnail.PlateNumber;
                         if (baseThumbnail.ThumbnailResponseData != null && baseThumbnail.ThumbnailResponseData.ResultBody != null
                                                                          && baseThumbnail.ThumbnailResponseData.ResultBody.LicensePlateNumber != null)
@@ -2258,7 +2258,7 @@ namespace DraroDex.Plugins.UI.Common.Views
                     var supportedServers = GetMultiAIServerSupport(SystemType.OCR);
                     OCRCodeListViewModel ocrCodeListViewModel = new OCRCodeListViewModel(supportedServers);
                     ocrCodeListViewModel.OCRCodeItemSelected = new LicensePlateItem();
-                    ocrCodeListViewModel.OCRCodeItemSelected.ModifiedTextType = ModifiedType.Manually.ToString();
+                    ocrCodeListViewModel.OCRCodeItemSelected.ModifiedTextType = ModifiedType.AddNew.ToString();
                     ocrCodeListViewModel.OCRCodeItemSelected.LicensePlateNumber = baseThumbnail.PlateNumber;
 
                     if (baseThumbnail.ThumbnailResponseData != null && baseThumbnail.ThumbnailResponseData.ResultBody != null && baseThumbnail.ThumbnailResponseData.ResultBody.LicensePlateNumber != null)
@@ -2299,7 +2299,7 @@ namespace DraroDex.Plugins.UI.Common.Views
                     {
                         ContainerCodeItemSelected = new LicensePlateItem
                         {
-                            ModifiedTextType = ModifiedType.Manually.ToString(),
+                            ModifiedTextType = ModifiedType.AddNew.ToString(),
                             LicensePlateNumber = baseThumbnail.PlateNumber
                         },
                         AIServerSelectedItem = baseThumbnail.CameraInfo.AIServerName,

@@ -409,9 +409,9 @@ namespace DraroDex.Plugins.UI.Common.Views
                             LicensePlateListViewModel licensePlateListViewModel = new LicensePlateListViewModel(GetMultiAIServerSupportLPR());
 
                             licensePlateListViewModel.LicensePlateItemSelected = new LicensePlateItem();
-                            // Opens the plate editor in insert mode, starting from the recognised
-                            // plate number.
-                            licensePlateListViewModel.LicensePlateItemSelected.ModifiedTextType = ModifiedType.Insert.ToString();
+                            // Opens the plate editor for a new entry (the mark the save path creates
+                            // by), starting from the recognised plate number.
+                            licensePlateListViewModel.LicensePlateItemSelected.ModifiedTextType = ModifiedType.AddNew.ToString();
                             licensePlateListViewModel.LicensePlateItemSelected.LicensePlateNumber = thumbnail.PlateNumber;
                             if (thumbnail.ThumbnailResponseData != null && thumbnail.ThumbnailResponseData.ResultBody != null
                             && thumbnail.ThumbnailResponseData.ResultBody.LicensePlateNumber != null)
