@@ -155,6 +155,34 @@ namespace DraroDex.Plugins.UI.Common.Views
             InterestAreaFilterButton.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
         }
 
+        /// <summary>
+        /// The canvas hands its mouse to the selected camera, which draws the area from the
+        /// pointer position; the control is passed so the camera can reach the canvas.
+        /// </summary>
+        private void CanvasImage_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            if (this.DataContext is InterestAreaSearchViewModel viewModel && viewModel.CameraItemSelected != null)
+            {
+                viewModel.CameraItemSelected.CanvasMouseDownCommand.Execute(this.frmSearchInterestAreaControl);
+            }
+        }
+
+        private void CanvasImage_MouseMove(object sender, MouseEventArgs e)
+        {
+            if (this.DataContext is InterestAreaSearchViewModel viewModel && viewModel.CameraItemSelected != null)
+            {
+                viewModel.CameraItemSelected.CanvasMouseMoveCommand.Execute(this.frmSearchInterestAreaControl);
+            }
+        }
+
+        private void CanvasImage_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            if (this.DataContext is InterestAreaSearchViewModel viewModel && viewModel.CameraItemSelected != null)
+            {
+                viewModel.CameraItemSelected.CanvasMouseUpCommand.Execute(this.frmSearchInterestAreaControl);
+            }
+        }
+
         private async void InterestAreaPopup_Closed(object sender, EventArgs e)
         {
             if (_IsReleasing)

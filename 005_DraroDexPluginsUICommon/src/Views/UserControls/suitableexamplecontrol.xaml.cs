@@ -12,6 +12,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
         public SuitableExampleControl()
         {
             InitializeComponent();
+            DataContext = new SuitablExampleViewModel();
         }
 
         /// <summary>
