@@ -98,6 +98,10 @@ namespace DraroDex.Plugins.UI.Common.Views
                 _CurrentViewModel = viewModel;
                 _CurrentViewModel.InitializeSelectedDatesEvent += InitializeSelectedDates;
                 _CurrentViewModel.ShowWarningWindowEvent += ShowWarningWindow;
+                // The time control hands the user's time picks to DateSearch once it holds it.
+                SearchTimeControlNew.DataContext = viewModel.DateSearch;
+                SearchTimeControlNew.AddEventLoader();
+                SearchTimeControlNew.AddHanlerEventChangeDatetime();
                 InterestSearchArea.DataContext = viewModel.InterestAreaSearchModel;
                 // This stays null when InterestAreaSearchModel is not an
                 // InterestAreaSearchViewModel, and then the clear handler is not hooked.

@@ -131,6 +131,7 @@ namespace DraroDex.Plugins.UI.Common.EventMonitorPlugin.Views.Controls
 
                     this.SearchTimePastEvent.SearchTimeDisplayByWorkspace(PluginWorkspaceType.PastEvent);
                     this.SearchTimePastEvent.AddEventLoader();
+                    this.SearchTimePastEvent.AddHanlerEventChangeDatetime();
                 }
 
                 if (filterDataContext.CameraSearchModel != null)
