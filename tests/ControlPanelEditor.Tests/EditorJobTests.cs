@@ -299,6 +299,9 @@ namespace ControlPanelEditor.Tests
 				AddTile(editor, host, 0, 0, 2, 1, ViewItemType.Gauge, "cpu");
 				AddTile(editor, host, 2, 0, 1, 1, ViewItemType.Generic, "restart");
 				editor.Vm.CurrentMode = ControlPanelModeType.ListMode;
+				// The list drops an entry; the tiles, not shown again before the save, keep theirs.
+				editor.List.Selection.Select(1);
+				editor.List.RemoveItem(null);
 				data = editor.Vm.GetControlPanelData();
 				json = data.Json;
 			}
@@ -309,10 +312,16 @@ namespace ControlPanelEditor.Tests
 
 			Assert.Equal(json, reopened.Vm.GetControlPanelData().Json);
 			Assert.Equal(ControlPanelModeType.ListMode, reopened.Vm.PropertiesVM.ControlPanelMode);
-			Assert.Equal(new[] { "CPU load", "Restart service" }, reopened.List.ViewItems.Select(v => v.Title));
+			Assert.Equal(new[] { "CPU load" }, reopened.List.ViewItems.Select(v => v.Title));
 			Assert.Empty(reopened.Vm.GetValidationErrors());
-			Assert.Equal(2, reopened.Window.GetVisualDescendants().OfType<ListEditorView>().Single()
-				.GetVisualDescendants().OfType<ListBoxItem>().Count());
+			Assert.Single(reopened.Window.GetVisualDescendants().OfType<ListEditorView>().Single()
+				.GetVisualDescendants().OfType<ListBoxItem>());
+
+			// One switch shows the tiles as saved, not rebuilt from the list.
+			reopened.Vm.CurrentMode = ControlPanelModeType.TilesMode;
+			var tiles = reopened.Tiles.ViewItems.Cast<TileViewItem>().ToArray();
+			Assert.Equal(new[] { ("CPU load", (0, 0, 2, 1)), ("Restart service", (2, 0, 1, 1)) }, tiles.Select(t => (t.Title, Cells(t))));
+			Assert.Equal(new[] { 30d, 70d, 100d }, Assert.IsType<EditorGaugeViewItemCustomData>(tiles[0].CustomData).ColorRanges.Select(r => r.MaxValue));
 		}
 	}
 }

@@ -118,9 +118,9 @@ namespace ControlPanelEditor.ViewModels
 			if (_isPropertiesCallbackDisabled) return;
 
 			bool needForceUpdate = false;
-			// The first mode switch always rebuilds the target editor from the other one, even if
-			// the change flags are clear. This gives both layouts the same content before the user
-			// edits either.
+			// The first mode switch of a new panel always rebuilds the target editor from the other
+			// one, even if the change flags are clear. This gives both layouts the same content
+			// before the user edits either. A loaded panel clears this in SetControlPanelDataAsync.
 			if (_isFirstControlPanelModeChange)
 			{
 				_isFirstControlPanelModeChange = false;
@@ -752,6 +752,12 @@ namespace ControlPanelEditor.ViewModels
 			PropertiesVM.ShouldKeepAspectRatio = tilesSettings.ShouldKeepAspectRatio;
 			CurrentEditorVM = editor;
 			editor.RequestItemsValuesUpdate();
+
+			// Both layouts now hold what was saved, so the first mode switch must not rebuild one
+			// from the other. The change flags are cleared by reading them.
+			_isFirstControlPanelModeChange = false;
+			_ = _listEditorVM.IsItemsChanged;
+			_ = _tilesEditorVM.IsTilesChanged;
 		}
 
 		public ValidationError[] GetValidationErrors()
