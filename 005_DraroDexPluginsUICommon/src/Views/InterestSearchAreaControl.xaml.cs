@@ -8,6 +8,7 @@ using static DraroDex.Plugins.Logic.Common.Constants;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using DraroDex.Plugins.UI.Common.Common.Utility;
 using DraroDex.Plugins.Logic.Common.Models.Class;
+using DraroDex.Plugins.Logic.Common.Models.Class.SearchInterest;
 
 namespace DraroDex.Plugins.UI.Common.Views
 {
@@ -155,31 +156,30 @@ namespace DraroDex.Plugins.UI.Common.Views
             InterestAreaFilterButton.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
         }
 
-        /// <summary>
-        /// The canvas hands its mouse to the selected camera, which draws the area from the
-        /// pointer position; the control is passed so the camera can reach the canvas.
-        /// </summary>
         private void CanvasImage_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            if (this.DataContext is InterestAreaSearchViewModel viewModel && viewModel.CameraItemSelected != null)
-            {
-                viewModel.CameraItemSelected.CanvasMouseDownCommand.Execute(this.frmSearchInterestAreaControl);
-            }
+            RunOnSelectedCamera(camera => camera.CanvasMouseDownCommand);
         }
 
         private void CanvasImage_MouseMove(object sender, MouseEventArgs e)
         {
-            if (this.DataContext is InterestAreaSearchViewModel viewModel && viewModel.CameraItemSelected != null)
-            {
-                viewModel.CameraItemSelected.CanvasMouseMoveCommand.Execute(this.frmSearchInterestAreaControl);
-            }
+            RunOnSelectedCamera(camera => camera.CanvasMouseMoveCommand);
         }
 
         private void CanvasImage_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            RunOnSelectedCamera(camera => camera.CanvasMouseUpCommand);
+        }
+
+        /// <summary>
+        /// The canvas hands its mouse to the selected camera, which draws the area from the
+        /// pointer position; the control is passed so the camera can reach the canvas.
+        /// </summary>
+        private void RunOnSelectedCamera(Func<InterestAreaCamera, ICommand> command)
+        {
             if (this.DataContext is InterestAreaSearchViewModel viewModel && viewModel.CameraItemSelected != null)
             {
-                viewModel.CameraItemSelected.CanvasMouseUpCommand.Execute(this.frmSearchInterestAreaControl);
+                command(viewModel.CameraItemSelected).Execute(this.frmSearchInterestAreaControl);
             }
         }
 
