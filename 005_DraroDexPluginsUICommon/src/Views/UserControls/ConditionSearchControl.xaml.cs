@@ -63,6 +63,18 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
             }
         }
 
+        /// <summary>
+        /// Hands the list's left mouse-up to the view model, which selects the face whose image was
+        /// clicked.
+        /// </summary>
+        private void FaceRegisteredList_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            if (this.DataContext != null && this.DataContext.GetType() == typeof(ConditionSearchViewModel))
+            {
+                ((ConditionSearchViewModel)this.DataContext).FaceImagePreviewMouseLeftButtonUpCommand.Execute(e);
+            }
+        }
+
         private void ContextMenu_Opened(object sender, RoutedEventArgs e)
         {
             if (this.DataContext != null && this.DataContext.GetType() == typeof(ConditionSearchViewModel))
