@@ -268,7 +268,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         }
 
         /// <summary>
-        /// Called with ($UID, $Text) to add a term to the search history
+        /// Called with ($UserID, $Text) to add a term to the search history
         /// </summary>
         /// <param name="param"></param>
         private void OnSaveToDb(object param)
@@ -277,7 +277,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
 
             try
             {
-                string strUID = param.GetType().GetProperty("UID")?.GetValue(param)?.ToString();
+                string strUID = param.GetType().GetProperty("UserID")?.GetValue(param)?.ToString();
                 string strText = param.GetType().GetProperty("Text")?.GetValue(param)?.ToString();
                 // Blank or whitespace-only text is never saved.
                 if (string.IsNullOrWhiteSpace(strText))
@@ -294,7 +294,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         }
 
         /// <summary>
-        /// Called with ($UID, $Item) to remove a term from the search history. Unlike saving, the
+        /// Called with ($UserID, $Text) to remove a term from the search history. Unlike saving, the
         /// text is not checked for blanks before the call.
         /// </summary>
         private void OnDeleteFromDb(object param)
@@ -302,8 +302,8 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             if (param == null) return;
             try
             {
-                string strUID = param.GetType().GetProperty("UID")?.GetValue(param)?.ToString();
-                string strText = param.GetType().GetProperty("Item")?.GetValue(param)?.ToString();
+                string strUID = param.GetType().GetProperty("UserID")?.GetValue(param)?.ToString();
+                string strText = param.GetType().GetProperty("Text")?.GetValue(param)?.ToString();
 
                 // Fire-and-forget like the save path; only synchronous failures reach the catch.
                 SearchHistoryService.Instance.UpdateAndSaveHistoryAsync(strUID, strText, "DELETE");

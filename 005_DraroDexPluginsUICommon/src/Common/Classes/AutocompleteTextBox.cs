@@ -370,7 +370,7 @@ namespace DraroDex.Plugins.UI.Common.Common.Classes
                     var sv = FindVisualChild<ScrollViewer>(_listBox);
                     sv?.ScrollToTop();
 
-                    // FindResource throws if the style key is not found in scope.
+                    // The key is found in the resources of the box's default style (Themes/Generic.xaml).
                     var styleObj = FindResource("ScrollVerticalCommonStyle") as Style;
                     if (styleObj != null)
                     {
