@@ -57,7 +57,7 @@ namespace Garvanex.Wizards.Wizards.HardwareWizard
             _closeMonitorBeforeTest = options.CloseMonitorBeforeTest;
             _configurationManager = new ConfigurationManager(options.HardwareProvider);
             LogViewModel = new LogViewModel();
-            _elevated = true;
+            _elevated = IsAdministrator();
             _configurationManager.Initialize();
             GpuTable = new GpuTable();
             RenderingDevicesInterfaceIds = new BindingList<string>();
