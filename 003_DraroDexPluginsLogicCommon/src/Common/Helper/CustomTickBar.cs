@@ -56,7 +56,7 @@ namespace DraroDex.Plugins.Logic.Common.Common.Helper
 
                 // Half of the reserved space is added back so the first label sits over the thumb
                 // centre; 45 is a fixed vertical offset from the top.
-                dc.DrawText(gg, new Point(x * value + m - gg.Width / 2, 45));
+                dc.DrawText(gg, new Point(x * i + m - gg.Width / 2, 45));
                 i += 1;
             }
             base.OnRender(dc);
