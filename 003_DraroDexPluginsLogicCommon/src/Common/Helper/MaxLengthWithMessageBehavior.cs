@@ -50,7 +50,7 @@ namespace DraroDex.Plugins.Logic.Common.Common.Helper
                 return;
 
             // 挿入後の候補文字列を作成
-            string newText = tb.Text.Insert(tb.CaretIndex, e.Text);
+            string newText = tb.Text.Remove(tb.SelectionStart, tb.SelectionLength).Insert(tb.SelectionStart, e.Text);
             // Example: max 5, text "abcd", typing "xy" gives "abcdxy", which becomes "abcde"...
             // no: it is cut to "abcdx" and the caret moves to the end.
             if (newText.Length > maxLength)
@@ -80,8 +80,7 @@ namespace DraroDex.Plugins.Logic.Common.Common.Helper
         /// <param name="e"></param>
         private void OnPreviewExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            // A selection is not taken out of the length count, so replacing selected text can
-            // still trip the limit.
+            // A selection is taken out of the length count, since the pasted text replaces it.
             var maxLength = TextBoxHelper.GetMaxLength(AssociatedObject);
             if (maxLength <= 0)
                 return;
@@ -91,7 +90,7 @@ namespace DraroDex.Plugins.Logic.Common.Common.Helper
             {
                 var tb = AssociatedObject;
                 var pasteText = Clipboard.GetText() ?? "";
-                var newText = tb.Text.Insert(tb.CaretIndex, pasteText);
+                var newText = tb.Text.Remove(tb.SelectionStart, tb.SelectionLength).Insert(tb.SelectionStart, pasteText);
 
                 if (newText.Length > maxLength)
                 {
