@@ -140,7 +140,7 @@ namespace DraroDex.Plugins.Logic.Common.Common.Helper
             // 500 and viewport 460, rows 1 to 6 are kept (capped at the last row), so generation
             // starts at item 2.
             int firstVisibleRow = Math.Max(0, (int)Math.Floor(VerticalOffset / ItemHeight) - 1);
-            int lastVisibleRow = Math.Min(totalRows - 1, (int)Math.Ceiling((VerticalOffset + ViewportHeight) / ItemHeight) + 1);
+            int lastVisibleRow = double.IsInfinity(ViewportHeight) ? totalRows - 1 : Math.Min(totalRows - 1, (int)Math.Ceiling((VerticalOffset + ViewportHeight) / ItemHeight) + 1);
             int firstVisibleItem = firstVisibleRow * Columns;
             int lastVisibleItem = Math.Min(totalItems - 1, (lastVisibleRow + 1) * Columns - 1);
 
@@ -238,6 +238,16 @@ namespace DraroDex.Plugins.Logic.Common.Common.Helper
                     {
                         RemoveInternalChildRange(index, args.ItemCount);
                     }
+                    break;
+
+                case NotifyCollectionChangedAction.Replace:
+                    if (args.ItemUICount > 0)
+                        RemoveInternalChildRange(args.Position.Index, args.ItemUICount);
+                    break;
+
+                case NotifyCollectionChangedAction.Move:
+                    if (args.ItemUICount > 0)
+                        RemoveInternalChildRange(args.OldPosition.Index, args.ItemUICount);
                     break;
 
                 case NotifyCollectionChangedAction.Reset:
