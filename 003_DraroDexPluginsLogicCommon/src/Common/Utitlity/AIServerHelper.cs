@@ -32,14 +32,15 @@ namespace DraroDex.Plugins.Logic.Common.Common.Utitlity
 
         /// <summary>
         /// Replaces AIServerConnections with a fresh sorted list; when no servers are configured it
-        /// returns early and the previous collection is left as it was.
+        /// returns early with an empty collection.
         /// </summary>
         public static void GetServerConnection()
         {
             var serverConnections = DraroDexFactory.GetServerConnections();
-            // An empty configuration keeps the old AIServerConnections instead of clearing it.
+            // An empty configuration leaves AIServerConnections empty.
             if (serverConnections.Count == 0)
             {
+                AIServerConnections = new ObservableCollection<ServerConnectionModel>();
                 return;
             }
             var aIServerConnections = new List<ServerConnectionModel>();
@@ -226,9 +227,16 @@ namespace DraroDex.Plugins.Logic.Common.Common.Utitlity
                 // Appends to the base URL ending in "/ai/"; for example version "2.0" gives
                 // ".../ai/v2.0/servers/info".
                 var webAccessUrl = url.Append(string.Format("V{0}", webAPIVersion).ToLower() + "/servers/info").ToString();
-                // This call can throw; the exception is not caught here and escapes to the
-                // caller's catch, which stops the loop.
-                var serverItemResult = AIServerHelper.GetWebAccessLink(webAccessUrl, serverItem);
+                // A failure of this call is logged and leaves the web link empty.
+                ServerItemResult serverItemResult = null;
+                try
+                {
+                    serverItemResult = AIServerHelper.GetWebAccessLink(webAccessUrl, serverItem);
+                }
+                catch (Exception ex)
+                {
+                    Utilities.WriteLogException(ex.ToString(), MethodBase.GetCurrentMethod().Name);
+                }
                 if (serverItemResult != null)
                 {
                     // The link always uses https and the tool port if one is given, whatever
