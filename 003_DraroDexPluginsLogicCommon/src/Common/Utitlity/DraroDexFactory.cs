@@ -391,9 +391,9 @@ namespace DraroDex.Plugins.Logic.Common.Common.Utitlity
         /// </returns>
         public static MediaInfo GetMediaInfo()
         {
-            // MediaInfo is dereferenced here for logging. If it was never set, this line throws
-            // NullReferenceException and the method never reaches the return.
-            Logger.WriteDebug($"MediaInfo.ItemDate: {MediaInfo.ItemDate} - MediaInfo.PlayDate: {MediaInfo.PlayDate}");
+            // MediaInfo is read here for logging. If it was never set, the logged values are empty
+            // and null is returned.
+            Logger.WriteDebug($"MediaInfo.ItemDate: {MediaInfo?.ItemDate} - MediaInfo.PlayDate: {MediaInfo?.PlayDate}");
             return MediaInfo;
         }
 
