@@ -23,8 +23,8 @@ namespace DraroDex.Plugins.Logic.Common.Common.Utitlity
             ret = _IOStream.ReadByte() * 256;
             ret += _IOStream.ReadByte();
             byte[] inBuffer = new byte[ret];
-            _IOStream.Read(inBuffer, 0, ret);
-            string instring = _Encoding.GetString(inBuffer);
+            int count = _IOStream.Read(inBuffer, 0, ret);
+            string instring = _Encoding.GetString(inBuffer, 0, count);
             return instring;
         }
 
