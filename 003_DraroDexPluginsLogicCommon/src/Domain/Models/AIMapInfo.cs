@@ -59,11 +59,14 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Models
                     if (_MapImage == null)
                     {
                         // Disposing the stream right after decoding is only possible because the
-                        // constructor is handed a fresh stream. A GDI+ Bitmap normally needs its
+                        // decoded bitmap is copied into a new Bitmap. A GDI+ Bitmap normally needs its
                         // stream kept open for as long as it lives.
                         using (MemoryStream ms = new MemoryStream(MapData))
                         {
-                            _MapImage = new Bitmap(ms);
+                            using (Bitmap decoded = new Bitmap(ms))
+                            {
+                                _MapImage = new Bitmap(decoded);
+                            }
                         }
                     }
 
