@@ -257,24 +257,40 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Models
 
         /// <summary>
         /// The stride rounds bits per pixel up to whole bytes, for example 32 bpp gives 4 bytes, so
-        /// 100 pixels wide is 400 bytes. The result is always treated as 32bpp PARGB and wraps
-        /// unmanaged memory that the returned bitmap reads from directly.
+        /// 100 pixels wide is 400 bytes. The source is converted to 32bpp PBGRA first, and the result
+        /// is a 32bpp PARGB copy of a temporary unmanaged buffer that is released before returning.
         /// </summary>
         public static Bitmap ConvertToBitmap(BitmapSource bitmapSource)
         {
+            bitmapSource = new FormatConvertedBitmap(bitmapSource, System.Windows.Media.PixelFormats.Pbgra32, null, 0);
             int width = bitmapSource.PixelWidth;
             int height = bitmapSource.PixelHeight;
             int stride = (int)(width * ((bitmapSource.Format.BitsPerPixel + 7) / 8d));
             int bufferSize = Convert.ToInt32(height * stride);
             IntPtr buffer = System.Runtime.InteropServices.Marshal.AllocHGlobal(bufferSize);
-            bitmapSource.CopyPixels(new System.Windows.Int32Rect(0, 0, width, height), buffer, height * stride, stride);
-            Bitmap bitmap = new Bitmap(width, height, stride, PixelFormat.Format32bppPArgb, buffer);
-            return bitmap;
+            try
+            {
+                bitmapSource.CopyPixels(new System.Windows.Int32Rect(0, 0, width, height), buffer, height * stride, stride);
+                using (Bitmap wrapped = new Bitmap(width, height, stride, PixelFormat.Format32bppPArgb, buffer))
+                {
+                    Bitmap bitmap = new Bitmap(width, height, PixelFormat.Format32bppPArgb);
+                    using (Graphics g = Graphics.FromImage(bitmap))
+                    {
+                        g.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceCopy;
+                        g.DrawImage(wrapped, new Rectangle(0, 0, width, height));
+                    }
+                    return bitmap;
+                }
+            }
+            finally
+            {
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(buffer);
+            }
         }
 
         /// <summary>
         /// Throws on invalid base64. Image.FromStream needs its stream to stay open for the
-        /// bitmap's whole lifetime, but this stream is disposed on return.
+        /// bitmap's whole lifetime, so the result is copied into a bitmap that does not need it.
         /// </summary>
         public static Bitmap Base64StringToBitmap(string base64String)
         {
@@ -285,7 +301,10 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Models
             {
                 //reset to the beginning of stream
                 ms.Position = 0;
-                return (Bitmap)(System.Drawing.Image.FromStream(ms));
+                using (System.Drawing.Image streamImage = System.Drawing.Image.FromStream(ms))
+                {
+                    return new Bitmap(streamImage);
+                }
             }
         }
 
@@ -326,9 +345,20 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Models
             if (bitmap == null)
                 return null;
 
-            return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(bitmap.GetHbitmap(), IntPtr.Zero, System.Windows.Int32Rect.Empty,
-                   BitmapSizeOptions.FromEmptyOptions());
+            IntPtr hBitmap = bitmap.GetHbitmap();
+            try
+            {
+                return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty,
+                       BitmapSizeOptions.FromEmptyOptions());
+            }
+            finally
+            {
+                DeleteObject(hBitmap);
+            }
         }
+
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         /// <summary>
         /// Round-trips through BMP encoding to get a System.Drawing bitmap. Bitmap(Stream) needs
@@ -342,7 +372,10 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Models
                 BitmapEncoder enc = new BmpBitmapEncoder();
                 enc.Frames.Add(BitmapFrame.Create(bitmapSource));
                 enc.Save(outStream);
-                bitmap = new Bitmap(outStream);
+                using (Bitmap streamBitmap = new Bitmap(outStream))
+                {
+                    bitmap = new Bitmap(streamBitmap);
+                }
             }
             return bitmap;
         }
