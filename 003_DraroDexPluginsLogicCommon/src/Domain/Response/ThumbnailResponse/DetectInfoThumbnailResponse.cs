@@ -68,6 +68,8 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Response.ThumbnailResponse
             t.ResultBody.VehicleModel = this.ResultBody.VehicleModel;
             t.ResultBody.VehicleColor = this.ResultBody.VehicleColor;
             t.ResultBody.VehicleType = this.ResultBody.VehicleType;
+            t.ResultBody.VehicleColorObject = this.ResultBody.VehicleColorObject;
+            t.ResultBody.VehicleTypeObject = this.ResultBody.VehicleTypeObject;
             t.ResultBody.SizeCode = this.ResultBody.SizeCode;
             t.ResultBody.CountryCode = this.ResultBody.CountryCode;
             t.ResultBody.OwnerCity = this.ResultBody.OwnerCity;
