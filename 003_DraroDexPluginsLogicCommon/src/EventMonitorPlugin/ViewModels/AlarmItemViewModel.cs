@@ -755,20 +755,23 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
 				alarmCheckRequest.Command = command;
 			else
 			{
-				// Compares Status with resource key names, not with the localized text that
+				// Compares Status with resource key names and with the localized text that
 				// UpdateAlarm assigns. Anything else maps to "unchecked".
 				switch (Status)
 				{
 					//"AlarmStatusNew":"Unchecked"
 					case "AlarmStatusNew":
+					case var s when s == Properties.Resources.AlarmStatusNew:
 						alarmCheckRequest.Command = "unchecked";
 						break;
 					//"Viewed":"Viewed"
 					case "Viewed":
+					case var s when s == Properties.Resources.Viewed:
 						alarmCheckRequest.Command = "viewed";
 						break;
 					//"Dismissed":"Checked"
 					case "Dismissed":
+					case var s when s == Properties.Resources.Dismissed:
 						alarmCheckRequest.Command = "checked";
 						break;
 					default:
