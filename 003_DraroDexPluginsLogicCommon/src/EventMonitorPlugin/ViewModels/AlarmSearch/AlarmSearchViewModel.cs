@@ -28,6 +28,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.AlarmSearc
     public class AlarmSearchViewModel : ViewModelBase
     {
         private bool _disposed = false;
+        private bool _presetReadFailed = false;
         /// <summary>
         /// Counts only named presets; the latest-search-condition entry does not use a slot.
         /// </summary>
@@ -330,6 +331,10 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.AlarmSearc
             try
             {
                 EventPresetSetting presetSetting = GetPresetDataInFile();
+                if (_presetReadFailed)
+                {
+                    return;
+                }
                 string currentUserLogin = DraroDexFactory.GetCurrentUser().UserName;
                 AlarmPresetSetting alarmPresetSetting;
 
@@ -402,6 +407,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.AlarmSearc
         public EventPresetSetting GetPresetDataInFile()
         {
             EventPresetSetting data = null;
+            _presetReadFailed = false;
             try
             {
                 List<PluginInfo> currentSettings;
@@ -438,6 +444,9 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.AlarmSearc
             }
             catch (Exception ex)
             {
+                // A locked or unreadable file stops the save; data this code can never parse is
+                // still replaced, so saving keeps working.
+                _presetReadFailed = ex is IOException || ex is UnauthorizedAccessException;
                 Utilities.WriteLogException(ex.Message, MethodBase.GetCurrentMethod().Name, FilePath,
                     ex.StackTrace);
             }
