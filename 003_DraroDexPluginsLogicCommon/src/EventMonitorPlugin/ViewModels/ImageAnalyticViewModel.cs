@@ -386,8 +386,8 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
 
         /// <summary>
         /// Runs the detector off the UI thread and marshals every bound property change back
-        /// through the dispatcher. The busy flag is cleared on every path, but only if detection
-        /// and parsing do not throw.
+        /// through the dispatcher. The busy flag is cleared on every path, and detection or
+        /// parsing errors are logged.
         /// </summary>
         private async Task GetDetectData(string imageUrl)
         {
@@ -397,6 +397,8 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
                 {
                     IsGettingDetectImage = true;
                 });
+                try
+                {
                 // Empty detector output or a response with no thumbnails leaves the previous
                 // DetectedImageData in place and only zeroes the count.
                 string detectedData = CODHelper.GetDetectData(imageUrl);
@@ -435,10 +437,18 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
                 {
                     ResetTotalDetectedImage();
                 }
+                }
+                catch (Exception ex)
+                {
+                    Utilities.WriteLogException(ex.Message, MethodBase.GetCurrentMethod().Name);
+                }
+                finally
+                {
                 Application.Current.Dispatcher.Invoke(() =>
                 {
                     IsGettingDetectImage = false;
                 });
+                }
             });
         }
 
@@ -748,12 +758,12 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
             request.Base64Image = _SelectedItem.Base64Image;
             double width = _SelectedItem.CoordinateWidth;
             double height = _SelectedItem.CoordinateHeight;
-            double coordinateX = _SelectedItem.CoordinateX - _SelectedItem.XMin;
-            double coordinateY = _SelectedItem.CoordinateY - _SelectedItem.YMin;
-            // The crop is sent with origin 0,0 and the raw box size, not the offset computed
-            // above.
-            request.CoordinateX = "0";
-            request.CoordinateY = "0";
+            double coordinateX = _SelectedItem.CoordinateX - (int)_SelectedItem.XMin;
+            double coordinateY = _SelectedItem.CoordinateY - (int)_SelectedItem.YMin;
+            // The crop is sent with the box offset inside it and the raw box size. The crop starts
+            // at the whole-pixel XMin and YMin, so the offset is whole pixels too.
+            request.CoordinateX = coordinateX.ToString();
+            request.CoordinateY = coordinateY.ToString();
             request.Width = width.ToString();
             request.Height = height.ToString();
 
@@ -807,10 +817,10 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
             request.Base64Image = _SelectedItem.Base64Image;
             double width = _SelectedItem.CoordinateWidth;
             double height = _SelectedItem.CoordinateHeight;
-            double coordinateX = _SelectedItem.CoordinateX - _SelectedItem.XMin;
-            double coordinateY = _SelectedItem.CoordinateY - _SelectedItem.YMin;
-            request.CoordinateX = "0";
-            request.CoordinateY = "0";
+            double coordinateX = _SelectedItem.CoordinateX - (int)_SelectedItem.XMin;
+            double coordinateY = _SelectedItem.CoordinateY - (int)_SelectedItem.YMin;
+            request.CoordinateX = coordinateX.ToString();
+            request.CoordinateY = coordinateY.ToString();
             request.Width = width.ToString();
             request.Height = height.ToString();
 
@@ -970,8 +980,8 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
                 _DifferX = 0;
                 _DifferY = 0;
 
-                // _ImageWidth holds the original size after AnalyticImage but the fitted size
-                // after RotateImage, so the ratio's meaning depends on which ran last.
+                // _ImageWidth holds the original size, so this is the original-to-display
+                // ratio.
                 _ScaleX = _ImageDisplayedWidth / _ImageWidth;
                 _ScaleY = _ImageDisplayedHeight / _ImageHeight;
 
@@ -1042,8 +1052,8 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
                 ImageDisplayedHeight = ImageSource.Height;
                 _ImageOriginalWidth = _ImageOriginal.Width;
                 _ImageOriginalHeight = _ImageOriginal.Height;
-                _ImageWidth = ImageSource.Width;
-                _ImageHeight = ImageSource.Height;
+                _ImageWidth = _ImageOriginal.Width;
+                _ImageHeight = _ImageOriginal.Height;
                 _ScaleX = _ImageSource.Width / _ImageOriginal.Width;
                 _ScaleY = _ImageSource.Height / _ImageOriginal.Height;
 
@@ -1138,8 +1148,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
                 {
                     var decoder = BitmapDecoder.Create(fs, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.OnLoad);
                     var newBitmapEncoder = new System.Windows.Media.Imaging.JpegBitmapEncoder();
-                    // When the frame has no metadata no frame is added, so saving an encoder with
-                    // no frames will throw and be logged.
+                    // When the frame has no metadata it is added as it is, without metadata.
                     if (decoder.Frames[0] != null && decoder.Frames[0].Metadata != null)
                     {
                         var frame = (BitmapFrame)decoder.Frames[0].Clone();
@@ -1153,6 +1162,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
                     else
                     {
                         (newBitmapEncoder as JpegBitmapEncoder).Rotation = newRotation;
+                        newBitmapEncoder.Frames.Add(decoder.Frames[0]);
                     }
                     using (var fs2 = System.IO.File.Open(newFilePath, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.ReadWrite))
                     {
@@ -1239,7 +1249,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
         /// <summary>
         /// Searches people by the selected crop, with similarity 55 for exact and 44 otherwise. The
         /// crop is re-detected to find a whole body inside it; if found, its box relative to the
-        /// crop is sent, else the original detection box, which is in full-image coordinates.
+        /// crop is sent, else the original detection box, also relative to the crop.
         /// </summary>
         public void SearchByPeoplePhoto(bool isExactlyPhoto)
         {
@@ -1270,10 +1280,10 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
 
                 // Empty detector output deserialises to null and falls through to the original
                 // box.
-                AnalyticImageResponse analyticImageResponse = JsonConvert.DeserializeObject<AnalyticImageResponse>(detectedData);
+                AnalyticImageResponse analyticImageResponse = string.IsNullOrEmpty(detectedData) ? null : JsonConvert.DeserializeObject<AnalyticImageResponse>(detectedData);
                 AnalyticImageItemResponse firstPerson = null;
                 if (analyticImageResponse != null)
-                    firstPerson = analyticImageResponse.AnalyticThumbnails.FirstOrDefault(x => x.Lable == 2);
+                    firstPerson = analyticImageResponse.AnalyticThumbnails?.FirstOrDefault(x => x.Lable == 2);
                 if (firstPerson != null)
                 {
                     int widthPeople = firstPerson.XMax - firstPerson.XMin;
@@ -1286,8 +1296,8 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
                 {
                     int wholebodyWidth = (int)_SelectedItem.CoordinateWidth;
                     int wholebodyHeight = (int)_SelectedItem.CoordinateHeight;
-                    int wholebodyCoordinateX = (int)_SelectedItem.CoordinateX;
-                    int wholebodyCoordinateY = (int)_SelectedItem.CoordinateY;
+                    int wholebodyCoordinateX = (int)(_SelectedItem.CoordinateX - (int)_SelectedItem.XMin);
+                    int wholebodyCoordinateY = (int)(_SelectedItem.CoordinateY - (int)_SelectedItem.YMin);
                     OnResearchPersonsPhoto?.Invoke(_SelectedItem.Base64Image, wholebodyCoordinateX, wholebodyCoordinateY, wholebodyWidth, wholebodyHeight, similarity);
                 }
             }
