@@ -234,6 +234,8 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
             }
         }
 
+        private int _LoadedAlarmResultCount;
+
         private void ExportVIPlaybackVideoPlayer(List<int> cameras, DateTime startTime, DateTime endTime)
         {
             Common.Utitlity.DraroDexFactory.SaveVideoClip(cameras, startTime, endTime);
@@ -291,6 +293,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
 
             // Only alarms with a detection bitmap get a column, sorted oldest first.
             var listAlarmEventSort = PastEventResultModel.AlarmResults.Where(x => x.BitmapDetection != null).OrderBy(x => x.DateItem).ToList();
+            _LoadedAlarmResultCount = PastEventResultModel.AlarmResults.Count;
 
             List<TimeHeader> lstTimeModels = new List<TimeHeader>();
 
@@ -445,11 +448,12 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
             // New ids continue after the cell count of the first row, so the background
             // alternation carries on unbroken.
             int id = PastEventResultModel.ListAlarmModelResult[0].ListAlarm.Count + 1;
-            // For example, 50 results with 30 cells already shown takes the 20 results starting at
+            // For example, 50 results with 30 results already loaded takes the 20 results starting at
             // index 30.
-            var countItemLoaded = PastEventResultModel.AlarmResults.Count - PastEventResultModel.ListAlarmModelResult[0].ListAlarm.Count;
-            var listAlarmIndex = PastEventResultModel.ListAlarmModelResult[0].ListAlarm.Count;
+            var countItemLoaded = PastEventResultModel.AlarmResults.Count - _LoadedAlarmResultCount;
+            var listAlarmIndex = _LoadedAlarmResultCount;
             var listAlarmEventSort = PastEventResultModel.AlarmResults.ToList().GetRange(listAlarmIndex, countItemLoaded).Where(x => x.BitmapDetection != null).OrderBy(x => x.DateItem).ToList();
+            _LoadedAlarmResultCount = PastEventResultModel.AlarmResults.Count;
 
             try
             {
