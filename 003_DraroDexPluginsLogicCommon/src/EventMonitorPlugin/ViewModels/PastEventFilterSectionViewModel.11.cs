@@ -69,7 +69,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
                                 if (listAlarmItem.ListAlarm.Contains(alarmtItem))
                                 {
                                     var alarmtItems = PastEventResultModel.AlarmResults.Where(x =>
-                                        x.CameraInfo.CameraName == _AlarmModel.Camera.CameraName &&
+                                        x.CameraInfo.CameraName == listAlarmItem.Camera.CameraName &&
                                         timeHeaderItem.DateItem == x.DateItem).ToList();
                                     foreach (var item in alarmtItems)
                                     {
