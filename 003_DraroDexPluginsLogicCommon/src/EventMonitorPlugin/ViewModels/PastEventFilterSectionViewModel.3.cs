@@ -136,6 +136,11 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
             }
             private void StartAlertWorkspaceTimer()
             {
+                if (_AlertWorkspaceTimer != null)
+                {
+                    _AlertWorkspaceTimer.Tick -= AlertWorkspaceTimer_Tick;
+                    _AlertWorkspaceTimer.Stop();
+                }
                 _AlertWorkspaceTimer = new DispatcherTimer();
                 _AlertWorkspaceTimer.Tick += AlertWorkspaceTimer_Tick;
                 _AlertWorkspaceTimer.Interval = new TimeSpan(0, 0, 5);
@@ -606,7 +611,14 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
 
             protected virtual async void SaveLastestConditionSearch()
         {
-            if (AlarmSearchViewModel != null) await AlarmSearchViewModel.SaveLastestConditionSearch();
+            try
+            {
+                if (AlarmSearchViewModel != null) await AlarmSearchViewModel.SaveLastestConditionSearch();
+            }
+            catch (Exception e)
+            {
+                Utilities.WriteLogException(e.Message, "SaveLastestConditionSearch");
+            }
         }
             protected virtual void CloseVideoPlayback()
             {
