@@ -110,11 +110,13 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
             }
 
 
-            // This dialog is shown from the current thread, which may not be the UI thread after
-            // the ConfigureAwait(false) above.
+            // This dialog is shown on the UI thread, since the current thread may not be the UI
+            // thread after the ConfigureAwait(false) above.
             if (_ExceedMaxConnection)
             {
-                MessageBoxHub.ShowDialog(Properties.Resources.SessionExceedLimitMessage, string.Empty, Constants.MessageLayoutType.OKLayout, Properties.Resources.SessionExceedLimitMessage2, true);
+                await Application.Current.Dispatcher.InvokeAsync(() => {
+                    MessageBoxHub.ShowDialog(Properties.Resources.SessionExceedLimitMessage, string.Empty, Constants.MessageLayoutType.OKLayout, Properties.Resources.SessionExceedLimitMessage2, true);
+                });
             }
         }
 
