@@ -50,7 +50,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
                             // One task is started per server, so sessions are requested in
                             // parallel. Results are collected in a ConcurrentDictionary keyed by
                             // server name, which keeps one result list per server.
-                            taskGetSessions.Add(Task.Factory.StartNew(async () =>
+                            taskGetSessions.Add(Task.Run(async () =>
                             {
                                 #region Advanced Search
                                             SearchSessionResponse response = null;
