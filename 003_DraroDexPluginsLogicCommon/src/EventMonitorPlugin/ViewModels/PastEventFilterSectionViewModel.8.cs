@@ -128,7 +128,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
                 // and the first match in enum order wins.
                 foreach (Constants.SystemType item in Enum.GetValues(typeof(Constants.SystemType)))
                 {
-                    if (alarmResponse.AlarmName.ToLower().Contains(item.ToString().ToLower()))
+                    if (!string.IsNullOrEmpty(alarmResponse.AlarmName) && alarmResponse.AlarmName.ToLower().Contains(item.ToString().ToLower()))
                     {
                         alarmType = item;
                         break;
@@ -394,7 +394,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
             int i = 0, partOfSeconds = 0;
             foreach (var alarmItem in inputList)
             {
-                if (partOfSeconds < (int)maxThread)
+                if (partOfSeconds < (int)maxThread && i < 100)
                 {
                     currentItems.Add(alarmItem);
                     partOfSeconds += 1;
