@@ -409,7 +409,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.SectionAla
         /// <summary>
         /// Dispose()
         /// </summary>
-        protected virtual void Dispose(bool disposing)
+        protected override void Dispose(bool disposing)
         {
             // Resources of this section are released before the base class disposes its own.
             ReleaseMemoryObject();
