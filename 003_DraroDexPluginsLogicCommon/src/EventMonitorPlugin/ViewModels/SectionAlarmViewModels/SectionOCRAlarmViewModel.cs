@@ -60,12 +60,13 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels.SectionAla
                     var lstAttributesSetting = AIPluginViewModel.AttributeSettings.Where(x => x.Type == Constants.OCRAttributeType.OtherInformation).ToList();
                     GetMatchingRequests getMatchingRq = null;
                     SectionOCRGetResponse getMatchingRp = null;
-                    // getMatchingRp is declared outside the loop and is not reset for each server.
-                    // In queue mode, if no response arrives for a server, the previous server's
-                    // response is still checked below.
+                    // getMatchingRp is declared outside the loop and is reset for each server.
+                    // In queue mode, if no response arrives for a server, no items are built
+                    // for it below.
                     foreach (var item in RequestApi.GetInstance().ClientAPIByServer)
                     {
                         getMatchingRq = new GetMatchingRequests();
+                        getMatchingRp = null;
                         string serverName = item.Key;
                         var messageId = Guid.NewGuid();
                         // Mode 2 sends the request through the message queue and the third-party
