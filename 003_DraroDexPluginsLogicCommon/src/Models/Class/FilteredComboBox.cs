@@ -104,6 +104,8 @@ namespace DraroDex.Plugins.Logic.Common.Models.Class
                 case Key.C:
                 case Key.LeftCtrl:
                 case Key.RightCtrl:
+                    if (e.Key == Key.C && (Keyboard.Modifiers & ModifierKeys.Control) == 0)
+                        goto default;
                     RefreshFilter();
                     break;
 
@@ -145,7 +147,8 @@ namespace DraroDex.Plugins.Logic.Common.Models.Class
 
                 default:
                     // Keys whose name is not purely letters and digits count as special, so Space,
-                    // OemComma and similar keys skip filtering.
+                    // OemComma and similar keys skip filtering; Shift, caret movement keys and
+                    // Ctrl+A count as special too.
                     if (!IsSpecialKey(e.Key))
                     {
                         if (EditableTextBox.SelectionStart == 0 && EditableTextBox.SelectionLength == EditableTextBox.Text.Length)
@@ -174,6 +177,11 @@ namespace DraroDex.Plugins.Logic.Common.Models.Class
 
         private bool IsSpecialKey(Key key)
         {
+            if (key == Key.LeftShift || key == Key.RightShift || key == Key.Left || key == Key.Right
+                || key == Key.Home || key == Key.End
+                || (key == Key.A && (Keyboard.Modifiers & ModifierKeys.Control) != 0))
+                return true;
+
             Regex oRegEx = new Regex("^[a-zA-Z0-9]+$");
             return (!oRegEx.IsMatch(key.ToString()));
         }
@@ -253,7 +261,11 @@ namespace DraroDex.Plugins.Logic.Common.Models.Class
                 }
             }
             else
-                ClearFilter();
+            {
+                _CurrentFilter = string.Empty;
+                _IsShowAll = true;
+                RefreshFilter();
+            }
         }
 
         /// <summary>
