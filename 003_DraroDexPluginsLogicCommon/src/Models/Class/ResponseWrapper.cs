@@ -78,9 +78,8 @@ namespace DraroDex.Plugins.Logic.Common.Models.Class
             }
             if (getThumbnailResponse != null)
             {
-                // ResultBody is dereferenced without a null check. A response with no ResultBody
-                // throws here.
-                if (getThumbnailResponse.ResultBody.ThumbnailImage != null)
+                // A response with no ResultBody leaves the result as an empty string.
+                if (getThumbnailResponse.ResultBody != null && getThumbnailResponse.ResultBody.ThumbnailImage != null)
                 {
                     thumbnailString = getThumbnailResponse.ResultBody.ThumbnailImage;
                 }
@@ -105,7 +104,7 @@ namespace DraroDex.Plugins.Logic.Common.Models.Class
             var getThumbnailResponse = RequestApi.GetInstance().GetThumbnailBase64(thumbnailRequest, serverName, thumbnailType);
             if (getThumbnailResponse != null)
             {
-                if (getThumbnailResponse.ResultBody.ThumbnailImage != null) thumbnailString = getThumbnailResponse.ResultBody.ThumbnailImage;
+                if (getThumbnailResponse.ResultBody != null && getThumbnailResponse.ResultBody.ThumbnailImage != null) thumbnailString = getThumbnailResponse.ResultBody.ThumbnailImage;
             }
             return thumbnailString;
         }
@@ -174,10 +173,9 @@ namespace DraroDex.Plugins.Logic.Common.Models.Class
                 {
                     if (isRetry)
                     {
-                        _RetryTime += 1;
-                        // The check uses ==, so if the counter has already passed 15 it never
-                        // matches again.
-                        if (_RetryTime == 15)
+                        // The check uses >=, so a counter that has already passed 15 still
+                        // ends the retries.
+                        if (System.Threading.Interlocked.Increment(ref _RetryTime) >= 15)
                         {
                             _RetryTime = 0;
                             return response;
@@ -186,8 +184,7 @@ namespace DraroDex.Plugins.Logic.Common.Models.Class
                     // If both code kinds are present, both counters advance in the same pass.
                     if (isMax)
                     {
-                        _RetryCount += 1;
-                        if (_RetryCount == 3)
+                        if (System.Threading.Interlocked.Increment(ref _RetryCount) >= 3)
                         {
                             _RetryCount = 0;
                             return response;
@@ -243,8 +240,7 @@ namespace DraroDex.Plugins.Logic.Common.Models.Class
                 {
                     if (isRetry)
                     {
-                        _RetryTime += 1;
-                        if (_RetryTime == 15)
+                        if (System.Threading.Interlocked.Increment(ref _RetryTime) >= 15)
                         {
                             _RetryTime = 0;
                             return response;
@@ -252,8 +248,7 @@ namespace DraroDex.Plugins.Logic.Common.Models.Class
                     }
                     if (isMax)
                     {
-                        _RetryCount += 1;
-                        if (_RetryCount == 3)
+                        if (System.Threading.Interlocked.Increment(ref _RetryCount) >= 3)
                         {
                             _RetryCount = 0;
                             return response;
