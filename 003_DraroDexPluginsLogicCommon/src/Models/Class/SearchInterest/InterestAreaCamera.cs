@@ -915,8 +915,8 @@ namespace DraroDex.Plugins.Logic.Common.Models.Class.SearchInterest
                             break;
                     }
                     // The cell positions are 1-based through Ceiling. For example, x = 100 canvas
-                    // px at ratioW 3 with 100 px cells gives 300/100 = 3, and a 200 px width adds
-                    // ceil(600/100) = 6, so horizontal cells 3..9 are set. Despite the names, the
+                    // px at ratioW 3 with 100 px cells gives 300/100 = 3, and a 200 px width ends at
+                    // ceil(900/100) = 9, so horizontal cells 3..9 are set. Despite the names, the
                     // "row" start and end feed the vertical j test, and the "col" values feed the
                     // horizontal i test.
                     int col_SelectedArea_Start = (int)Math.Ceiling(drawAreaItem.RectArea.X * ratioW / widthCell);
@@ -924,8 +924,8 @@ namespace DraroDex.Plugins.Logic.Common.Models.Class.SearchInterest
                     int row_SelectedArea_End = (int)Math.Ceiling(drawAreaItem.RectArea.Width * ratioW / widthCell);
                     int col_SelectedArea_End = (int)Math.Ceiling(drawAreaItem.RectArea.Height * ratioH / heightCell);
 
-                    int selected_row_end = col_SelectedArea_End + row_SelectedArea_Start;
-                    int selected_col_end = row_SelectedArea_End + col_SelectedArea_Start;
+                    int selected_row_end = (int)Math.Ceiling((drawAreaItem.RectArea.Y + drawAreaItem.RectArea.Height) * ratioH / heightCell);
+                    int selected_col_end = (int)Math.Ceiling((drawAreaItem.RectArea.X + drawAreaItem.RectArea.Width) * ratioW / widthCell);
 
                     int cell_count = 0;
                     // Every bit is written, inactive ones included, so the mask never keeps values
