@@ -88,16 +88,15 @@ namespace DraroDex.Plugins.Logic.Common.Models.SyncFace
                 _AgeFromItem = value;
                 OnPropertyChanged(nameof(AgeFromItem));
 
-                // Throws NullReferenceException when the value assigned is null.
-                if (_AgeFromItem.Equals("100+"))
+                // A null value is treated as not "100+".
+                if (_AgeFromItem == "100+")
                 {
-                    // For "100+" the upper age bound is cleared to "-" and disabled. The backing
-                    // fields are written directly, so no AgeToItem or IsActiveAgeToItem
-                    // notification fires and bound controls keep showing stale values.
-                    _AgeToItem = "-";
-                    _IsActiveAgeToItem = false;
+                    // For "100+" the upper age bound is cleared to "-" and disabled. The
+                    // properties are set, so AgeToItem and IsActiveAgeToItem notifications fire.
+                    AgeToItem = "-";
+                    IsActiveAgeToItem = false;
                 }
-                else _IsActiveAgeToItem = true;
+                else IsActiveAgeToItem = true;
             }
         }
 
