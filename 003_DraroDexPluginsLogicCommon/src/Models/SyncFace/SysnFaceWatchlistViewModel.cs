@@ -1515,8 +1515,8 @@ namespace DraroDex.Plugins.Logic.Common.Models.SyncFace
                         ConditionSearch.IsLoadingDataFaceExport = false;
                         return;
                     }
-                    await GetMatchingFaceByServer(_CancelGetFaceTokenSource.Token);
-                    if (Utilities.HasInternalServerError)
+                    var getFaceResult = await GetMatchingFaceByServer(_CancelGetFaceTokenSource.Token);
+                    if ((getFaceResult == null && !_CancelGetFaceTokenSource.Token.IsCancellationRequested) || Utilities.HasInternalServerError)
                     {
                         IsShowProcessGet = false;
                         IsEnableFilter = true;
@@ -1852,20 +1852,20 @@ namespace DraroDex.Plugins.Logic.Common.Models.SyncFace
                                     .Where(x => x.Age is not null && !(Convert.ToInt32(x.Age) > Convert.ToInt32(SearchItem.AgeToItem)))
                                     .ToList();
                             }
-                            if (!SearchItem.AgeFromItem.Equals("-") && SearchItem.AgeToItem.Equals("-"))
+                            if (!SearchItem.AgeFromItem.Equals("-") && !SearchItem.AgeFromItem.Equals("100+") && SearchItem.AgeToItem.Equals("-"))
                             {
                                 filteredRecords = faceRegisteredList
                                     .Where(x => x.Age is not null && !(Convert.ToInt32(x.Age) < Convert.ToInt32(SearchItem.AgeFromItem)))
                                     .ToList();
                             }
-                            if (!SearchItem.AgeFromItem.Equals("-") && !SearchItem.AgeToItem.Equals("-"))
+                            if (!SearchItem.AgeFromItem.Equals("-") && !SearchItem.AgeFromItem.Equals("100+") && !SearchItem.AgeToItem.Equals("-"))
                             {
                                 filteredRecords = faceRegisteredList
                                     .Where(x => x.Age is not null && Convert.ToInt32(x.Age) >= Convert.ToInt32(SearchItem.AgeFromItem) && !(Convert.ToInt32(x.Age) > Convert.ToInt32(SearchItem.AgeToItem)))
                                     .ToList();
                             }
 
-                            if (SearchItem.AgeToItem.Equals("100+"))
+                            if (SearchItem.AgeFromItem.Equals("100+"))
                             {
                                 filteredRecords = faceRegisteredList.Where(x => x.Age is not null && !(Convert.ToInt32(x.Age) < 100)).ToList();
                             }
@@ -2242,14 +2242,14 @@ namespace DraroDex.Plugins.Logic.Common.Models.SyncFace
         }
 
         /// <summary>
-        /// Ignore ssl error for httpsCheck setting
+        /// Set ssl protocol and certificate validation for httpsCheck setting
         /// </summary>
         private void IgnoreSSL()
         {
             System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
             ServicePointManager.ServerCertificateValidationCallback =
             delegate (object sender, X509Certificate certificate, X509Chain chain,
-                System.Net.Security.SslPolicyErrors sslPolicyErrors) { return true; };
+                System.Net.Security.SslPolicyErrors sslPolicyErrors) { return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None; };
         }
 
         /// <summary>
