@@ -815,7 +815,13 @@ namespace DraroDex.Plugins.Logic.Common
                 if (result == true)
                 {
                     string filename = dialog.FileName;
-                    var encoder = new PngBitmapEncoder();
+                    BitmapEncoder encoder = Path.GetExtension(filename).ToLowerInvariant() switch
+                    {
+                        ".bmp" => new BmpBitmapEncoder(),
+                        ".gif" => new GifBitmapEncoder(),
+                        ".jpeg" or ".jpg" => new JpegBitmapEncoder(),
+                        _ => new PngBitmapEncoder()
+                    };
                     encoder.Frames.Add(BitmapFrame.Create((BitmapSource)imgSource));
 
                     using (var stream = new FileStream(filename, System.IO.FileMode.Create))
@@ -1601,11 +1607,17 @@ namespace DraroDex.Plugins.Logic.Common
                         File.Delete(filename);
                     }
 
-                    var returnImg = (Bitmap)System.Drawing.Image.FromStream(ms);
-                    using (var file = new System.IO.FileStream(filename, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite))
+                    Bitmap returnImg;
+                    ms.Position = 0;
+                    using (var decodedImg = System.Drawing.Image.FromStream(ms))
                     {
-                        returnImg.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
-                        var bytes = ms.ToArray();
+                        returnImg = new Bitmap(decodedImg);
+                    }
+                    using (var file = new System.IO.FileStream(filename, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite))
+                    using (var jpgStream = new MemoryStream())
+                    {
+                        returnImg.Save(jpgStream, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        var bytes = jpgStream.ToArray();
                         file.Write(bytes, 0, bytes.Length);
                     }
                     return returnImg;
@@ -1820,11 +1832,17 @@ namespace DraroDex.Plugins.Logic.Common
                         File.Delete(filename);
                     }
 
-                    var returnImg = (Bitmap)System.Drawing.Image.FromStream(ms);
-                    using (var file = new System.IO.FileStream(filename, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite))
+                    Bitmap returnImg;
+                    ms.Position = 0;
+                    using (var decodedImg = System.Drawing.Image.FromStream(ms))
                     {
-                        returnImg.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
-                        var bytes = ms.ToArray();
+                        returnImg = new Bitmap(decodedImg);
+                    }
+                    using (var file = new System.IO.FileStream(filename, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite))
+                    using (var jpgStream = new MemoryStream())
+                    {
+                        returnImg.Save(jpgStream, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        var bytes = jpgStream.ToArray();
                         file.Write(bytes, 0, bytes.Length);
                     }
                     return returnImg;
@@ -3455,6 +3473,7 @@ namespace DraroDex.Plugins.Logic.Common
                 bitmap.DecodePixelWidth = width;
                 bitmap.DecodePixelHeight = height;
                 memoryStream.Flush();
+                memoryStream.Position = 0;
                 bitmap.StreamSource = memoryStream;
                 bitmap.EndInit();
                 if (bitmap.CanFreeze) { bitmap.Freeze(); }
@@ -3673,9 +3692,9 @@ namespace DraroDex.Plugins.Logic.Common
         public static string ArabicFomatString(string textFomat)
         {
             var arabicTextFomated = string.Empty;
-            // A character class: each of * ' " < { 0 } > @ is removed wherever it occurs, the
-            // digit 0 included.
-            var removeCharInArabicText = "[*'\"<{0}>@]";
+            // The {0} placeholder of a resource format string is removed as a whole, and each of
+            // * ' " < > @ is removed wherever it occurs.
+            var removeCharInArabicText = "\\{0\\}|[*'\"<>@]";
             arabicTextFomated = Regex.Replace(textFomat, removeCharInArabicText, "", RegexOptions.IgnoreCase);
             return arabicTextFomated;
         }
