@@ -595,7 +595,6 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     if (map.CameraMaps != null && map.CameraMaps.Count > 0)
                     {
                         aiMap.FacilityMapItems = new ArrayList();
-                    }
 
                     foreach (CameraMap info in map.CameraMaps)
                     {
@@ -664,6 +663,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                             mapItemInfo.Name = type.CameraName;
                             aiMap.FacilityMapItems.Add(mapItemInfo);
                         }
+                    }
                     }
 
                     MapLocations.Add(aiMap);
@@ -2047,7 +2047,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                             MessageId = gModuleMessage,
                             Request = new GetMatchingRequests(),
                             ServerName = server,
-                            ApiName = "GetVehicleWatchlist"
+                            ApiName = "GetLPRWatchlist"
                         };
                         DraroDexFactory.DraroDexMessage.Add(iagMessage);
                         DraroDexFactory.SendRequestTo3rdServerCB(iagMessage);
