@@ -399,7 +399,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 }
                 else
                 {
-                    Utilities.IsResetColor = false;
+                    Utilities.IsResetColor = true;
                     foreach (var item in BagColorList)
                     {
                         // Nothing is chosen: every chosen or similar colour is reset, which drops
@@ -534,9 +534,8 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
 
                             break;
                         case Constants.FeatureItemType.Color:
-                            // IsSelect.Value is read without a HasValue check, so a colour left
-                            // null by the similar-colour pass would throw here.
-                            var itemSelectItemColor = BagColorList.FirstOrDefault(a => a.IsSelect.Value);
+                            // A colour left null by the similar-colour pass is skipped here.
+                            var itemSelectItemColor = BagColorList.FirstOrDefault(a => a.IsSelect.HasValue && a.IsSelect.Value);
 
                             if (itemSelectItemColor != null)
                             {
