@@ -1925,7 +1925,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         {
             // ZoomImage is set directly to the default 0.5, so the display matches default scaling
             // after a reset.
-            ZoomValue = 0;
+            ZoomValue = 7;
             ZoomImage = 0.5;
         }
 
@@ -2284,22 +2284,19 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     // here must stay a CancellationToken.
                     ThreadPool.QueueUserWorkItem(a =>
                     {
-                        if (((CancellationToken)a).IsCancellationRequested
-                                || !_IsGettingFaceItemThreadRunning)
+                        if (!((CancellationToken)a).IsCancellationRequested
+                                && _IsGettingFaceItemThreadRunning)
                         {
-                            return;
+                            ProcesOneItem(input);
                         }
-
-                        ProcesOneItem(input);
 
                         // Reduce the value of each thread completes
                         if (Interlocked.Decrement(ref toProcess) == 0)
                         {
                             _IsGettingThumbnail = false;
-                            // A work item that finishes after the search was stopped returns
-                            // without touching the event, so nothing is signalled once the using
-                            // block may already have disposed it.
-                            if (!_IsGettingFaceItemThreadRunning || resetEvent.SafeWaitHandle.IsClosed)
+                            // A work item that finishes after the using block has disposed the
+                            // event returns without touching it.
+                            if (resetEvent.SafeWaitHandle.IsClosed)
                             {
                                 return;
                             }
@@ -2528,9 +2525,9 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 }
 
                 _LocalFaceResponseList = new List<List<SectionFaceGetResponseItem>>();
-                // This line dereferences the response without the null check above, so a missing
-                // response throws here.
-                _LocalFaceResponseList.Add(response.ResultBody.MatchingList);
+                // The merged items form the single batch. It is empty when the server returned
+                // nothing.
+                _LocalFaceResponseList.Add(sectionFaceResponseItems);
                 _IsGettingFaceItemThreadRunning = true;
                 var faceRegistedSync = new List<FaceRegisteredItem>();
                 List<List<FaceRegisteredItem>> results = GetFaceRegisteredFromSearchResult(token, indexRequest, true);
