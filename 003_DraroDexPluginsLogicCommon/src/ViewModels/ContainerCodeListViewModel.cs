@@ -1666,8 +1666,8 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
 
         /// <summary>
         /// Validates the selected item and then adds it or updates it on the server. It returns
-        /// false on a validation or server failure. An exception is only logged, and the method
-        /// then returns true.
+        /// false on a validation or server failure. An exception is logged, and the method
+        /// then returns false.
         /// </summary>
         public bool SaveDataChanged()
         {
@@ -1885,6 +1885,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             catch (Exception ex)
             {
                 Utilities.WriteLogException(ex.Message, MethodBase.GetCurrentMethod().Name);
+                return false;
             }
 
             return true;
@@ -2222,6 +2223,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             catch (Exception ex)
             {
                 Utilities.WriteLogException(ex.Message, MethodBase.GetCurrentMethod().Name);
+                return false;
             }
 
             return true;
