@@ -303,7 +303,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             {
                 // An edit sends only the new name, because the server id travels separately with
                 // the update call. A new group also carries its lowercased app type.
-                if (item.ModifiedTextType == ModifiedType.Edit)
+                if (item.ModifiedTextType == ModifiedType.Edit && item.GroupId != null)
                 {
                     return new ContainerGroupSetRequest
                     {
@@ -650,6 +650,10 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                                     }
                                 }
                             }
+                            else
+                            {
+                                updateFailureItemsCount++;
+                            }
                         }
                     }
                 }
@@ -874,9 +878,9 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             {
                 var loadedItems = new List<ContainerGroupItem>();
                 // TryGetValue sets the list to null when the server is missing from the cache. The
-                // lookup below then throws, and it is not caught here.
+                // selection is then left as it is.
                 _SavedContainerGroupByServer.TryGetValue(_CurrentServerName, out loadedItems);
-                if (ContainerGroupItemSelected != null)
+                if (ContainerGroupItemSelected != null && loadedItems != null)
                 {
                     // The selection is matched to the snapshot by exact, case-sensitive name. When
                     // nothing matches, the current selection is kept.
