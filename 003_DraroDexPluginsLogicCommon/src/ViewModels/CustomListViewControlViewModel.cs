@@ -154,6 +154,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             ItemsSource = null;
             ItemsSource = items;
             SelectedIndex = FixedIndex;
+            SelectedValue = $"{SelectedItem}";
 
             ScrollIntoView(SelectedItem);
             ChangeStyleForListViewItem();
