@@ -303,7 +303,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                             if (!date.Equals(DateTime.Now.Date))
                             {
                                 SelectedDates.Clear();
-                                SelectedDates.Add(DateTime.Now.AddDays(-1));
+                                SelectedDates.Add(DateTime.Now.AddDays(-1).Date);
                                 SelectedDates.Add(DateTime.Now.Date);
                                 isChangedTimeRange = true;
                             }
@@ -316,7 +316,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                             if (!date.Equals(DateTime.Now.Date))
                             {
                                 SelectedDates.Clear();
-                                SelectedDates.Add(DateTime.Now.AddDays(-7));
+                                SelectedDates.Add(DateTime.Now.AddDays(-7).Date);
                                 SelectedDates.Add(DateTime.Now.Date);
                                 isChangedTimeRange = true;
                             }
@@ -330,7 +330,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                             {
                                 SelectedDates.Clear();
                                 // The past month is always 31 days back, not one calendar month.
-                                SelectedDates.Add(DateTime.Now.AddDays(-31));
+                                SelectedDates.Add(DateTime.Now.AddDays(-31).Date);
                                 SelectedDates.Add(DateTime.Now.Date);
                                 isChangedTimeRange = true;
                             }
@@ -346,8 +346,8 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     EndTimeSpan = currentTime;
                     if (SelectedDates.Count > 1)
                     {
-                        // The start entry keeps its time of day, and currentTime is then added to
-                        // it. Example: 10:00 yesterday plus 10:00 gives 20:00 yesterday.
+                        // Both entries are dates at midnight, so adding currentTime sets their
+                        // time of day.
                         DateFrom = SelectedDates[0].Add(currentTime);
                         DateTo = SelectedDates[1].Add(currentTime);
                     }
