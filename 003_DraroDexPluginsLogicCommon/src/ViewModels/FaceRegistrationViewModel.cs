@@ -578,10 +578,14 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
 				}
 				else
 				{
+					_StopWatchTrakingLastElapsed = _StopWatchTraking.ElapsedMilliseconds;
+
 					// Throws when the list is empty; the catch below then logs it and stops
 					// tracking.
 					System.Drawing.Image cropImage = Utilities.Base64StringToBitmap(DetectFaceImageList.FirstOrDefault().Base64DetectFaceItem);
+					System.Drawing.Image previousImage = PauseImage;
 					PauseImage = cropImage;
+					previousImage?.Dispose();
 
 					// calculate time interval for next tracking
 					var processingTime = _StopWatchTraking.ElapsedMilliseconds - _StopWatchTrakingLastElapsed;
@@ -820,6 +824,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
 				// here is stop face tracking timer
 				StopFaceTracking();
 
+				this.PauseImage?.Dispose();
 				this.PauseImage = null;
 				this.Base64DetectedFaceImage = null;
 				if (FaceImageSelected != null)
