@@ -392,17 +392,18 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels.FaceSearch
             PhotoBase64String = null;
             IsWatchlistEmpty = true;
             IsPhotoUploadEmpty = true;
-            // This instance is created without IsShowThreshold. It is assigned to the field
-            // directly, so no ConditionSearchModel change is raised and bound views keep the old
-            // instance. The handler is attached each time this runs.
-            _ConditionSearchModel = new ConditionSearchViewModel
+            // A fresh instance with the same flags is assigned through the property, so a
+            // ConditionSearchModel change is raised and bound views pick it up. The handler is
+            // attached each time this runs.
+            ConditionSearchModel = new ConditionSearchViewModel
             {
                 IsShowWatchlistDefault = false,
                 IsEditMode = false,
                 IsShowTotalWatchlist = false,
-                HasWatchlistResult = false
+                HasWatchlistResult = false,
+                IsShowThreshold = true
             };
-            _ConditionSearchModel.OnHandleSetWatchlistItem += SetFaceWatchingImage;
+            ConditionSearchModel.OnHandleSetWatchlistItem += SetFaceWatchingImage;
         }
         /// <summary>
         /// Gán ảnh đại diện cho panel
