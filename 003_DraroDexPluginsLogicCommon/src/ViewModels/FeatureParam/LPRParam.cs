@@ -498,7 +498,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels.FeatureParam
 
                     foreach (var item in data)
                     {
-                        if (!this.VehicleBrands.Any(p => p.DisplayText.Equals(item.DisplayText) && (_ServerName == null || (_ServerName != null && item.ServerName.Equals(_ServerName)))))
+                        if ((_ServerName == null || item.ServerName.Equals(_ServerName)) && !this.VehicleBrands.Any(p => p.DisplayText.Equals(item.DisplayText)))
                         {
                             this.VehicleBrands.Add(item);
                         }
@@ -893,7 +893,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels.FeatureParam
                 }
                 else
                 {
-                    Utilities.IsResetColor = false;
+                    Utilities.IsResetColor = true;
                     foreach (VehicleColorItem item in VehicleColorList)
                     {
                         if (item.IsSelect == true || item.IsSelect == null)
