@@ -1452,6 +1452,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         private async Task SaveRegisteredFace(object param)
         {
             IsProgress = true;
+            _IsShowFailedMesssage = true;
             var newCategory = string.Empty;
             // newCategory is empty going in, and the returned Item2 carries the saved category
             // only on success.
