@@ -34,9 +34,11 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         /// </summary>
         private bool _ActiveEventMouseMoveAndUp = false;
         private int MaximumCameraRegionSelected = 300;
+        private bool _IsCheckingAllCameras = false;
+        private bool _MaxCameraWarningPending = false;
         public System.Windows.Shapes.Rectangle DragRectangle = null;
         private StatusAllCameraModel _StatusItemSelected;
-        private static IInterestSearchAreaService _interestSearchAreaService;
+        private IInterestSearchAreaService _interestSearchAreaService;
         private bool _IsRegionPopupOpen = false;
         private ObservableCollection<StatusAllCameraModel> _StatusAllCameraItems;
         private bool? _IsCheckedAllCamera = null;
@@ -359,14 +361,14 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         #endregion event
 
         /// <summary>
-        /// Initial runs before the service field is assigned. The selection then starts as an empty
+        /// The service field is assigned before Initial runs. The selection then starts as an empty
         /// camera whose CameraID is null, which the rest of the class reads as "no camera
         /// selected".
         /// </summary>
         public InterestAreaSearchViewModel(CameraSearchViewModel cameraSearchModel, IInterestSearchAreaService interestSearchAreaService)
         {
-            Initial(cameraSearchModel);
             _interestSearchAreaService = interestSearchAreaService;
+            Initial(cameraSearchModel);
             _CameraItemSelected = new InterestAreaCamera(_interestSearchAreaService);
         }
 
@@ -482,7 +484,9 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             {                
                 _interestSearchAreaService.ParseInterestSearchAreaControl(param);
                 CanvasImage = _interestSearchAreaService.GetCanvasImage();
-                ReOpenPopup += _interestSearchAreaService.GetReOpenPopupEventHandler();
+                var reOpenHandler = _interestSearchAreaService.GetReOpenPopupEventHandler();
+                ReOpenPopup -= reOpenHandler;
+                ReOpenPopup += reOpenHandler;
             }
             catch (Exception ex)
             {
@@ -725,15 +729,27 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             {
                 if (this.Cameras != null)
                 {
+                    _IsCheckingAllCameras = true;
                     foreach (var item in this.Cameras)
                     {
                         item.IsChecked = state;
+                    }
+                    _IsCheckingAllCameras = false;
+                    if (_MaxCameraWarningPending)
+                    {
+                        _MaxCameraWarningPending = false;
+                        MessageBoxHub.Show(string.Format(Resources.MaxCameraSelectedWarning, this.MaximumCameraRegionSelected), string.Empty, Constants.MessageLayoutType.OKLayout);
                     }
                 }
             }
             catch (Exception ex)
             {
                 Utilities.WriteLogException(ex.Message, MethodBase.GetCurrentMethod().Name, ex.StackTrace);
+            }
+            finally
+            {
+                _IsCheckingAllCameras = false;
+                _MaxCameraWarningPending = false;
             }
         }
         /// <summary>
@@ -788,7 +804,9 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 if (param == null) return;
                 _interestSearchAreaService.ParseInterestSearchAreaControl(param);
                 CanvasImage = _interestSearchAreaService.GetCanvasImage();
-                ReOpenPopup += _interestSearchAreaService.GetReOpenPopupEventHandler();
+                var reOpenHandler = _interestSearchAreaService.GetReOpenPopupEventHandler();
+                ReOpenPopup -= reOpenHandler;
+                ReOpenPopup += reOpenHandler;
                 IsRegionPopupOpen = false;
                 // Focus returns to the filter button after the popup closes.
                 _interestSearchAreaService.FocusInterestAreaFilterButton();
@@ -911,7 +929,9 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 if (param == null) return;
                 _interestSearchAreaService.ParseInterestSearchAreaControl(param);
                 CanvasImage = _interestSearchAreaService.GetCanvasImage();
-                ReOpenPopup += _interestSearchAreaService.GetReOpenPopupEventHandler();
+                var reOpenHandler = _interestSearchAreaService.GetReOpenPopupEventHandler();
+                ReOpenPopup -= reOpenHandler;
+                ReOpenPopup += reOpenHandler;
                 CameraVisibleChange();
                 _interestSearchAreaService.DrawingRectangleBorder();
                 OnHandleLoadBorderBrush?.Invoke(true, Constants.FilterSearchItemType.InterestArea);
@@ -1055,7 +1075,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 if (sender is InterestAreaCamera)
                 {
                     InterestAreaCamera current = (InterestAreaCamera)sender;
-                    if (current.IsChecked.Value)
+                    if (current.IsChecked.Value && current.IsVisible)
                     {
 
                         // The count is taken after the change, so the camera that pushes the total
@@ -1063,7 +1083,10 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                         // visible check is undone.
                         if (Cameras.Where(x => x.IsChecked.Value && x.IsVisible).Count() > this.MaximumCameraRegionSelected)
                         {
-                            MessageBoxHub.Show(string.Format(Resources.MaxCameraSelectedWarning, this.MaximumCameraRegionSelected), string.Empty, Constants.MessageLayoutType.OKLayout);
+                            if (_IsCheckingAllCameras)
+                                _MaxCameraWarningPending = true;
+                            else
+                                MessageBoxHub.Show(string.Format(Resources.MaxCameraSelectedWarning, this.MaximumCameraRegionSelected), string.Empty, Constants.MessageLayoutType.OKLayout);
                             current.IsChecked = false;
                         }
                     }
