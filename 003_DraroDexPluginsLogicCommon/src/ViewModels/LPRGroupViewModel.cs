@@ -322,7 +322,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
 
                 // An edit sends only the name, because the group is addressed by its ID. A new
                 // group also needs the application type, lowercased here.
-                if (item.ModifiedTextType == Constants.ModifiedType.Edit)
+                if (item.ModifiedTextType == Constants.ModifiedType.Edit && item.LPRGroupID != null)
                 {
                     return new LPRGroupSetRequest
                     {
@@ -646,9 +646,8 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                                 updateGroupResponse = RequestApi.GetInstance().UpdateLPRGroup(requestBody, item.LPRGroupID, _CurrentServerName);
                             }
 
-                            // With a missing response or status body, an edit or delete is counted
-                            // neither as a success nor as a failure. It then does not appear in
-                            // the summary at all.
+                            // With a missing response or status body, an edit is counted as a
+                            // failure. A delete in that case is counted as neither.
                             if (updateGroupResponse != null &&
                                 updateGroupResponse.StatusBody != null)
                             {
@@ -668,6 +667,10 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                                         isEditedError = true;
                                     }
                                 }
+                            }
+                            else
+                            {
+                                countEditFail += 1;
                             }
                         }
                     }
@@ -895,11 +898,10 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             if (_SavedLPRGroupByServer != null && !string.IsNullOrEmpty(_CurrentServerName))
             {
                 List<LPRGroupItem> listGroupItem = new List<LPRGroupItem>();
-                // TryGetValue writes null when the key is missing, which would make the
-                // FirstOrDefault call below throw. This relies on GetLPRGroup having stored the
-                // current server first.
+                // TryGetValue writes null when the key is missing, for example before GetLPRGroup
+                // has stored the current server. The selection is then left as it is.
                 _SavedLPRGroupByServer.TryGetValue(_CurrentServerName, out listGroupItem);
-                if (LPRGroupItemSelected != null)
+                if (LPRGroupItemSelected != null && listGroupItem != null)
                 {
                     // Matching the selection back to the snapshot is by exact, case-sensitive
                     // name. A renamed selection therefore keeps its current object.
