@@ -283,7 +283,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 {
                     // Similar mode is on but nothing is picked. Both picked and similar-shade
                     // colours are reset to false, and their filter entries are dropped.
-                    Utilities.IsResetColor = false;
+                    Utilities.IsResetColor = true;
                     foreach (LowerColorItem item in LowerColorList)
                     {
                         if( item.IsSelect == null || (item.IsSelect != null && (bool)item.IsSelect ))
