@@ -645,7 +645,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         /// Frames the chosen vehicle on the canvas and warns when it is narrower than 112 pixels.
         /// The frame and the warning only happen when a backing file exists and DetectImageData
         /// holds items, so a direct call before tracking does nothing visible. A bitmap read from
-        /// _RotationFileName keeps that file open until it is collected.
+        /// _RotationFileName is disposed before the method returns.
         /// </summary>
         public void CheckAreaVehicleImage(ImageSource image, DetectObject detectedFaceItem, bool isSelectFaceDetect = false)
         {
@@ -703,6 +703,10 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             catch (Exception ex)
             {
                 Utilities.WriteLogException(ex.Message, MethodBase.GetCurrentMethod().Name);
+            }
+            finally
+            {
+                obmpR?.Dispose();
             }
         }
 
@@ -833,6 +837,10 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             {
                 Utilities.WriteLogException(ex.Message, MethodBase.GetCurrentMethod().Name);
             }
+            finally
+            {
+                obmpR?.Dispose();
+            }
         }
 
         /// <summary>
@@ -921,6 +929,10 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             catch (Exception ex)
             {
                 Utilities.WriteLogException(ex.Message, MethodBase.GetCurrentMethod().Name);
+            }
+            finally
+            {
+                obmpR?.Dispose();
             }
         }
 
