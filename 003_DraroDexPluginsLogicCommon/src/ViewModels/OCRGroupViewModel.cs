@@ -319,7 +319,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             {
                 // An edit sends only the new name. Any other state also sends the app type in
                 // lower case, which the create request needs.
-                if (item.ModifiedTextType.Equals(Constants.ModifiedType.Edit))
+                if (item.GroupId != null && item.ModifiedTextType.Equals(Constants.ModifiedType.Edit))
                 {
                     return new OCRGroupSetRequest()
                     {
@@ -559,8 +559,8 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                                 response = RequestApi.GetInstance().UpdateOCRGroup(bodyContent, item.GroupId, _CurrentServerName);
                             }
 
-                            // An update or delete with no response or no status body is counted as
-                            // neither a success nor a failure, so it is missing from the summary.
+                            // An update with no response or no status body is counted as a
+                            // failure. A delete in that case is counted as neither.
                             if (response != null && response.StatusBody != null)
                             {
                                 if ("true".Equals(response.StatusBody.Status))
@@ -579,6 +579,10 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                                         isExistedGroupError_update = true;
                                     }
                                 }
+                            }
+                            else
+                            {
+                                numberOfUpdateFail++;
                             }
                         }
                     }
