@@ -2235,7 +2235,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 if (optionValue != null && optionValue.Any())
                 {
                     request.SectionPeople.BagColor = optionValue;
-                    request.SectionPeople.BagColorSimilarity = SetSimilarityValueRequest(BagParam.Similarity);
+                    request.SectionPeople.BagColorSimilarity = SetSimilarityValueRequest(BagParam.BagColorSimilarity);
                     request.SectionPeople.ExcludeBagColorSelect = Utilities.GetYesNoText(BagParam.IsExcluded);
                 }
             }
