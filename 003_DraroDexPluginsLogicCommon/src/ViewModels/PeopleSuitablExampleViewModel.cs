@@ -97,12 +97,14 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             WindowState = WindowState.Minimized;
         }
         /// <summary>
-        /// Unlike the double-click path, this leaves the visibility flags as they are.
+        /// Like the double-click path, this shows maximize and hides restore.
         /// </summary>
         private void RestoreWindow()
         {
 
             WindowState = WindowState.Normal;
+            IsVisibleRestore = false;
+            IsVisibleMaximize = true;
         }
 
         /// <summary>
