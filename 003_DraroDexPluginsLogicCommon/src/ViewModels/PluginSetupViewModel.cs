@@ -421,6 +421,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             catch (Exception ex)
             {
                 Utilities.WriteLogException(ex.Message, MethodBase.GetCurrentMethod().Name);
+                return false;
             }
             return true;
         }
