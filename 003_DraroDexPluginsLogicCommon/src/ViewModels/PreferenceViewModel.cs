@@ -439,7 +439,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             // The filter display name is captured before any edit, so that after a save
             // ChangeOCRDisplayFilterNameCB receives the name that was in use when the dialog
             // opened.
-            Utilities.OCRDisplayNameOld = DraroDexFactory.CurrentUser.OCRFilterDisplayName;
+            Utilities.OCRDisplayNameOld = DraroDexFactory.CurrentUser?.OCRFilterDisplayName;
             VisiblePlaybackModeToolTip = DraroDexFactory.UseSharedSave
                 ? Visibility.Visible
                 : Visibility.Collapsed;
@@ -498,23 +498,23 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             this.IsPlateImage = "PlateImage".Equals(displayMode);
 
             // Name of OCR's functions:
-            this.OCRCodeName = string.IsNullOrEmpty(DraroDexFactory.CurrentUser.OCRCodeDisplayName) ? Resources.OCRCodeTitle : DraroDexFactory.CurrentUser.OCRCodeDisplayName;
-            this.OCRFilterName = string.IsNullOrEmpty(DraroDexFactory.CurrentUser.OCRFilterDisplayName) ? Resources.OCRTitle : DraroDexFactory.CurrentUser.OCRFilterDisplayName;
+            this.OCRCodeName = string.IsNullOrEmpty(DraroDexFactory.CurrentUser?.OCRCodeDisplayName) ? Resources.OCRCodeTitle : DraroDexFactory.CurrentUser.OCRCodeDisplayName;
+            this.OCRFilterName = string.IsNullOrEmpty(DraroDexFactory.CurrentUser?.OCRFilterDisplayName) ? Resources.OCRTitle : DraroDexFactory.CurrentUser.OCRFilterDisplayName;
 
             // Display OCR Thumbnail
-            this.IsPlateImage_OCR = DraroDexFactory.CurrentUser.OCR_ThumbnailDisplayOptions.ToLower() == "plateimage";
-            this.IsWholeImage_OCR = DraroDexFactory.CurrentUser.OCR_ThumbnailDisplayOptions.ToLower() == "wholeimage";
+            this.IsPlateImage_OCR = DraroDexFactory.CurrentUser?.OCR_ThumbnailDisplayOptions.ToLower() == "plateimage";
+            this.IsWholeImage_OCR = DraroDexFactory.CurrentUser?.OCR_ThumbnailDisplayOptions.ToLower() == "wholeimage";
 
             // Display Container Thumbnail
-            this.IsPlateImage_Container = DraroDexFactory.CurrentUser.Container_ThumbnailDisplayOptions.ToLower() == "plateimage";
-            this.IsWholeImage_Container = DraroDexFactory.CurrentUser.Container_ThumbnailDisplayOptions.ToLower() == "wholeimage";
+            this.IsPlateImage_Container = DraroDexFactory.CurrentUser?.Container_ThumbnailDisplayOptions.ToLower() == "plateimage";
+            this.IsWholeImage_Container = DraroDexFactory.CurrentUser?.Container_ThumbnailDisplayOptions.ToLower() == "wholeimage";
 
             // Display OCR Information
-            this.IsDisplay = DraroDexFactory.CurrentUser.HasDisplayInformation;
+            this.IsDisplay = DraroDexFactory.CurrentUser?.HasDisplayInformation == true;
 
             // Display Positon OCR Information
-            this.IsTop = DraroDexFactory.CurrentUser.InformationPosition != null && DraroDexFactory.CurrentUser.InformationPosition.Equals("Top");
-            this.IsBottom = DraroDexFactory.CurrentUser.InformationPosition != null && DraroDexFactory.CurrentUser.InformationPosition.Equals("Bottom");
+            this.IsTop = DraroDexFactory.CurrentUser?.InformationPosition != null && DraroDexFactory.CurrentUser.InformationPosition.Equals("Top");
+            this.IsBottom = DraroDexFactory.CurrentUser?.InformationPosition != null && DraroDexFactory.CurrentUser.InformationPosition.Equals("Bottom");
             if (this.IsTop == false && this.IsBottom == false)
             {
                 this.IsTop = true;
