@@ -446,6 +446,12 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
 
                     isNeedCreateNewRow = false;
                 }
+                else if (string.IsNullOrEmpty(attrItemOut.FeatureItemTypeValueRequest))
+                {
+                    attrItemOut.FeatureItemType = highScore.AttributeValue;
+                    attrItemOut.FeatureItemText = GetFeatureTextMultiLanguage(highScore.AttributeValue);
+                    attrItemOut.FeatureItemTypeValueRequest = highScore.AttributeValue;
+                }
 
                 if (isNeedCreateNewRow)
                 {
