@@ -233,7 +233,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                             {
                                 // The table may hold mixed case, so names are lowered before
                                 // comparing; the base color is skipped so it is not added twice.
-                                if (item.ValueRequest.Equals(similarColor.ToLower()) && !similarColor.Equals(Utilities.CurrentTagShoes))
+                                if (item.ValueRequest.Equals(similarColor.ToLower()) && !similarColor.ToLower().Equals(Utilities.CurrentTagShoes))
                                 {
                                     // Null marks the item as a similar color, so it is sent with
                                     // IncludeSimilarColor and not counted as a choice.
