@@ -37,11 +37,10 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 if (Convert.ToBoolean(keyPair.Value))
                 {
                     // A filter counts as unavailable when no supported app entry matches its
-                    // lower-cased type name or that app is unchecked; this result is recomputed
-                    // for every active filter, so only the last active filter's value reaches the
-                    // final check.
+                    // lower-cased type name or that app is unchecked; once any active filter is
+                    // unavailable, the flag stays set.
                     var model = CameraSearchModel.SupportedCameraList.FirstOrDefault(a => a.SupportedValue.Equals(keyPair.Key.ToString().ToLower()));
-                    isNoCameraSelect = model == null || model.IsSupportedAppChecked == false;
+                    isNoCameraSelect = isNoCameraSelect || model == null || model.IsSupportedAppChecked == false;
                     messageTitle = Resources.NoCameraFilterSelect;
                     switch (keyPair.Key)
                     {
@@ -119,18 +118,19 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                         case Constants.SystemType.FreeText:
                             message =  Resources.NoOtherCameraSelectMessage;
                             messageTitle =  Resources.NoCameraFreeTextMessage;
-                            // Only the first connected server is examined here, unlike the other
-                            // cases, which look across all connected servers; an unchecked camera
-                            // with a null IsChecked throws at .Value.
-                            isShowMessageBox = !(CameraSearchModel.Servers.FirstOrDefault(x => x.IsConnected)?.CameraInfo.Where(x => x.IsChecked.Value && x.HasSupportedFreeText).Any() ?? false);
+                            // All connected servers are examined, as in the other cases; a camera
+                            // with a null IsChecked counts as unchecked.
+                            isShowMessageBox = !CameraSearchModel.Servers.Any(a =>
+                                a.IsConnected && a.CameraInfo.Any(x => x.IsChecked.GetValueOrDefault() && x.HasSupportedFreeText));
                             break;
                     }
                 }
 
-                // Stops at the first active filter that has no capable checked camera, so its
-                // message and title are the ones shown; an inactive filter keeps the previous
-                // values and cannot stop the loop by itself.
-                if (isShowMessageBox && !string.IsNullOrEmpty(message))
+                // Stops at the first active filter that has no capable checked camera or whose
+                // supported app is missing or unchecked, so its message and title are the ones
+                // shown; an inactive filter keeps the previous values and cannot stop the loop by
+                // itself.
+                if ((isShowMessageBox || isNoCameraSelect) && !string.IsNullOrEmpty(message))
                 {
                     break;
                 }
@@ -153,8 +153,8 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 MessageBoxHub.ShowDialog(message, string.Empty, Constants.MessageLayoutType.OKLayout, messageTitle, true);
             }
 
-            // True only when no filter lacks a camera, at least one camera is checked, and the
-            // last active filter's supported app is checked.
+            // True only when no filter lacks a camera, at least one camera is checked, and every
+            // active filter's supported app is checked.
             return !(isShowMessageBox || isNoCameraSelect);
         }
 
@@ -180,9 +180,8 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                         {
                             foreach (var cameraItem in serverItem.CameraInfo)
                             {
-                                // IsChecked is nullable; .Value throws on null, and that exception
-                                // is caught below.
-                                if (cameraItem.IsChecked.Value)
+                                // IsChecked is nullable; a null value counts as unchecked.
+                                if (cameraItem.IsChecked.GetValueOrDefault())
                                 {
                                     isAllCameraNotSelect = false;
                                     break;
@@ -393,7 +392,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
 
             // Only checked cameras whose LocationInfo names this app, lower-cased (for example
             // "face"), can receive regions.
-            var camInfos = AIPluginViewModel.CameraViewModel.Servers.SelectMany(a => a.CameraInfo).Where(x => x.LocationInfo != null && x.LocationInfo.Contains(supportApp.ToString().ToLower()) && x.IsChecked.Value).ToList();
+            var camInfos = AIPluginViewModel.CameraViewModel.Servers.SelectMany(a => a.CameraInfo).Where(x => x.LocationInfo != null && x.LocationInfo.Contains(supportApp.ToString().ToLower()) && x.IsChecked.GetValueOrDefault()).ToList();
             foreach (var cameraItem in cameras)
             {
                 bool isCameraChecked = camInfos.Any(a => a.CameraId == cameraItem.CameraId);
