@@ -55,15 +55,15 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 }
 
                 // A watchlist permission needs both the user right and at least one camera
-                // reporting the matching lowercase capability. The last four rights are nullable
-                // and read with .Value, so a null right throws here.
+                // reporting the matching lowercase capability. The last four rights are nullable,
+                // and a null right counts as granted, as the login defaults do.
                 User currentUser = DraroDexFactory.CurrentUser;
                 HasFacewatchlistPermission = currentUser.AllowFaceWatchlist && canFace;
                 HasPeoplewatchlistPermission = currentUser.AllowPeopleWatchlist && canPeople;
-                HasVehiclewatchlistPermission = currentUser.AllowVehicleWatchlist.Value && canVehicle;
-                HasLPRWatchlistPermission = currentUser.AllowLPRWatchlist.Value && canLPR;
-                HasOCRWatchlistPermission = currentUser.AllowOCRWatchlist.Value && canOCR;
-                HasContainerWatchlistPermission = currentUser.AllowContainerWatchlist.Value && canContainer;
+                HasVehiclewatchlistPermission = currentUser.AllowVehicleWatchlist != false && canVehicle;
+                HasLPRWatchlistPermission = currentUser.AllowLPRWatchlist != false && canLPR;
+                HasOCRWatchlistPermission = currentUser.AllowOCRWatchlist != false && canOCR;
+                HasContainerWatchlistPermission = currentUser.AllowContainerWatchlist != false && canContainer;
             }
         }
 
