@@ -93,6 +93,15 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 if ((request.SectionPeople == null && request.SectionVehicle == null && request.SectionFace == null && request.SectionLPR == null) || request.SectionFace != null)
                     testModel.LocalModeFaces.Add(item);
             }
+
+            //Add for LPR
+            foreach (var item in DraroDexFactory.LocalThumbnail.LocalModeLPRs)
+            {
+                if (!string.IsNullOrEmpty(request.DateFrom) && DateTime.Parse(item.GeneralInfo.ShotDateTime) < DateTime.Parse(request.DateFrom)) continue;
+                if (!string.IsNullOrEmpty(request.DateTo) && DateTime.Parse(item.GeneralInfo.ShotDateTime) > DateTime.Parse(request.DateTo)) continue;
+                if ((request.SectionPeople == null && request.SectionVehicle == null && request.SectionFace == null && request.SectionLPR == null) || request.SectionLPR != null)
+                    testModel.LocalModeLPRs.Add(item);
+            }
             // This rebuilds the shared DraroDexFactory.ThumbnailItemResults from the filtered
             // model, so the sort and paging below work on this search's results only. Results are
             // added in the order people, vehicles, LPR, then faces.
@@ -295,7 +304,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 else
                 {
                     // Without a result view there is nothing to fill.
-                    if (ResultSearch == null) return;
+                    if (ResultSearch == null) { this._IsGettingAdvancedThumbnail = false; return; }
                     switch (ResultSearch.SortItemSelected.SortType)
                     {
                         case Constants.SortType.Ascending:
