@@ -259,6 +259,14 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     {
                         if (((CancellationToken)x).IsCancellationRequested || !_IsGettingAdvancedThumbnail)
                         {
+                            if (Interlocked.Decrement(ref toProcess) == 0)
+                            {
+                                _IsGettingThumbnail = false;
+                                if (!resetEvent.SafeWaitHandle.IsClosed)
+                                {
+                                    resetEvent.Set();
+                                }
+                            }
                             return;
                         }
                         
@@ -268,14 +276,14 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                         GetThumbnailMultiThread(dEntry, resetEvent.SafeWaitHandle.IsClosed);
                         // Only the callback that brings the shared count to zero clears the busy
                         // flag and releases the waiter. Callbacks that return early on
-                        // cancellation never decrement, so the count can stay above zero.
+                        // cancellation decrement the count the same way.
                         if (Interlocked.Decrement(ref toProcess) == 0)
                         {
                             _IsGettingThumbnail = false;
 
-                            // Set is skipped when advanced fetching was switched off or the handle
-                            // is already closed, because calling Set on a disposed event throws.
-                            if (!_IsGettingAdvancedThumbnail || resetEvent.SafeWaitHandle.IsClosed)
+                            // Set is skipped when the handle is already closed, because calling
+                            // Set on a disposed event throws.
+                            if (resetEvent.SafeWaitHandle.IsClosed)
                             {
                                 return;
                             }
@@ -309,9 +317,9 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             }
 
             // Results are read from a shared concurrent map that is cleared at the start of each
-            // call, so only this batch's thumbnails are returned. Their order is whatever the map
-            // yields, not the order of the search result.
-            thumbnailResults.AddRange(_LocalMultiThreadThumbnails.Values);
+            // call, so only this batch's thumbnails are returned. They are ordered by their index,
+            // which keeps the order of the search result.
+            thumbnailResults.AddRange(_LocalMultiThreadThumbnails.OrderBy(p => p.Key).Select(p => p.Value));
 
             if (_LogGetThumbnailForMultiThread != null) _LogGetThumbnailForMultiThread.Clear();
 
