@@ -249,7 +249,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     // The timeout is in seconds and each retry waits two seconds, so the limit is
                     // timeout / 2 passes. With the default of 60, polling gives up after 30
                     // passes, about one minute, and marks the process as timed out.
-                    if (_RetryTime == DraroDexFactory.CurrentUser.ThumbnailSearchTimeout / Constants.NUMBER_TWO)
+                    if (_RetryTime >= DraroDexFactory.CurrentUser.ThumbnailSearchTimeout / Constants.NUMBER_TWO)
                     {
                         _RetryTime = 0;
                         _ProcessTimeout = true;
