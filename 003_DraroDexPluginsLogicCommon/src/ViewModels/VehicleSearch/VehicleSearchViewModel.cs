@@ -1054,10 +1054,10 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels.VehicleSearch
                 }
                 userPresetData.VehiclePreset.ColorIncludedValue = VehicleParam.ColorIncludedValue;
                 userPresetData.VehiclePreset.IncludeSimilarSelect = VehicleParam.IsIncludedSimilar ? "yes" : "no";
-                // ToString uses the current culture, while RestorePresetVehicleSearch parses with
-                // the invariant culture.
-                userPresetData.VehiclePreset.ItemSimilarity = VehicleParam.VehicleTypeSimilarity.ToString();
-                userPresetData.VehiclePreset.ItemColorSimilarity = VehicleParam.VehicleColorSimilarity.ToString();
+                // ToString uses the invariant culture, matching RestorePresetVehicleSearch, which
+                // parses with the invariant culture.
+                userPresetData.VehiclePreset.ItemSimilarity = VehicleParam.VehicleTypeSimilarity.ToString(CultureInfo.InvariantCulture);
+                userPresetData.VehiclePreset.ItemColorSimilarity = VehicleParam.VehicleColorSimilarity.ToString(CultureInfo.InvariantCulture);
                 userPresetData.VehiclePreset.ColorOnlyImage = VehicleParam.IsColorImageOnly ? "yes" : "no";
 
                 if (DirectionSearchModel != null)
