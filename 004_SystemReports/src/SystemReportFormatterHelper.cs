@@ -59,7 +59,8 @@ namespace SystemReports
             _cancellationToken?.Dispose();
             _cancellationToken = null;
 
-            _runningTask?.Dispose();
+            if (_runningTask != null && _runningTask.IsCompleted)
+                _runningTask.Dispose();
             _runningTask = null;
         }
 
