@@ -656,8 +656,10 @@ namespace DraroDex.Plugins.UI.Common.Common.Classes
             if (item == null) return;
             InputText = item.ToString();
             IsPopupOpen = false;
-            // InputText is set first, and its change callback re-filters and may reopen the popup.
-            // IsPopupOpen is set false after that.
+            // InputText is set first, and its change callback re-filters and may queue a reopen of
+            // the popup. The close is queued again at the same priority so it runs after that.
+            Dispatcher.BeginInvoke(new Action(() => IsPopupOpen = false),
+                System.Windows.Threading.DispatcherPriority.Input);
             if (EnableHistory) SaveToHistory(InputText);
             if (ItemSelectedCommand?.CanExecute(item) == true) ItemSelectedCommand.Execute(item);
         }
