@@ -18,7 +18,7 @@ namespace DraroDex.Plugins.UI.Common.Common.Converters
             {
                 // The flag at index 1 is checked before the type, so when it is true the highlight
                 // colour wins for every workspace type. Fewer than two values throws here.
-                if (System.Convert.ToBoolean(values[1]))
+                if (values[1] is IConvertible && System.Convert.ToBoolean(values[1]))
                 {
                     return new BrushConverter().ConvertFrom("#6464E6");
                 }
