@@ -15,7 +15,7 @@ namespace DraroDex.Plugins.UI.Common.Common.Converters
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
             // Any unset binding source leaves the target unchanged until all values resolve.
-            if (values.Any(x => x.Equals(DependencyProperty.UnsetValue))) return Binding.DoNothing;
+            if (values.Any(x => ReferenceEquals(x, DependencyProperty.UnsetValue))) return Binding.DoNothing;
             if (values != null && values.Length > 1)
             {
                 // An optional third value acts as a gate: false collapses the item whatever the
