@@ -27,7 +27,7 @@ namespace DraroDex.Plugins.UI.Common.Common.Converters
                 }
             }
 
-            return 190;
+            return 190d;
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
