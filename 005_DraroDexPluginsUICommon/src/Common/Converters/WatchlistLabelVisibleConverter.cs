@@ -18,6 +18,11 @@ namespace DraroDex.Plugins.UI.Common.Common.Converters
                 return Visibility.Collapsed;
             }
 
+            if (values[0] == null || values[1] == DependencyProperty.UnsetValue)
+            {
+                return Visibility.Collapsed;
+            }
+
             // Both values[0] and the parameter must be non-null here, or ToString throws.
             string hasPermission = values[0].ToString();
             string targetRole = parameter.ToString();
