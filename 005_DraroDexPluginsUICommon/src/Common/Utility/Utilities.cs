@@ -632,7 +632,10 @@ namespace DraroDex.Plugins.UI.Common.Common.Utility
             {
                 // Set the memory stream position to 0
                 ms.Position = 0;
-                return (System.Drawing.Bitmap)System.Drawing.Image.FromStream(ms);
+                using (System.Drawing.Image image = System.Drawing.Image.FromStream(ms))
+                {
+                    return new System.Drawing.Bitmap(image);
+                }
             }
         }
 
