@@ -15,21 +15,35 @@ namespace DraroDex.Plugins.UI.Common.EventMonitorPlugin.Views.Controls
     /// </summary>
     public partial class AlarmSearchControl : UserControl
     {
+        private AlarmSearchViewModel _attachedViewModel;
+
         public AlarmSearchControl()
         {
             InitializeComponent();
             // Handlers attach only on Loaded, and only when the DataContext is already an
-            // AlarmSearchViewModel; a view model set later gets no handlers, and each repeated
-            // Loaded attaches them again.
+            // AlarmSearchViewModel; a view model set later gets no handlers, and they are
+            // detached again on Unloaded.
             Loaded += (_, __) =>
             {
+                DetachViewModel();
                 if (DataContext is AlarmSearchViewModel viewModel)
                 {
                     viewModel.OpenApplyPresetEventHandler += OnOpenApplyPreset;
                     viewModel.OpenPresetPopupEventHandler += OnOpenPresetPopup;
                     viewModel.OpenPopupSaveFilterEventHandler += OnOpenPopupSaveFilter;
+                    _attachedViewModel = viewModel;
                 }
             };
+            Unloaded += (_, __) => DetachViewModel();
+        }
+
+        private void DetachViewModel()
+        {
+            if (_attachedViewModel == null) return;
+            _attachedViewModel.OpenApplyPresetEventHandler -= OnOpenApplyPreset;
+            _attachedViewModel.OpenPresetPopupEventHandler -= OnOpenPresetPopup;
+            _attachedViewModel.OpenPopupSaveFilterEventHandler -= OnOpenPopupSaveFilter;
+            _attachedViewModel = null;
         }
 
         /// <summary>
