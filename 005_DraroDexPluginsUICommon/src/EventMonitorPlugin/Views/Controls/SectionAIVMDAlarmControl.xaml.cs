@@ -106,8 +106,8 @@ namespace DraroDex.Plugins.UI.Common.EventMonitorPlugin.Views.Controls
             int splitY = 2;
             double offsetTop = absPos.Top - AIVMDAlaramEventPopup.VerticalOffset + splitY;
             BorderCommon.Margin = new Thickness(0, offsetTop, 0, 0);
-            // This height can be negative when the section is shorter than 4 units.
-            BorderCommon.Height = absPos.Height - (splitY * 2);
+            // This height is kept at 0 when the section is shorter than 4 units.
+            BorderCommon.Height = Math.Max(0, absPos.Height - (splitY * 2));
         }
 
         private void ClosePopupButton_Click(object sender, RoutedEventArgs e)
