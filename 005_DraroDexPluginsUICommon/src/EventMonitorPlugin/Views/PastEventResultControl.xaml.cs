@@ -662,7 +662,7 @@ namespace DraroDex.Plugins.UI.Common.EventMonitorPlugin.Views
             ScrollViewer scrollViewer = (ScrollViewer)sender;
             if (scrollViewer is null) return;
             // scroll down
-            if (scrollViewer.VerticalOffset == scrollViewer.ScrollableWidth && e.VerticalChange > 0)
+            if (scrollViewer.VerticalOffset == scrollViewer.ScrollableHeight && e.VerticalChange > 0)
             {
                 scrollViewer.ScrollToVerticalOffset(scrollViewer.VerticalOffset + 100);
                 var vm = (PastEventResultViewModel)DataContext;
