@@ -264,8 +264,8 @@ namespace DraroDex.Plugins.UI.Common.Views
     /// <param name="e">The <see cref="RoutedEventArgs"/> instance containing the event data.</param>
     private void OnCloseMessegeBox(object sender, RoutedEventArgs e)
     {
-      // Closing with X reports true, the same result as OK or Yes.
-      this.DialogResult = true;
+      // Closing with X reports true only when OK is shown; with Yes/No it reports false, like No.
+      this.DialogResult = this.BtnOK.Visibility == Visibility.Visible;
       this.Close();
     }
   }
