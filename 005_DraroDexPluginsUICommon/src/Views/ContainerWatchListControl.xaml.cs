@@ -335,8 +335,7 @@ namespace DraroDex.Plugins.UI.Common.Views
                             e.Handled = true;
                             // A new event is raised rather than re-raising the original, because
                             // the original has just been marked handled and its source is the
-                            // outer ScrollViewer; the same instance is reused for both inner
-                            // lists.
+                            // outer ScrollViewer; each inner list is given its own instance.
                             MouseWheelEventArgs eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta)
                             {
                                 RoutedEvent = MouseWheelEvent,
@@ -356,7 +355,11 @@ namespace DraroDex.Plugins.UI.Common.Views
                             if (!((ContainerWatchlistViewModel)DataContext).StopParentScrollMapList)
                             {
                                 var scrollCameraList = Utilities.FindVisualChild<ScrollViewer>(CameraSearchWatchlist.MapContainerList);
-                                scrollCameraList?.RaiseEvent(eventArg);
+                                scrollCameraList?.RaiseEvent(new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta)
+                                {
+                                    RoutedEvent = MouseWheelEvent,
+                                    Source = sender
+                                });
                             }
                         }
                     }
