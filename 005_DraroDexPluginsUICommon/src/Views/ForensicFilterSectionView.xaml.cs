@@ -520,6 +520,8 @@ namespace DraroDex.Plugins.UI.Common.Views
             {
                 if (disposing)
                 {
+                    DataContextChanged -= ForensicFilterSectionView_DataContextChanged;
+                    UnsubscribeViewModelEvents();
                     RemoveHandleElementControl();
                     ReleaseMemoryControl();
                 }
