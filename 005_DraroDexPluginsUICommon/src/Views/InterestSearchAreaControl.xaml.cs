@@ -82,16 +82,15 @@ namespace DraroDex.Plugins.UI.Common.Views
                     //taking top layout
                     Rect parentOffset = Utilities.GetAbsolutePlacement(this.BorderInterestAreaParent, true);
                     // Uses the same placement as the container panel with an extra 80 upward. The
-                    // clamped value is computed but not applied below.
+                    // clamped value is applied below.
                     double verticalOffset = parentOffset.Top + this.BorderInterestAreaParent.MinHeight - this.InterestAreaPopup.Height * 0.5 - 80;
                     if (verticalOffset < 0 && (screenRes.Count == 1 || currentScreen.Primary))
                         verticalOffset = 0;
                     double parentBottom = currentScreen.RealResolution.Height / (double)currentScreen.DpiScale.DpiScaleY;
                     if (parentBottom < (verticalOffset + this.InterestAreaPopup.Height))
                         verticalOffset = parentBottom - this.InterestAreaPopup.Height;
-                    // The vertical offset is fixed at 90, whatever the screen calculation above
-                    // gives.
-                    this.InterestAreaPopup.VerticalOffset = 90;
+                    // The vertical offset is the value from the screen calculation above.
+                    this.InterestAreaPopup.VerticalOffset = verticalOffset;
                     this.InterestAreaPopup.HorizontalOffset = parentOffset.Right - 2;
                 }
             }
