@@ -214,11 +214,11 @@ namespace DraroDex.Plugins.UI.Common.Views
             double left = renderControl.X + CameraSearchLPRWatchlist.ActualWidth;
             double windowWidth = renderPosition.Width;
             var screen = Utilities.GetScreenFrom(Application.Current.MainWindow);
-            // Only the screen width is compared, and the screen's X offset is not used. On a
-            // monitor that is not at origin, left is measured in absolute coordinates.
-            if (screen.Bounds.Width < left + windowWidth)
+            // The screen's right edge is taken as its X offset plus its width, so it matches
+            // left, which is measured in absolute coordinates.
+            if (screen.Bounds.X + screen.Bounds.Width < left + windowWidth)
             {
-                windowWidth = screen.Bounds.Width - left;
+                windowWidth = Math.Max(0, screen.Bounds.X + screen.Bounds.Width - left);
             }
             rect = new Rect(left,
                                         renderPosition.Y,
