@@ -177,8 +177,9 @@ namespace DraroDex.Plugins.UI.Common.Views
             {
                 var isSpecialChars = false;
                 // The input is blocked unless validation sets the flag to true. The text checked
-                // is the box content before the typed character is added.
-                this._ViewModel.ValidationGroupName(((TextBox)sender).Text, ref isSpecialChars);
+                // is the box content as it would be with the typed character added.
+                var textBox = (TextBox)sender;
+                this._ViewModel.ValidationGroupName(textBox.Text.Remove(textBox.SelectionStart, textBox.SelectionLength).Insert(textBox.SelectionStart, e.Text), ref isSpecialChars);
 
                 if (isSpecialChars == false)
                     e.Handled = true;
