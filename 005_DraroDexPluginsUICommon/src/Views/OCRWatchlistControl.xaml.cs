@@ -245,8 +245,7 @@ namespace DraroDex.Plugins.UI.Common.Views
                         {
                             e.Handled = true;
                             // A new args object is built because the original is already marked
-                            // handled; the same args go to both inner lists when both flags are
-                            // false.
+                            // handled; each inner list receives its own args object.
                             MouseWheelEventArgs eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
                             eventArg.RoutedEvent = MouseWheelEvent;
                             eventArg.Source = sender;
@@ -267,7 +266,10 @@ namespace DraroDex.Plugins.UI.Common.Views
                                     Utilities.FindVisualChild<ScrollViewer>(CameraSearchOCRWatchlist.MapContainerList);
                                 if (sv != null)
                                 {
-                                    sv.RaiseEvent(eventArg);
+                                    MouseWheelEventArgs mapEventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
+                                    mapEventArg.RoutedEvent = MouseWheelEvent;
+                                    mapEventArg.Source = sender;
+                                    sv.RaiseEvent(mapEventArg);
                                 }
                             }
                         }
