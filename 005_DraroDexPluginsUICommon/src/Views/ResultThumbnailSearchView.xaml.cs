@@ -300,6 +300,7 @@ namespace DraroDex.Plugins.UI.Common.Views
                                 _BaseThumbnails = new List<BaseThumbnail>();
                             }
 
+                            _BaseThumbnails.Clear();
                             var viewModel = (ThumbnailSearchViewModel)DataContext;
                             if (viewModel.ResultSearch.ListThumbnailResult != null)
                             {
@@ -3173,7 +3174,7 @@ namespace DraroDex.Plugins.UI.Common.Views
                 return;
             }
 
-            if (scrollViewer.VerticalOffset >= (scrollViewer.ScrollableWidth - 1) && e.VerticalChange > 0)
+            if (scrollViewer.VerticalOffset >= (scrollViewer.ScrollableHeight - 1) && e.VerticalChange > 0)
                 scrollViewer.ScrollToVerticalOffset(scrollViewer.VerticalOffset + 100);
             // Uses the event's offset rather than the sender's current one, so the grid matches
             // the position that raised the event.
