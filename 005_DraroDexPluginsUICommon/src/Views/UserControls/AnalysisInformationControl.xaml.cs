@@ -31,10 +31,11 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
             _ViewModel = new AnalysisInformationViewModel(new MapContainerService());
             _ViewModel.OnHandlePreventMouseWheel += HandlePreventMouseWheel;
             DataContext = _ViewModel;
-            // Only the parameterless constructor hooks the static CallBack event and Unloaded, so
-            // an instance built from a supplied view model never receives the map-tab signal.
+            // Both constructors hook the static CallBack event, Unloaded and Loaded, so the
+            // handlers are attached again whenever the control is loaded after an unload.
             CallBack.OnHandleShowMapTabEvent += ShowMapTabInformation;
             this.Unloaded += UserControl_Unloaded;
+            this.Loaded += UserControl_Loaded;
         }
         public AnalysisInformationControl(AnalysisInformationViewModel vm)
         {
@@ -42,6 +43,9 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
             _ViewModel = vm;
             _ViewModel.OnHandlePreventMouseWheel += HandlePreventMouseWheel;
             DataContext = _ViewModel;
+            CallBack.OnHandleShowMapTabEvent += ShowMapTabInformation;
+            this.Unloaded += UserControl_Unloaded;
+            this.Loaded += UserControl_Loaded;
         }
         private void HandlePreventMouseWheel(bool isStopSroll)
         {
@@ -141,6 +145,13 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
         {
             _ViewModel.OnHandlePreventMouseWheel -= HandlePreventMouseWheel;
             CallBack.OnHandleShowMapTabEvent -= ShowMapTabInformation;
+        }
+        private void UserControl_Loaded(object sender, System.Windows.RoutedEventArgs e)
+        {
+            _ViewModel.OnHandlePreventMouseWheel -= HandlePreventMouseWheel;
+            _ViewModel.OnHandlePreventMouseWheel += HandlePreventMouseWheel;
+            CallBack.OnHandleShowMapTabEvent -= ShowMapTabInformation;
+            CallBack.OnHandleShowMapTabEvent += ShowMapTabInformation;
         }
     }
 }
