@@ -147,9 +147,14 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
         {
             if (!CanChangeServer())
             {
-                // Marking the event handled does not undo the selection; the combo box still shows
-                // the newly chosen server.
+                // The previous server is restored without running this guard again.
                 e.Handled = true;
+                if (e.RemovedItems.Count > 0)
+                {
+                    cboServers.SelectionChanged -= ComboBox_SelectionChanged;
+                    cboServers.SelectedItem = e.RemovedItems[0];
+                    cboServers.SelectionChanged += ComboBox_SelectionChanged;
+                }
             }
         }
 
