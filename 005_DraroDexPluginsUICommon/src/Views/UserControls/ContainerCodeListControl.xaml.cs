@@ -149,7 +149,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                                 _ViewModel.IsLoaded = false;
                             });
                             _ViewModel.FilterButtonText = Logic.Common.Properties.Resources.Cancel;
-                            _ViewModel.ImportCSV();
+                            return _ViewModel.ImportCSV();
                         }, _CancelTokenSource.Token, TaskCreationOptions.None, TaskScheduler.Current).ContinueWith((t) =>
                         {
                             this.Dispatcher.Invoke(() =>
@@ -165,7 +165,10 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                                     this.DataContext = _ViewModel;
                                 _ViewModel.IsLoaded = true;
                                 _ViewModel.FilterButtonText = Logic.Common.Properties.Resources.Search;
-                                MessageBoxHub.ShowBasicDialog(Logic.Common.Properties.Resources.ImportContainerCSVSuccessMessage, string.Empty, MessageLayoutType.YesOnly, Logic.Common.Properties.Resources.ReopenDraroDexMessage);
+                                if (t.IsFaulted)
+                                    Utilities.WriteLogException(t.Exception.ToString(), nameof(ImportButton_Click));
+                                else if (t.IsCompletedSuccessfully && t.Result)
+                                    MessageBoxHub.ShowBasicDialog(Logic.Common.Properties.Resources.ImportContainerCSVSuccessMessage, string.Empty, MessageLayoutType.YesOnly, Logic.Common.Properties.Resources.ReopenDraroDexMessage);
                                 SearchContainerData();
                             });
                         });
