@@ -346,10 +346,12 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
         {
             string dateFormat = (string)par;
             DateTime dt;
-            // A format is accepted only if the current time, rendered with it, parses back under
-            // the current culture. A null format renders with the default pattern.
-            return DateTime.TryParse(DateTime.Now.ToString(dateFormat),
-                       out dt);
+            // A format is accepted only if the current time, rendered with it, parses back with the
+            // same format under the current culture. A null format renders with the default pattern.
+            return string.IsNullOrEmpty(dateFormat)
+                ? DateTime.TryParse(DateTime.Now.ToString(dateFormat), out dt)
+                : DateTime.TryParseExact(DateTime.Now.ToString(dateFormat), dateFormat,
+                       CultureInfo.CurrentCulture, DateTimeStyles.None, out dt);
         }
 
         private void FocusOnDatePart(int selstart)
