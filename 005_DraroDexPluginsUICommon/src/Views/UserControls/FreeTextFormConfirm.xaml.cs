@@ -66,12 +66,12 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
         }
 
         /// <summary>
-        /// The dialog hides itself while the terms window is open, then shows itself again modally.
+        /// The terms window opens modally on top of this dialog, which stays open underneath.
         /// </summary>
         private void ViewForm_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
-            this.Hide();
             var dlg = new FreeTextAgreementForm();
+            dlg.Owner = this;
             dlg.ShowDialog();
 
             // A null result from a closed terms window counts as not accepted.
@@ -81,7 +81,6 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
             // Once the terms are accepted the flag stays set, so a later refusal does not lock the
             // checkbox again.
             ckAgree.IsEnabled = HasAgreementForm;
-            this.ShowDialog();
         }
 
         #endregion
