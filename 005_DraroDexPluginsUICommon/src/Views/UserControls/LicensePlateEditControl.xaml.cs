@@ -14,6 +14,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
+using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using WinForms = System.Windows.Forms;
@@ -218,9 +219,9 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                throw;
+                Utilities.WriteLogException(ex.ToString(), MethodBase.GetCurrentMethod().Name);
             }
         }
 
@@ -240,7 +241,8 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
 
                 // The dialog is owned by the main window's owner so it is modal to the host
                 // window.
-                if (openFileDialog.ShowDialog((WinForms.IWin32Window)(object)Application.Current.MainWindow.Owner) == WinForms.DialogResult.OK)
+                var ownerWindow = Application.Current.MainWindow.Owner;
+                if (openFileDialog.ShowDialog(ownerWindow == null ? null : new DialogOwner(new WindowInteropHelper(ownerWindow).Handle)) == WinForms.DialogResult.OK)
                 {
                     // The flag is set and then cleared at once, so it is only true while this
                     // handler runs.
@@ -262,6 +264,16 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
             {
                 Utilities.WriteLogException(ex.ToString(), MethodBase.GetCurrentMethod().Name);
             }
+        }
+
+        private sealed class DialogOwner : WinForms.IWin32Window
+        {
+            public DialogOwner(IntPtr handle)
+            {
+                Handle = handle;
+            }
+
+            public IntPtr Handle { get; }
         }
 
         /// <summary>
@@ -551,6 +563,12 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
             if (!CanChangeServer())
             {
                 e.Handled = true;
+                if (e.RemovedItems.Count > 0)
+                {
+                    cboServers.SelectionChanged -= new SelectionChangedEventHandler(ComboBox_SelectionChanged);
+                    cboServers.SelectedItem = e.RemovedItems[0];
+                    cboServers.SelectionChanged += new SelectionChangedEventHandler(ComboBox_SelectionChanged);
+                }
             }
         }
         #endregion
