@@ -73,6 +73,13 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
         private readonly System.Windows.Media.BrushConverter _ConverterBrush = new System.Windows.Media.BrushConverter();
         private readonly BackgroundWorker _BackgroundWorkerRedrawMapItems;
         private System.Windows.Threading.DispatcherTimer _zoomRedrawTimer;
+        private readonly List<string> _RegisteredMapCanvasNames = new List<string>();
+
+        private void RegisterMapCanvasName(string name, object element)
+        {
+            MapCanvas.RegisterName(name, element);
+            _RegisteredMapCanvasNames.Add(name);
+        }
 
         private Point _RelativePoint;
         private Point _Start;
@@ -208,8 +215,8 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                         try
                         {
                             // Elements are registered under their name plus a random suffix, so a
-                            // lookup by the bare child name can return null and that child is then
-                            // left registered.
+                            // lookup by the bare child name can return null; such names are
+                            // released from the recorded list below.
                             FrameworkElement element = (FrameworkElement)MapCanvas.FindName(child.Name);
                             if (!string.IsNullOrEmpty(child.Name) && element != null)
                             {
@@ -221,6 +228,21 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                             Logger.WriteException(ex, MethodInfo.GetCurrentMethod().Name);
                         }
                     }
+                    foreach (string registeredName in _RegisteredMapCanvasNames)
+                    {
+                        try
+                        {
+                            if (MapCanvas.FindName(registeredName) != null)
+                            {
+                                MapCanvas.UnregisterName(registeredName);
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            Logger.WriteException(ex, MethodInfo.GetCurrentMethod().Name);
+                        }
+                    }
+                    _RegisteredMapCanvasNames.Clear();
                     // Clearing first leaves the canvas empty, which DrawCameraRange relies on: it
                     // only adds a range while the canvas has no children.
                     MapCanvas.Children.Clear();
@@ -349,7 +371,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                                     // The item is registered under its name plus a random suffix
                                     // so repeated redraws and equal item ids never collide in the
                                     // name scope.
-                                    MapCanvas.RegisterName($"{key.Trim()}{Guid.NewGuid().ToString().Substring(0, 8)}", mapItem);
+                                    RegisterMapCanvasName($"{key.Trim()}{Guid.NewGuid().ToString().Substring(0, 8)}", mapItem);
                                 }
                             }
                             catch (Exception ex)
@@ -409,7 +431,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                     };
                     // The random suffix plus index keeps the registered name unique; registering a
                     // name twice in one scope throws.
-                    MapCanvas.RegisterName($"{path.Name}{Guid.NewGuid().ToString().Substring(0, 8)}{mapIndex}", path);
+                    RegisterMapCanvasName($"{path.Name}{Guid.NewGuid().ToString().Substring(0, 8)}{mapIndex}", path);
                     Canvas.SetLeft(path, startPoint.X);
                     Canvas.SetTop(path, startPoint.Y);
                     MapCanvas.Children.Add(path);
@@ -459,7 +481,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                 // The caption is registered with a random name, not its "Caption_" element name,
                 // so FindName with the element name used in ItemBorder_VisibleChanged does not
                 // find it.
-                MapCanvas.RegisterName($"CAM{Guid.NewGuid().ToString().Substring(0, 8)}", itemBorder);
+                RegisterMapCanvasName($"CAM{Guid.NewGuid().ToString().Substring(0, 8)}", itemBorder);
 
                 Canvas.SetLeft(itemBorder, startPoint.X - (itemSize.Width / 2.0));
                 // The caption sits below the marker with a gap of StartPointY times the marker
@@ -588,10 +610,9 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                 {
                     case FacilityMapItemTypes.CAMERA:
                         {
-                            // The marker branch looks the camera up by LinkId while the other
-                            // paths use ItemId, so it is selected only when FilterCameras has
-                            // CameraId equal to LinkId.
-                            MapCameraItem mapCameraItem = GetCameraItemMap(facilityMapItem.LinkId.ToString(), facilityMapItem.ItemId);
+                            // The marker branch looks the camera up by ItemId, as the other
+                            // paths do.
+                            MapCameraItem mapCameraItem = GetCameraItemMap(facilityMapItem.ItemId.ToString(), facilityMapItem.ItemId);
                             if (mapCameraItem != null && mapCameraItem.IsChecked)
                             {
                                 if (itemBorder.Child != null && typeof(MapSetup.CameraMarker) == itemBorder.Child.GetType()) iconCamera.IsSelectedCamera = true;
@@ -764,7 +785,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
 
                         // The name is registered without a suffix; this works only because the
                         // check above allows one location marker per redraw.
-                        MapCanvas.RegisterName(itemBorder.Name, itemBorder);
+                        RegisterMapCanvasName(itemBorder.Name, itemBorder);
                         double width = (iconCamera.cameraImage.Width);
                         double height = (iconCamera.cameraImage.Height);
 
