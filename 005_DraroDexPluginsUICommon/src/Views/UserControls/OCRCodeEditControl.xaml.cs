@@ -137,7 +137,16 @@ public partial class OCRCodeEditControl : UserControl, IDisposable
         // Setting Handled stops the event from bubbling further. The TwoWay binding has already
         // changed AIServerSelectedItem by then.
         if (!CanChangeServer())
+        {
             e.Handled = true;
+            if (e.RemovedItems.Count > 0)
+            {
+                // Restore the previous server without re-entering this guard.
+                cboServers.SelectionChanged -= ComboBox_SelectionChanged;
+                cboServers.SelectedItem = e.RemovedItems[0];
+                cboServers.SelectionChanged += ComboBox_SelectionChanged;
+            }
+        }
     }
 
     private void Control_Loaded(object sender, RoutedEventArgs e)
