@@ -274,6 +274,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                     _ViewModel.IsImporting = true;
                     if (_ViewModel != null)
                     {
+                        var imported = false;
                         var task = Task.Factory.StartNew(new Action(() =>
                         {
                             this.Dispatcher.Invoke(new Action(() =>
@@ -290,7 +291,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                             // call; ImportCSV is the blocking server call.
                             _ViewModel.FilterButtonText = Properties.Resources.Cancel;
                             _ViewModel.OCRCodeCSVFile = base64;
-                            _ViewModel.ImportCSV();
+                            imported = _ViewModel.ImportCSV();
                         }), cts.Token, TaskCreationOptions.None, TaskScheduler.Current).ContinueWith(t =>
                         {
                             this.Dispatcher.Invoke(new Action(() =>
@@ -304,11 +305,18 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                                 }
                                 _ViewModel.IsLoaded = true;
                                 _ViewModel.FilterButtonText = Properties.Resources.Search;
-                                MessageBoxHub.ShowBasicDialog(Properties.Resources.ImportORCCSVSuccessMessage, string.Empty,
-                                    MessageLayoutType.Ok, Properties.Resources.ReopenDraroDexMessage, false);
-                                // Reloading the list after a successful import shows the entries
-                                // now on the server; it only runs because IsLoaded was set to true
-                                // just above.
+                                if (t.IsFaulted || !imported)
+                                {
+                                    if (t.IsFaulted)
+                                        Utilities.WriteLogException(t.Exception.ToString(), MethodBase.GetCurrentMethod().Name);
+                                    MessageBoxHub.Show(Properties.Resources.ConnectToServerErrorMessage, string.Empty, MessageLayoutType.Ok, null, true);
+                                }
+                                else
+                                    MessageBoxHub.ShowBasicDialog(Properties.Resources.ImportORCCSVSuccessMessage, string.Empty,
+                                        MessageLayoutType.Ok, Properties.Resources.ReopenDraroDexMessage, false);
+                                // Reloading the list after the import shows the entries now on the
+                                // server, and refills the list cleared above even when the import
+                                // failed; it only runs because IsLoaded was set to true just above.
                                 SearchLicensePlateData();
                             }));
                         });
@@ -808,27 +816,37 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
             else if (saveFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 StreamWriter writer = null;
+                bool written = false;
                 try
                 {
                     // UTF-8 without a byte order mark keeps the first CSV header clean for readers
                     // that do not strip a BOM.
                     writer = new StreamWriter(saveFileDialog.FileName, false, new UTF8Encoding(false));
                     writer.Write(base64);
+                    writer.Flush();
+                    written = true;
                 }
                 catch (Exception ex)
                 {
                     Utilities.WriteLogException(ex.ToString(), MethodBase.GetCurrentMethod().Name);
+                    MessageBoxHub.ShowBasicDialog(Properties.Resources.FileExportFailed, Properties.Resources.PluginName, MessageLayoutType.Ok);
                 }
                 finally
                 {
-                    // The success message is shown whenever the writer was created, even if the
-                    // write itself threw.
+                    // The success message is shown only when the write and flush completed.
                     if (writer != null)
                     {
-                        writer.Flush();
-                        writer.Close();
-                        MessageBoxHub.ShowBasicDialog(Properties.Resources.ExportDataToCSVSuccessMessage, 
-                            Properties.Resources.PluginName, MessageLayoutType.Ok);
+                        try
+                        {
+                            writer.Close();
+                        }
+                        catch (Exception ex)
+                        {
+                            Utilities.WriteLogException(ex.ToString(), MethodBase.GetCurrentMethod().Name);
+                        }
+                        if (written)
+                            MessageBoxHub.ShowBasicDialog(Properties.Resources.ExportDataToCSVSuccessMessage, 
+                                Properties.Resources.PluginName, MessageLayoutType.Ok);
                     }
                 }
             }
