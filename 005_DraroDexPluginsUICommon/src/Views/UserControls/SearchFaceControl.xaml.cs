@@ -259,7 +259,6 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                 {
                     viewModel.WatchlistImage = viewModel.PhotoUpload;
                 }
-                viewModel.WatchlistImage = viewModel.PhotoUpload;
                 viewModel.PhotoBase64String = thumbnailSearchItem.ThumbnailBase64;
                 viewModel.IsPhotoUploadEmpty = false;
                 // A missing or non-numeric coordinate becomes 0 rather than aborting the drop.
