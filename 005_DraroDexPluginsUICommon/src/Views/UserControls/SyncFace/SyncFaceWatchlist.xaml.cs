@@ -133,8 +133,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls.SyncFace
                 {
                     // Range check only runs when both ends hold real values; "-" means blank. A
                     // "100+" lower bound skips the check, because int.Parse would throw on it. A
-                    // "100+" upper bound still reaches int.Parse and throws, which ends up in the
-                    // catch below and leaves the popup open.
+                    // "100+" upper bound cannot occur: the upper list (AgeToList) ends at "99".
                     if (!_ViewModel.SearchItem.AgeFromItem.Equals("100+") && int.Parse(_ViewModel.SearchItem.AgeFromItem) > int.Parse(_ViewModel.SearchItem.AgeToItem))
                     {
                         // Returning here keeps the age popup open and the list unfiltered until
