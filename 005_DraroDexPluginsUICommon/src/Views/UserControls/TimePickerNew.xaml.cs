@@ -260,8 +260,8 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                     // A 24-hour culture has no use for AM/PM text, so typing a designator puts
                     // back the last text that parsed rather than leaving a value that cannot be
                     // read.
-                    if (_Is24HourFormat && (input.ToUpper().Contains(_FormatInfo.AMDesignator.ToUpper()) ||
-                        input.ToUpper().Contains(_FormatInfo.PMDesignator.ToUpper())))
+                    if (_Is24HourFormat && ((!string.IsNullOrEmpty(_FormatInfo.AMDesignator) && input.ToUpper().Contains(_FormatInfo.AMDesignator.ToUpper())) ||
+                        (!string.IsNullOrEmpty(_FormatInfo.PMDesignator) && input.ToUpper().Contains(_FormatInfo.PMDesignator.ToUpper()))))
                     {
                         _IsProgrammaticChange = true; // Temporarily set to prevent recursion
                         TimeSpanText = _PreviousValidText;
@@ -806,9 +806,9 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                     if(lvTimeTT != null)
                     {
                         _SelectedTT = (string)lvTimeTT.SelectedItem;
-                        // PM is recognised by the current thread culture's designator, while the
-                        // list and the text use the resources culture.
-                        if (_SelectedTT.Contains(DateTimeFormatInfo.CurrentInfo.PMDesignator)) newTimeSpan = new TimeSpan(int.Parse(_SelectedHour) % 12 + 12,
+                        // PM is recognised by the resources culture's designator, the same one the
+                        // list and the text use.
+                        if (_SelectedTT.Contains(_FormatInfo.PMDesignator)) newTimeSpan = new TimeSpan(int.Parse(_SelectedHour) % 12 + 12,
                             int.Parse(_SelectedMin), int.Parse(_SelectedSec));
                     }                  
                 }
@@ -859,6 +859,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
 
         private void spnTimeData_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            if (_SelectedHour == null) { BtnTimePopup_Click(sender, e); return; }
             PopupSettingTime.IsOpen = true;
             lvHour.SelectedItem = int.Parse(_SelectedHour).ToString("D2");
             lvMin.SelectedItem = _SelectedMin;
