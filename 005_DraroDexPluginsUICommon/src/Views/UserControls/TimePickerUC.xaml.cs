@@ -153,7 +153,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
             _IsOnLoader = true;
             LoadSettingListView();
 
-            if (CurrentTime == null)
+            if (string.IsNullOrEmpty(CurrentTime))
                 CurrentTime = DateTime.Now.ToLongTimeString();
             SetCurrentTime(CurrentTime);
             // SetCurrentTime must have filled the three fields first. A text that does not split
@@ -166,9 +166,9 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                 // % 12 turns a displayed 12 into 0, so 12 AM is midnight and 12 PM becomes noon
                 // once 12 hours are added.
                 timeSpan = new TimeSpan(int.Parse(_SelectedHour) % 12, int.Parse(_SelectedMin), int.Parse(_SelectedSec));
-                // This reads from the AM/PM list, which LoadSettingListView creates only on a
+                // This falls back to the AM/PM list, which LoadSettingListView creates only on a
                 // 12-hour culture.
-                _SelectedTT = $"{lvTimeTT.SelectedItem}";
+                _SelectedTT = _SelectedTT ?? $"{lvTimeTT.SelectedItem}";
                 var Culture = CultureResources.Culture;
                 System.Threading.Thread.CurrentThread.CurrentCulture = Culture;
                 if (_SelectedTT.Contains(Thread.CurrentThread.CurrentCulture.DateTimeFormat.PMDesignator))
@@ -219,13 +219,13 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                 // _SelectedTT is removed before splitting on ':'. If it were left in, the seconds
                 // part would still hold the designator and fail to parse.
                 var timeValue = _SelectedTT != null ? currentTime.Replace(_SelectedTT, "").Split(':') : currentTime.Split(':');
-                // If the text does not split into exactly three parts, the previous hour, minute
-                // and second are kept and no error is raised.
-                if (timeValue != null && timeValue.Length == 3)
+                // Hours and minutes only give zero seconds. If the text does not split into two or
+                // three parts, the previous hour, minute and second are kept and no error is raised.
+                if (timeValue != null && (timeValue.Length == 3 || timeValue.Length == 2))
                 {
                     _SelectedHour = timeValue[0]?.Trim();
                     _SelectedMin = timeValue[1]?.Trim();
-                    _SelectedSec = timeValue[2]?.Trim();
+                    _SelectedSec = timeValue.Length == 3 ? timeValue[2]?.Trim() : "00";
                 }
             }
             catch (Exception ex)
