@@ -246,9 +246,9 @@ namespace DraroDex.Plugins.UI.Common.Views
 
             // The popup is clamped so it does not run past the screen edge. For example, a
             // 1920-wide screen, positionX 1500 and a desired width 600 give 1920 - 1500 = 420.
-            if (screen.Bounds.Width < positionX + SubPopupWith)
+            if (screen.Bounds.X + screen.Bounds.Width < positionX + SubPopupWith)
             {
-                SubPopupWith = screen.Bounds.Width - positionX;
+                SubPopupWith = Math.Max(0, screen.Bounds.X + screen.Bounds.Width - positionX);
             }
             rect = new Rect(positionX, rectMainWindow.Y, SubPopupWith, rectMainWindow.Height);
         }
@@ -420,9 +420,9 @@ namespace DraroDex.Plugins.UI.Common.Views
                     listMessageBox.Add(new Messages(string.Format(DraroDex.Plugins.Logic.Common.Properties.Resources.ImageDetectedWarningMessage, Environment.NewLine), MessageAlignment.Center, MessageFontWeight.Regular, 16, 0, 0, 0, 0));
 
                     var returnValue = MessageBoxHub.ShowDialog(listMessageBox, MessageLayoutType.YesNo, DraroDex.Plugins.Logic.Common.Properties.Resources.YesContinue);
-                    // Both Yes and No end the upload here. The picture dialog opens only when the
-                    // message box returns some other result.
-                    if (returnValue == MessageConfirmAction.Yes || returnValue == MessageConfirmAction.No)
+                    // No ends the upload here. The picture dialog opens when the user chooses to
+                    // continue.
+                    if (returnValue == MessageConfirmAction.No)
                     {
                         return;
                     }
