@@ -196,9 +196,9 @@ namespace DirectX
 						}
 						else
 						{
-							// Clearing the own list comes first; a list shared from an earlier
-							// plain Assign is cleared in the source too.
-							this.resultArray.Clear();
+							// A fresh own list is used, so a list shared from an earlier
+							// plain Assign stays intact in the source.
+							this.resultArray = new List<Result>();
 
 							var lastResult = copy.FindLastAcceptable(true, true);
 
