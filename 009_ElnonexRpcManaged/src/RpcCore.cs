@@ -76,6 +76,8 @@ namespace Elnonex.Rpc.Managed
             }
             catch(Exception ex)
             {
+                byteBufferWriter = new Serialization.ByteBufferWriter(100);
+                returnWriter = new MessagePackWriter(byteBufferWriter);
                 error = new Internal.CallMethodResponse();
                 error.ErrorCode = RpcErrorCode.InvalidData;
                 error.ErrorText = ex.Message;
