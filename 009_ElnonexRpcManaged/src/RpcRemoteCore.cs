@@ -31,8 +31,8 @@ namespace Elnonex.Rpc.Managed
                     }
                 }
 
-                // Replacing the dictionary means later lookups create fresh, connected proxies.
-                _groupProxyDictionary = new Dictionary<Guid, Dictionary<Guid, RemoteProxy>>();
+                // Clearing the dictionary means later lookups create fresh, connected proxies.
+                _groupProxyDictionary.Clear();
             }
         }
 
