@@ -32,7 +32,7 @@ namespace TextModeration.TM //keep same namespace with other file
             var foundWords = new List<string>();
             var matchedWhitelistWords = new List<string>(); 
             var reMatchBlacklistInWhitelist = new List<string>();
-            bool isValid = true;
+            bool isValid = !isToxic;
             string message = string.Empty;
             var lower = input.ToLower();
 
@@ -72,10 +72,9 @@ namespace TextModeration.TM //keep same namespace with other file
             {
                 foreach (var item in whitelist)
                 {
-                    // Substring test that is case-sensitive on the whitelist side, while the
-                    // blacklist words were lowercased; a whitelist entry with capitals never
-                    // matches here.
-                    if (badword.Contains(item.Word))
+                    // Substring test against the lowercased blacklist words, with the whitelist
+                    // entry lowercased as well.
+                    if (badword.Contains(item.Word.ToLower()))
                     {
                         isValid = true; message = "whitelisted"; reMatchBlacklistInWhitelist.Add(item.Word);
                         break;
@@ -86,8 +85,8 @@ namespace TextModeration.TM //keep same namespace with other file
             else Log.DebugLog($"Re Match Blacklist in Whitelist: No hit");
 
 
-            // A toxic input with no list hit keeps an empty message and isValid stays true, since
-            // nothing above sets it false.
+            // A toxic input with no list hit keeps an empty message and isValid stays false, as
+            // set from the classifier verdict.
             var msg = string.IsNullOrEmpty(message) ? "none" : message;
             Log.DebugLog($"Whitelist/Blacklist check result={msg}");
             return (isValid, message);
