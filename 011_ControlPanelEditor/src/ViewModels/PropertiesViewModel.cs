@@ -455,6 +455,10 @@ namespace ControlPanelEditor.ViewModels
             // Assigned to the field directly, so the main editor is not notified of a mode it
             // already supplied, and the selection is not reset through the property setter.
             _selectedControlPanelMode = selectedMode;
+            this.RaisePropertyChanged(nameof(SelectedControlPanelMode));
+            this.RaisePropertyChanged(nameof(ControlPanelMode));
+            this.RaisePropertyChanged(nameof(IsTilesModeAndCanvasSelected));
+            this.RaisePropertyChanged(nameof(IsTilesModeAndTileSelected));
          }
          // The grid setters call back into the main editor and may revert a value that the editor
          // refuses.
