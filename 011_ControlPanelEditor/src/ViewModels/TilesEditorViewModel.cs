@@ -587,11 +587,11 @@ public class TilesEditorViewModel : ViewItemsEditorViewModelBase
     /// <summary>
     /// Tiles that start at or beyond the new width are removed, and only they trigger a
     /// confirmation. Tiles that straddle the new edge are rebuilt narrower, so the shrink needs no
-    /// question. On refusal nothing changes and false is returned, but the selection may already
-    /// have been cleared or moved to a rebuilt tile.
+    /// question. On refusal nothing changes and false is returned.
     /// </summary>
     public bool ChangeGridWidth(int newGridWidth)
     {
+        var newSelectedTile = SelectedTile;
         var tilesToRemove = new List<TileViewItem>();
         var tilesToAdd = new List<TileViewItem>();
         var removing = false;
@@ -603,7 +603,7 @@ public class TilesEditorViewModel : ViewItemsEditorViewModelBase
                 tilesToRemove.Add(tile);
 
                 if (SelectedTile == tile)
-                    SelectedTile = null;
+                    newSelectedTile = null;
 
                 removing = true;
             }
@@ -637,7 +637,7 @@ public class TilesEditorViewModel : ViewItemsEditorViewModelBase
                 tilesToAdd.Add(newTile);
 
                 if (SelectedTile == tile)
-                    SelectedTile = newTile;
+                    newSelectedTile = newTile;
             }
         }
 
@@ -654,6 +654,9 @@ public class TilesEditorViewModel : ViewItemsEditorViewModelBase
                 return false;
             }
         }
+
+        if (newSelectedTile != SelectedTile)
+            SelectedTile = newSelectedTile;
 
         GridWidth = newGridWidth;
 
@@ -689,6 +692,7 @@ public class TilesEditorViewModel : ViewItemsEditorViewModelBase
     /// </summary>
     public bool ChangeGridHeight(int newGridHeight)
     {
+        var newSelectedTile = SelectedTile;
         var tilesToRemove = new List<TileViewItem>();
         var tilesToAdd = new List<TileViewItem>();
         var removing = false;
@@ -700,7 +704,7 @@ public class TilesEditorViewModel : ViewItemsEditorViewModelBase
                 tilesToRemove.Add(tile);
 
                 if (SelectedTile == tile)
-                    SelectedTile = null;
+                    newSelectedTile = null;
 
                 removing = true;
             }
@@ -733,7 +737,7 @@ public class TilesEditorViewModel : ViewItemsEditorViewModelBase
                 tilesToAdd.Add(newTile);
 
                 if (SelectedTile == tile)
-                    SelectedTile = newTile;
+                    newSelectedTile = newTile;
             }
         }
 
@@ -750,6 +754,9 @@ public class TilesEditorViewModel : ViewItemsEditorViewModelBase
                 return false;
             }
         }
+
+        if (newSelectedTile != SelectedTile)
+            SelectedTile = newSelectedTile;
 
         GridHeight = newGridHeight;
 
