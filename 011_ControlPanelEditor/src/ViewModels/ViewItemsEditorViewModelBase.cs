@@ -121,7 +121,7 @@ public abstract class ViewItemsEditorViewModelBase : ControlPanel.Common.ViewMod
     }
 
     /// <summary>
-    /// async void: an exception thrown by GetTextAsync or AddViewItemFromSettings is not caught
+    /// async void: an exception thrown by AddViewItemFromSettings is not caught
     /// here.
     /// </summary>
     public async void PasteViewItem(object? param)
@@ -129,8 +129,16 @@ public abstract class ViewItemsEditorViewModelBase : ControlPanel.Common.ViewMod
         if (_clipboard is null)
             return;
 
-        // Unlike UpdateCanPasteAsync, this read has no try/catch.
-        string? text = await _clipboard.GetTextAsync();
+        // As in UpdateCanPasteAsync, a failed read counts as nothing to paste.
+        string? text;
+        try
+        {
+            text = await _clipboard.GetTextAsync();
+        }
+        catch
+        {
+            return;
+        }
         ViewItemSettingsBase? settings = ClipboardHelper.TryDeserializeViewItemSettings(text);
         if (settings is null)
             return;
@@ -210,6 +218,8 @@ public abstract class ViewItemsEditorViewModelBase : ControlPanel.Common.ViewMod
         {
             do
             {
+                try
+                {
                 if (_mainViewModelCallback.CurrentMode == EditorMode)
                 {
                     var itemsValues = _externalApp.GetItemsValues();
@@ -302,6 +312,11 @@ public abstract class ViewItemsEditorViewModelBase : ControlPanel.Common.ViewMod
                             }
                         }
                     }
+                }
+                }
+                catch (Exception ex)
+                {
+                    System.Diagnostics.Debug.WriteLine(ex);
                 }
             }
             while (WaitHandle.WaitAny(_updateWaitHandles, TimeSpan.FromSeconds(ItemsValuesUpdateTimeout)) != TerminationHandleIndex);
