@@ -71,13 +71,13 @@ namespace VMSManagedDevices.Onvif.Clients
                 return;
             }
 
-            // speedRange is dereferenced without a null check below. It can be null when the
-            // device reports no continuous move options.
+            // speedRange can be null when the device reports no continuous move options; focus is
+            // then stopped.
             var speedRange = GetContinuousFocusSpeed(profileConfiguration.VideoSourceConfiguration.SourceToken, context);
 
             // Direction at or near zero is treated as a stop request so that float noise does not
             // leave the lens creeping.
-            if (Math.Abs(direction) > 1e-6)
+            if (speedRange != null && Math.Abs(direction) > 1e-6)
             {
                 float speed;
                 // A range with a negative minimum is treated as symmetric around zero. Positive
@@ -131,7 +131,7 @@ namespace VMSManagedDevices.Onvif.Clients
 
             var speedRange = GetContinuousFocusSpeed(profileConfiguration.VideoSourceConfiguration.SourceToken, context);
 
-            if (Math.Abs(direction) > 1e-6)
+            if (speedRange != null && Math.Abs(direction) > 1e-6)
             {
                 float speed;
                 if (speedRange.Min < 0.0)
