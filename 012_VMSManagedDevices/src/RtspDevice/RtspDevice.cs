@@ -18,7 +18,7 @@ namespace VMSManagedDevices.RtspDevice
         /// Both ports are also published as defaults in GetRtspConfigurationOptions, so a change
         /// here changes what the configuration UI is offered.
         /// </summary>
-        private const int SecureRtspPort = 332;
+        private const int SecureRtspPort = 322;
 
         private readonly IDeviceEventHandler _handler;
         private bool _audio;
@@ -264,9 +264,8 @@ namespace VMSManagedDevices.RtspDevice
 
         /// <summary>
         /// Snapshot of all four fields under the lock keeps network and channel settings consistent
-        /// with each other. Returns null until channel configuration is set. networkConfig is
-        /// dereferenced without a check, so SetDeviceConfig must have supplied it before this is
-        /// reached.
+        /// with each other. Returns null until both channel configuration and network
+        /// configuration are set.
         /// </summary>
         private ITransportConfiguration GetTransportConfiguration()
         {
@@ -281,14 +280,14 @@ namespace VMSManagedDevices.RtspDevice
                 c2 = _rtspConfiguration;
                 a = _audio;
             }
-            if (c == null)
+            if (c == null || networkConfig == null)
             {
                 return null;
             }
             // Defaults when no stream settings exist: UDP for video, TCP for audio output, and the
-            // accept header enabled. Basic is set when UseBasicAuth is false or missing and
-            // cleared when it is true. All three ports share one value, e.g. no Port with UseRtsps
-            // true gives 332 for each.
+            // accept header enabled. Basic is set when UseBasicAuth is true and cleared when it
+            // is false or missing. All three ports share one value, e.g. no Port with UseRtsps
+            // true gives 322 for each.
             var transportConfigRtsp = new TransportConfigRtsp
             {
                 Host = networkConfig.Host,
@@ -298,7 +297,7 @@ namespace VMSManagedDevices.RtspDevice
                 RtpMode = (c2?.RtspStreamType ?? RtspStreamType.RtpOverUdp).ToRtpMode(),
                 AudioOutputRtpMode = (c2?.AudioOutputStreamType ?? RtspStreamType.RtpOverTcp).ToRtpMode(),
                 RtspOptions =
-                    (c2?.UseBasicAuth ?? false ? RtspOption.Unknown : RtspOption.Basic) |
+                    (c2?.UseBasicAuth ?? false ? RtspOption.Basic : RtspOption.Unknown) |
                     (c2?.UsePortForDescribe ?? false ? RtspOption.UsePortForDescribe : RtspOption.Unknown) |
                     (c2?.AddAcceptHeaderForDescribe ?? true ? RtspOption.AddAcceptHeaderForDescribe : RtspOption.Unknown) |
                     (c2?.JpegDimensionOverflow ?? false ? RtspOption.JpegDimensionOverflow : RtspOption.Unknown) |
