@@ -378,6 +378,7 @@ namespace DraroDex.Plugins.Logic.Common
                 }
 
                 faceImageFromCroppedBitmap.Flush();
+                faceImageFromCroppedBitmap.Position = 0;
                 bitImmutable.StreamSource = faceImageFromCroppedBitmap;
                 bitImmutable.EndInit();
                 if (bitImmutable.CanFreeze)
@@ -459,6 +460,7 @@ namespace DraroDex.Plugins.Logic.Common
                 scaleY = Convert.ToDouble(bitImmutable.DecodePixelHeight / Convert.ToDouble(croppedBitmap.Source.PixelHeight));
 
                 faceImageFromCroppedBitmap.Flush();
+                faceImageFromCroppedBitmap.Position = 0;
                 bitImmutable.StreamSource = faceImageFromCroppedBitmap;
                 bitImmutable.EndInit();
                 if (bitImmutable.CanFreeze)
@@ -544,6 +546,7 @@ namespace DraroDex.Plugins.Logic.Common
                 scaleY = Convert.ToDouble(bitImmutable.DecodePixelHeight / Convert.ToDouble(croppedBitmap.Source.PixelHeight));
 
                 faceImageFromCroppedBitmap.Flush();
+                faceImageFromCroppedBitmap.Position = 0;
                 bitImmutable.StreamSource = faceImageFromCroppedBitmap;
                 bitImmutable.EndInit();
 
