@@ -1784,8 +1784,8 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         /// <summary>
         /// Validates and saves OCRCodeItemSelected. The checks run in order: blank plate, length
         /// over 32, wildcard pattern, then remarks over 250. Only the first failure is shown. The
-        /// method returns false only for a validation or server failure, and true when nothing is
-        /// selected or an exception is logged.
+        /// method returns false for a validation or server failure or a logged exception, and true
+        /// when nothing is selected.
         /// </summary>
         public bool SaveDataChanged()
         {
@@ -1967,6 +1967,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             catch (Exception ex)
             {
                 Utilities.WriteLogException(ex.Message, MethodBase.GetCurrentMethod().Name);
+                return false;
             }
 
             return true;
@@ -1974,8 +1975,8 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
 
         /// <summary>
         /// Sends the CSV file as a single request to the selected server. The method returns false
-        /// only when a request was sent and the status was not "true". A missing file name, or an
-        /// exception, returns true.
+        /// when a request was sent and the status was not "true", or on an exception. A missing
+        /// file name returns true.
         /// </summary>
         public bool ImportCSV()
         {
@@ -2041,6 +2042,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             catch (Exception ex)
             {
                 Utilities.WriteLogException(ex.Message, MethodBase.GetCurrentMethod().Name);
+                return false;
             }
 
             return true;
