@@ -1848,8 +1848,8 @@ public class LicensePlateListViewModel : IDisposable, INotifyPropertyChanged
 
     /// <summary>
     /// Validates the selected item, then calls add or update depending on ModifiedTextType. It
-    /// returns false only for a validation failure or a rejected server call. A thrown exception is
-    /// logged and still reported as true.
+    /// returns false for a validation failure or a rejected server call. A thrown exception is
+    /// logged and reported as false.
     /// </summary>
     public bool SaveDataChanged()
     {
@@ -2073,6 +2073,7 @@ public class LicensePlateListViewModel : IDisposable, INotifyPropertyChanged
         catch (Exception ex)
         {
             Utilities.WriteLogException(ex.Message, MethodBase.GetCurrentMethod().Name);
+            return false;
         }
 
         return true;
@@ -2350,6 +2351,7 @@ public class LicensePlateListViewModel : IDisposable, INotifyPropertyChanged
         catch (Exception ex)
         {
             Utilities.WriteLogException(ex.Message, MethodBase.GetCurrentMethod().Name);
+            return false;
         }
 
         return true;
