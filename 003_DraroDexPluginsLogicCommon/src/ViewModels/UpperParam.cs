@@ -441,7 +441,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 {
                     // With similar colours on but no colour fully selected, any leftover selected
                     // or similar-colour items are cleared.
-                    Utilities.IsResetColor = false;
+                    Utilities.IsResetColor = true;
 
                     foreach (var item in UpperColorList)
                     {
