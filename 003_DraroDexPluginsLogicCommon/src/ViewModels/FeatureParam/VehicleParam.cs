@@ -486,7 +486,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels.FeatureParam
                 {
                     // With "include similar" on but nothing chosen, every chosen or similar colour
                     // is reset and its summary entry removed.
-                    Utilities.IsResetColor = false;
+                    Utilities.IsResetColor = true;
                     foreach (VehicleColorItem item in VehicleColorList)
                     {
                         if (!item.IsSelect.HasValue || item.IsSelect.GetValueOrDefault())
