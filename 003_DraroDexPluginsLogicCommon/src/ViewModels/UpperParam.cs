@@ -418,7 +418,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                                 // Similar-colour names are lowercased before being compared with
                                 // ValueRequest. The current tag colour itself is skipped so it is
                                 // not added a second time as a similar colour.
-                                if (lowerColorItem.ValueRequest.Equals(item.ToLower()) && !item.Equals(Utilities.CurrentTagUpper))
+                                if (lowerColorItem.ValueRequest.Equals(item.ToLower()) && !item.ToLower().Equals(Utilities.CurrentTagUpper))
                                 {
                                     // The null state marks the item as a similar colour rather
                                     // than a direct pick, which is how the null branch above tells
