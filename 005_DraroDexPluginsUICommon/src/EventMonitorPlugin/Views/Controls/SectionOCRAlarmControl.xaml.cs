@@ -97,7 +97,7 @@ namespace DraroDex.Plugins.UI.Common.EventMonitorPlugin.Views.Controls
             // of 250.
             var commonBorderMargin = (relativePosition.Top - this.OCRDetectionPopup.VerticalOffset + border);
             BorderCommon.Margin = new Thickness(0, commonBorderMargin, 0, 0);
-            BorderCommon.Height = relativePosition.Height - (border * 2);
+            BorderCommon.Height = Math.Max(0, relativePosition.Height - (border * 2));
         }
 
         #region control
