@@ -119,7 +119,7 @@ namespace DraroDex.Plugins.UI.Common.EventMonitorPlugin.Views.Controls
             // end.
             double vOffsetBorder = bordeRect.Top - VehicleDetectionPopup.VerticalOffset + space;
             BorderCommon.Margin = new Thickness(0, vOffsetBorder, 0, 0);
-            BorderCommon.Height = bordeRect.Height - space * 2;
+            BorderCommon.Height = Math.Max(0, bordeRect.Height - space * 2);
         }
 
         private void ClosePopupButton_Click(object sender, RoutedEventArgs e)
