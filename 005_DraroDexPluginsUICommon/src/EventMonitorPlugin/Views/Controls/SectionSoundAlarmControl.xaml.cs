@@ -120,7 +120,7 @@ namespace DraroDex.Plugins.UI.Common.EventMonitorPlugin.Views.Controls
             // and bottom.
             double vOffsetBorder = bordeRect.Top - SoundAlarmEventPopup.VerticalOffset + space;
             BorderCommon.Margin = new Thickness(0, vOffsetBorder, 0, 0);
-            BorderCommon.Height = bordeRect.Height - space * 2;
+            BorderCommon.Height = Math.Max(0, bordeRect.Height - space * 2);
         }
 
         private void ClosePopupButton_Click(object sender, RoutedEventArgs e)
