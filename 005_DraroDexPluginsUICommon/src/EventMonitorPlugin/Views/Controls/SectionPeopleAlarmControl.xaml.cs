@@ -78,7 +78,7 @@ namespace DraroDex.Plugins.UI.Common.EventMonitorPlugin.Views.Controls
             // inside its top edge.
             var commonBorderMargin = (relativePosition.Top - this.PeopleDetectionPopup.VerticalOffset + border);
             BorderCommon.Margin = new Thickness(0, commonBorderMargin, 0, 0);
-            BorderCommon.Height = relativePosition.Height - (border * 2);
+            BorderCommon.Height = Math.Max(0, relativePosition.Height - (border * 2));
         }
 
         #region Control
