@@ -99,7 +99,7 @@ namespace DraroDex.Plugins.UI.Common.EventMonitorPlugin.Views.Controls
             // relative to the popup's top, inset by the border thickness.
             double topMargin = rectangle.Top - LPRDetectionPopup.VerticalOffset + borderThick;
             BorderCommon.Margin = new Thickness(0, topMargin, 0, 0);
-            BorderCommon.Height = rectangle.Height - (borderThick * 2);
+            BorderCommon.Height = Math.Max(0, rectangle.Height - (borderThick * 2));
         }
 
         private void ClosePopupButton_Click(object sender, RoutedEventArgs e)
