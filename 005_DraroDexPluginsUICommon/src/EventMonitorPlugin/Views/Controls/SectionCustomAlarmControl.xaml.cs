@@ -70,7 +70,7 @@ namespace DraroDex.Plugins.UI.Common.EventMonitorPlugin.Views.Controls
             // the section.
             double Margintop = (presentationTopCom.Top - this.CustomDetectionPopup.VerticalOffset) + margin;
             BorderCommon.Margin = new Thickness(0, Margintop, 0, 0);
-            BorderCommon.Height = presentationTopCom.Height - (margin * 2);
+            BorderCommon.Height = Math.Max(0, presentationTopCom.Height - (margin * 2));
         }
 
         /// <summary>
