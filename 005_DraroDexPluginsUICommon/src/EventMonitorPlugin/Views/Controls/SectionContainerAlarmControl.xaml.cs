@@ -90,7 +90,7 @@ namespace DraroDex.Plugins.UI.Common.EventMonitorPlugin.Views.Controls
             // top and bottom. This highlights the section that owns the popup.
             double Margintop = (presentationTopCom.Top - this.ContainerDetectionPopup.VerticalOffset) + margin;
             BorderCommon.Margin = new Thickness(0, Margintop, 0, 0);
-            BorderCommon.Height = presentationTopCom.Height - (margin * 2);
+            BorderCommon.Height = Math.Max(0, presentationTopCom.Height - (margin * 2));
         }
 
         /// <summary>
