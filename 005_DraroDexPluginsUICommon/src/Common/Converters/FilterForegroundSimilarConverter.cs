@@ -22,7 +22,7 @@ namespace DraroDex.Plugins.UI.Common.Common.Converters
                 selected = System.Convert.ToBoolean(values[0]);
             }
 
-            var isHover = System.Convert.ToBoolean(values[1]);
+            var isHover = values[1] is IConvertible && System.Convert.ToBoolean(values[1]);
 
             if (isHover && !selected)
             {
