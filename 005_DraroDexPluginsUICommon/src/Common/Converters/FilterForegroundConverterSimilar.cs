@@ -12,8 +12,8 @@ namespace DraroDex.Plugins.UI.Common.Common.Converters
     {
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            var selected = System.Convert.ToBoolean(values[0]);
-            var isHover = System.Convert.ToBoolean(values[1]);
+            var selected = values[0] is IConvertible && System.Convert.ToBoolean(values[0]);
+            var isHover = values[1] is IConvertible && System.Convert.ToBoolean(values[1]);
 
             // Hover dims only items that are not selected.
             if (isHover && !selected)
