@@ -29,8 +29,8 @@ namespace DraroDex.Plugins.UI.Common.Common.Converters
                 case "right":
                     return (windowWidth + controlWidth) / 2;
             }
-            // An unknown or missing parameter gives an int 0, not a double.
-            return 0;
+            // An unknown or missing parameter gives 0.
+            return 0d;
         }       
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
