@@ -236,9 +236,9 @@ namespace DraroDex.Plugins.UI.Common.Views
             var screen = Utilities.GetScreenFrom(Application.Current.MainWindow);
             // The width is clipped to the screen edge. Example: screen width 1920, newLeft 1500
             // and grid width 600 give newWidth 420.
-            if (screen.Bounds.Width < newLeft + newWidth)
+            if (screen.Bounds.X + screen.Bounds.Width < newLeft + newWidth)
             {
-                newWidth = screen.Bounds.Width - newLeft;
+                newWidth = Math.Max(0, screen.Bounds.X + screen.Bounds.Width - newLeft);
             }
             rect = new Rect(newLeft, rectItem.Y, newWidth, rectItem.Height);
         }
