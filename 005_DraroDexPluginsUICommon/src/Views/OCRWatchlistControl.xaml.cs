@@ -171,9 +171,9 @@ namespace DraroDex.Plugins.UI.Common.Views
             var absoluteX = relativePopup.X + CameraSearchOCRWatchlist.ActualWidth;
             var markupWidth = rectMain.Width;
             var currentScreen = Utilities.GetScreenFrom(Application.Current.MainWindow);
-            if (currentScreen.Bounds.Width < absoluteX + markupWidth)
+            if (currentScreen.Bounds.X + currentScreen.Bounds.Width < absoluteX + markupWidth)
             {
-                markupWidth = currentScreen.Bounds.Width - absoluteX;
+                markupWidth = Math.Max(0, currentScreen.Bounds.X + currentScreen.Bounds.Width - absoluteX);
             }
             rect = new Rect(absoluteX, rectMain.Y, markupWidth, rectMain.Height);
         }
