@@ -128,8 +128,8 @@ namespace DraroDex.Plugins.UI.Common.Views
                         // as well. A fresh MouseWheelEvent is then raised on each inner list that
                         // has not asked to stop the parent.
                         e.Handled = true;
-                        // The same event args object is raised on both inner lists. If the camera
-                        // list marks it handled, the map list receives it already handled.
+                        // Each inner list is raised its own event args object, so the camera
+                        // list marking its args handled does not stop the map list.
                         var eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta)
                         {
                             RoutedEvent = UIElement.MouseWheelEvent,
@@ -150,7 +150,11 @@ namespace DraroDex.Plugins.UI.Common.Views
                             var scrollMapList = Utilities.FindVisualChild<ScrollViewer>(this.CameraSearchPeopleWatchlist.MapContainerList);
                             if (scrollMapList != null)
                             {
-                                scrollMapList.RaiseEvent(eventArg);
+                                scrollMapList.RaiseEvent(new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta)
+                                {
+                                    RoutedEvent = UIElement.MouseWheelEvent,
+                                    Source = sender
+                                });
                             }
                         }
                     }
