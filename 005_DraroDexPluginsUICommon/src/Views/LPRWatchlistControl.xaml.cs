@@ -309,9 +309,8 @@ namespace DraroDex.Plugins.UI.Common.Views
                             eventArg.RoutedEvent = MouseWheelEvent;
                             eventArg.Source = sender;
 
-                            // The same eventArg may be raised on both the camera list and the map
-                            // list when both of their flags are clear. Both inner lists then
-                            // scroll by the same delta.
+                            // When both flags are clear, the camera list and the map list each get
+                            // their own args, so both inner lists scroll by the same delta.
                             if (!((LPRWatchlistViewModel)DataContext).StopParentScrollCameraList)
                             {
                                 var scroll = Utilities.FindVisualChild<ScrollViewer>(CameraSearchLPRWatchlist.CameraSideList);
@@ -327,7 +326,10 @@ namespace DraroDex.Plugins.UI.Common.Views
                                 var scroll = Utilities.FindVisualChild<ScrollViewer>(CameraSearchLPRWatchlist.MapContainerList);
                                 if (scroll != null)
                                 {
-                                    scroll.RaiseEvent(eventArg);
+                                    var mapEventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
+                                    mapEventArg.RoutedEvent = MouseWheelEvent;
+                                    mapEventArg.Source = sender;
+                                    scroll.RaiseEvent(mapEventArg);
                                 }
 
                             }
