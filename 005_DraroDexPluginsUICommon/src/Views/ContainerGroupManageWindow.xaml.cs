@@ -178,7 +178,7 @@ namespace DraroDex.Plugins.UI.Common.Views
         }
 
         /// <summary>
-        /// Runs before the keystroke reaches the box, so it validates the text as it was before
+        /// Runs before the keystroke reaches the box, so it validates the text as it would be with
         /// that character. Input is blocked when the validator reports isInValid as false.
         /// </summary>
         private void txtGroupName_PreviewTextInput(object sender, TextCompositionEventArgs e)
@@ -186,7 +186,8 @@ namespace DraroDex.Plugins.UI.Common.Views
             if (_ViewModel != null)
             {
                 bool isInValid = false;
-                _ViewModel.ValidationGroupName(((System.Windows.Controls.TextBox)sender).Text, ref isInValid);
+                var textBox = (System.Windows.Controls.TextBox)sender;
+                _ViewModel.ValidationGroupName(textBox.Text.Remove(textBox.SelectionStart, textBox.SelectionLength).Insert(textBox.SelectionStart, e.Text), ref isInValid);
                 if (!isInValid)
                 {
                     e.Handled = true;
