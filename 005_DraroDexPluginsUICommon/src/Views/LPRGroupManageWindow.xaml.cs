@@ -174,10 +174,11 @@ namespace DraroDex.Plugins.UI.Common.Views
             if (this._ViewModel != null)
             {
                 bool isCorrect = false;
-                // Validates the current text before the new character is appended; an invalid
+                // Validates the text as it would be with the new character added; an invalid
                 // result cancels the keystroke. Pasted text does not raise this event and is not
                 // checked here.
-                this._ViewModel.ValidationGroupName(((TextBox)sender).Text, ref isCorrect);
+                var textBox = (TextBox)sender;
+                this._ViewModel.ValidationGroupName(textBox.Text.Remove(textBox.SelectionStart, textBox.SelectionLength).Insert(textBox.SelectionStart, e.Text), ref isCorrect);
 
                 if (isCorrect == false)
                     e.Handled = true;
