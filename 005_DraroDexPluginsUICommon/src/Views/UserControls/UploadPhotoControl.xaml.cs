@@ -146,6 +146,16 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
             SetDefaultOriginalImage();
         }
 
+        private sealed class DialogOwner : System.Windows.Forms.IWin32Window
+        {
+            public DialogOwner(IntPtr handle)
+            {
+                Handle = handle;
+            }
+
+            public IntPtr Handle { get; }
+        }
+
         private void UploadFile_Click(object sender, RoutedEventArgs e)
         {
             try
@@ -156,9 +166,10 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                     Filter = "Image Files (*.bmp;*.jpg;*.jpeg;*.png;*.webp)|*.BMP;*.JPG;*.JPEG;*.PNG;*.WEBP"
                 };
 
-                // The WPF owner window is cast to the WinForms IWin32Window for the dialog parent,
-                // so this throws if that owner does not implement it. The catch below logs it.
-                if (openFileDlg.ShowDialog((System.Windows.Forms.IWin32Window)Application.Current.MainWindow.Owner) == System.Windows.Forms.DialogResult.OK)
+                // The dialog is parented to the native handle of the main window's WPF owner, if
+                // it has one.
+                var ownerWindow = Application.Current.MainWindow.Owner;
+                if (openFileDlg.ShowDialog(ownerWindow == null ? null : new DialogOwner(new System.Windows.Interop.WindowInteropHelper(ownerWindow).Handle)) == System.Windows.Forms.DialogResult.OK)
                 {
                     // The handler gets the canvas and rectangle so it can draw the detected face
                     // box. The drop area is hidden only after the handler returns.
