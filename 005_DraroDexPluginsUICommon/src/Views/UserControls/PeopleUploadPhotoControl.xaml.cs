@@ -151,6 +151,16 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
             exampleWindow.ShowDialog();
         }
 
+        private sealed class DialogOwner : System.Windows.Forms.IWin32Window
+        {
+            public DialogOwner(IntPtr handle)
+            {
+                Handle = handle;
+            }
+
+            public IntPtr Handle { get; }
+        }
+
         private void UploadFile_Click(object sender, RoutedEventArgs e)
         {
             try
@@ -160,7 +170,8 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                     RestoreDirectory = true,
                     Filter = "Image Files (*.bmp;*.jpg;*.jpeg;*.png;*.webp)|*.BMP;*.JPG;*.JPEG;*.PNG;*.WEBP"
                 };
-                if (fileDialog.ShowDialog((System.Windows.Forms.IWin32Window)Application.Current.MainWindow.Owner) == System.Windows.Forms.DialogResult.OK)
+                var ownerWindow = Application.Current.MainWindow.Owner;
+                if (fileDialog.ShowDialog(ownerWindow == null ? null : new DialogOwner(new System.Windows.Interop.WindowInteropHelper(ownerWindow).Handle)) == System.Windows.Forms.DialogResult.OK)
                 {
                     BitmapImage image = LoadImage(fileDialog.FileName);
                     if (IsImageTooSmall(image))
