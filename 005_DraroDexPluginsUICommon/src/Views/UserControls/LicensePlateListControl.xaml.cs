@@ -116,6 +116,16 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
         }
         #endregion
 
+        private sealed class DialogOwner : System.Windows.Forms.IWin32Window
+        {
+            public DialogOwner(IntPtr handle)
+            {
+                Handle = handle;
+            }
+
+            public IntPtr Handle { get; }
+        }
+
         private async void ImportButton_Click(object sender, RoutedEventArgs e)
         {
             try
@@ -136,7 +146,8 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                 };
 
                 int numberOfItemImport = 0;
-                if (dlg.ShowDialog((System.Windows.Forms.IWin32Window)System.Windows.Application.Current.MainWindow.Owner) == WinForms.DialogResult.OK)
+                var ownerWindow = System.Windows.Application.Current.MainWindow.Owner;
+                if (dlg.ShowDialog(ownerWindow == null ? null : new DialogOwner(new System.Windows.Interop.WindowInteropHelper(ownerWindow).Handle)) == WinForms.DialogResult.OK)
                 {
                     string base64 = string.Empty;
 
@@ -174,6 +185,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                         // From a UI event handler TaskScheduler.Current is the default scheduler,
                         // so ImportCSV runs off the UI thread. Every control change inside is
                         // therefore marshalled through the Dispatcher.
+                        var imported = false;
                         await Task.Factory.StartNew(() =>
                         {
                             SpWaitLoadingBody.Dispatcher.Invoke(() =>
@@ -186,7 +198,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
 
                             this._ViewModel.FilterButtonText = Properties.Resources.Cancel;
                             this._ViewModel.LPRCodeCSVFile = base64;
-                            this._ViewModel.ImportCSV();
+                            imported = this._ViewModel.ImportCSV();
 
                         }, _CancelTokenSource.Token, TaskCreationOptions.None, TaskScheduler.Current).ContinueWith(t =>
                         {
@@ -209,8 +221,16 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                                 this._ViewModel.IsLoaded = true;
                                 _ViewModel.FilterButtonText = Properties.Resources.Search;
 
-                                MessageBoxHub.ShowBasicDialog(string.Format(Properties.Resources.FileImportSuccessful, string.Empty),
-                                       Properties.Resources.ContainerCodeTitle, MessageLayoutType.Warning, Properties.Resources.ReopenDraroDexMessage);
+                                if (t.IsFaulted || !imported)
+                                {
+                                    if (t.IsFaulted)
+                                        Utilities.WriteLogException(t.Exception.ToString(), MethodBase.GetCurrentMethod().Name);
+                                    MessageBoxHub.ShowBasicDialog(string.Format(Properties.Resources.FileImportFailed, string.Empty),
+                                           Properties.Resources.ContainerCodeTitle, MessageLayoutType.Warning);
+                                }
+                                else
+                                    MessageBoxHub.ShowBasicDialog(string.Format(Properties.Resources.FileImportSuccessful, string.Empty),
+                                           Properties.Resources.ContainerCodeTitle, MessageLayoutType.Warning, Properties.Resources.ReopenDraroDexMessage);
 
                                 this.SearchLicensePlateData();
                             });
