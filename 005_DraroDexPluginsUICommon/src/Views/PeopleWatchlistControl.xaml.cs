@@ -188,9 +188,9 @@ namespace DraroDex.Plugins.UI.Common.Views
             // The popup opens to the right of the camera area. Its width is cut so it ends at the
             // screen edge. For example, a screen 1920 wide, with x at 1500 and a grid 600 wide,
             // gives a width of 420.
-            if (screen.Bounds.Width < xPopUp + wPopUp)
+            if (screen.Bounds.X + screen.Bounds.Width < xPopUp + wPopUp)
             {
-                wPopUp = screen.Bounds.Width - xPopUp;
+                wPopUp = Math.Max(0, screen.Bounds.X + screen.Bounds.Width - xPopUp);
             }
 
             rect = new Rect(xPopUp, gridCameraSearch.Y, wPopUp, gridCameraSearch.Height);
