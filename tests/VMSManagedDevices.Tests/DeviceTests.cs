@@ -36,14 +36,14 @@ namespace VMSManagedDevices.Tests
             Assert.Equal(554, rtsp.AudioOutputPort);
             Assert.Equal(RtpMode.Udp, rtsp.RtpMode);
             Assert.Equal(RtpMode.Tcp, rtsp.AudioOutputRtpMode);
-            Assert.Equal(RtspOption.Basic | RtspOption.AddAcceptHeaderForDescribe, rtsp.RtspOptions);
+            Assert.Equal(RtspOption.AddAcceptHeaderForDescribe, rtsp.RtspOptions);
             Assert.Equal(RtspOption2.Unknown, rtsp.RtspOptions2);
             Assert.True(rtsp.AudioEnabled);
 
             var data = device.GetConfigurationData(3, ConfigurationFlags.Configuration | ConfigurationFlags.AudioInputs);
             var options = ConfigSerializer.Default.GetElement<RtspConfigurationOptions>(data.Configuration, DeviceModelFeature.ChannelRtsp);
             Assert.Equal(554, options.DefaultPort);
-            Assert.Equal(332, options.DefaultSecureRtspPort);
+            Assert.Equal(322, options.DefaultSecureRtspPort);
             Assert.Equal("RTSP Audio", Assert.Single(data.AudioInputs).Title);
         }
 
@@ -52,7 +52,7 @@ namespace VMSManagedDevices.Tests
         /// wins over either default.
         /// </summary>
         [Theory]
-        [InlineData("{\"UseRtsps\":true}", 332, RtspOption2.ForceTcpRtsps)]
+        [InlineData("{\"UseRtsps\":true}", 322, RtspOption2.ForceTcpRtsps)]
         [InlineData("{\"UseRtsps\":true,\"Port\":7000}", 7000, RtspOption2.ForceTcpRtsps)]
         [InlineData("{\"Port\":8554,\"UseBasicAuth\":true,\"RtspStreamType\":\"RtpOverHttp\"}", 8554, RtspOption2.Unknown)]
         public void RtspDevicePortsFollowUseRtspsAndAnExplicitPort(string channelRtsp, int port, RtspOption2 options2)
@@ -66,8 +66,22 @@ namespace VMSManagedDevices.Tests
             var rtsp = Assert.IsType<TransportConfigRtsp>(handler.Updates.Single().Item2);
             Assert.Equal(new[] { port, port, port }, new[] { rtsp.Port, rtsp.SubstreamPort, rtsp.AudioOutputPort });
             Assert.Equal(options2, rtsp.RtspOptions2);
-            Assert.Equal(channelRtsp.Contains("UseBasicAuth") ? RtspOption.AddAcceptHeaderForDescribe : RtspOption.Basic | RtspOption.AddAcceptHeaderForDescribe, rtsp.RtspOptions);
+            Assert.Equal(channelRtsp.Contains("UseBasicAuth") ? RtspOption.Basic | RtspOption.AddAcceptHeaderForDescribe : RtspOption.AddAcceptHeaderForDescribe, rtsp.RtspOptions);
             Assert.Equal(channelRtsp.Contains("RtpOverHttp") ? RtpMode.Http : RtpMode.Udp, rtsp.RtpMode);
+        }
+
+        [Fact]
+        public void RtspDeviceTakesChannelSettingsBeforeTheNetworkSettings()
+        {
+            var handler = new DeviceHandler();
+            var device = new RtspDevice.RtspDevice(handler, 1, "camera");
+
+            device.SetConfigData(0, "{\"ChannelRstpDevice\":{\"Path\":\"/live\"}}", false, null);
+            device.SetDeviceConfig("camera", new NetworkConfig("127.0.0.1", 80, "u", "p", false), null, null);
+
+            Assert.Equal(2, handler.Updates.Count);
+            var rtsp = Assert.IsType<TransportConfigRtsp>(handler.Updates.Last().Item2);
+            Assert.Equal(("127.0.0.1", "/live"), (rtsp.Host, rtsp.Path));
         }
 
         [Fact]
