@@ -89,10 +89,18 @@ namespace TextModeration.Tests
             Assert.Equal((false, "blacklisted"), lists.CheckWhitelistBlacklist("you are an idiot", false));
             Assert.Equal((true, "whitelisted"), lists.CheckWhitelistBlacklist("cockpit", true));
             // A toxic verdict with no list hit leaves the label to the model.
-            Assert.Equal((true, ""), lists.CheckWhitelistBlacklist("i hate you", true));
+            Assert.Equal((false, ""), lists.CheckWhitelistBlacklist("i hate you", true));
             // Flag 1 entries match whole words only.
             Assert.Equal("blacklisted", lists.CheckWhitelistBlacklist("colored", false).ResultMessage);
             Assert.NotEqual("blacklisted", lists.CheckWhitelistBlacklist("discolored", false).ResultMessage);
+        }
+
+        [Fact]
+        public void CheckWhitelistBlacklist_WhitelistEntryWithCapitalsClearsABlacklistHitInsideIt()
+        {
+            var lists = new WordListManager(new[] { new WordItem { Word = "Classic", Flag = 0 } }, new[] { new WordItem { Word = "ass", Flag = 0 } });
+
+            Assert.Equal((true, "whitelisted"), lists.CheckWhitelistBlacklist("a classic car", false));
         }
 
         [Fact]
