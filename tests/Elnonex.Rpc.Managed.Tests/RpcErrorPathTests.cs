@@ -28,6 +28,17 @@ namespace Elnonex.Rpc.Managed.Tests
             }
         }
 
+        class PartlyWritingStub : IInterfaceStub
+        {
+            public Guid GetInterfaceId() => Stub_IMulticastDnsManager.InterfaceId;
+
+            public void CallMethod(int methodId, int signature, ref MessagePackReader reader, ref MessagePackWriter writer)
+            {
+                writer.Write(42);
+                throw new InvalidOperationException("stub failed");
+            }
+        }
+
         static RpcRemoteCore Connect(IMulticastDnsManager manager)
         {
             var core = new RpcCore();
@@ -84,6 +95,19 @@ namespace Elnonex.Rpc.Managed.Tests
 
             Assert.Equal(RpcErrorCode.InvalidMethodParameter, exception.RpcErrorCode);
             Assert.Equal("no advertiser", exception.Message);
+        }
+
+        [Fact]
+        public void StubFailingAfterAPartialWriteIsReportedAsInvalidData()
+        {
+            var core = new RpcCore();
+            core.RegisterGlobalStub(Group, new PartlyWritingStub());
+            IMulticastDnsManager proxy = Proxy_IMulticastDnsManager.CreateProxy(Group, new RpcRemoteCore(core));
+
+            var exception = Assert.Throws<RpcException>(() => proxy.Terminate());
+
+            Assert.Equal(RpcErrorCode.InvalidData, exception.RpcErrorCode);
+            Assert.Equal("stub failed", exception.Message);
         }
 
         [Fact]
