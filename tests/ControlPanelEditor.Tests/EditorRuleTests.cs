@@ -98,6 +98,26 @@ namespace ControlPanelEditor.Tests
 		}
 
 		[AvaloniaFact]
+		public void RefusedSmallerGridKeepsTheSelectedTileAcrossTheEdge()
+		{
+			var host = new FakeHost();
+			using var editor = new Editor(host);
+			var tiles = editor.Tiles;
+			AddTile(editor, host, 4, 0, 1, 1, ViewItemType.Generic, "memory");
+			AddTile(editor, host, 0, 2, 1, 1, ViewItemType.Generic, "cpu");
+			var across = AddTile(editor, host, 2, 1, 2, 2, ViewItemType.Generic, "net")[0];
+			tiles.SelectTile(2, 1, false);
+			Assert.Same(across, tiles.SelectedTile);
+
+			host.ConfirmationAnswer = false;
+			editor.Vm.PropertiesVM.GridWidth = 3;
+			editor.Vm.PropertiesVM.GridHeight = 2;
+			Assert.Equal(2, host.Confirmations.Count);
+			Assert.Same(across, tiles.SelectedTile);
+			Assert.Contains(across, tiles.ViewItems);
+		}
+
+		[AvaloniaFact]
 		public void SavedPanelKeepsBothLayoutsAndMarksItemsTheHostNoLongerHas()
 		{
 			var host = new FakeHost();
