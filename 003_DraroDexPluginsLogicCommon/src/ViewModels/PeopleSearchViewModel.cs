@@ -1980,7 +1980,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             if (SelectedTab == SelectedTabPeopleSearch.PeopleAttribute)
             {
                 userPresetData.PeoplePreset.SearchType = SelectedTabPeopleSearch.PeopleAttribute;
-                userPresetData.PeoplePreset.ItemSimilarity = PeopleFeatureParam.Similarity.ToString();
+                userPresetData.PeoplePreset.ItemSimilarity = PeopleFeatureParam.Similarity.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 userPresetData.PeoplePreset.RecognizableFace = PeopleFeatureParam.IsWithRecognizableFace ? "yes" : "no";
                 userPresetData.PeoplePreset.ColorOnlyImage = PeopleFeatureParam.IsColorImageOnly ? "yes" : "no";
                 if (RelationThumbnailParam != null)
@@ -1999,13 +1999,13 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 // IsSelect.Value throws for an item in the indeterminate (null) state, so type
                 // lists are expected to hold only true or false.
                 userPresetData.GenderPreset.SelectedItems = GenderParam.GenderList.Where(a => a.IsSelect.Value).Select(a => a.ValueRequest).ToList();
-                userPresetData.GenderPreset.ItemSimilarity = GenderParam.Similarity.ToString();
+                userPresetData.GenderPreset.ItemSimilarity = GenderParam.Similarity.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 userPresetData.AgePreset.SelectedItems = AgeParam.AgeList.Where(a => a.IsSelect.Value).Select(a => a.ValueRequest).ToList();
-                userPresetData.AgePreset.ItemSimilarity = AgeParam.Similarity.ToString();
+                userPresetData.AgePreset.ItemSimilarity = AgeParam.Similarity.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 userPresetData.HairPreset.SelectedItems = HairParam.HairTypeList.Where(a => a.IsSelect.Value).Select(a => a.ValueRequest).ToList();
                 userPresetData.HairPreset.SelectedItemColors = HairParam.HairColorList.Where(a => a.IsSelect.Value).Select(a => a.ValueRequest).ToList();
-                userPresetData.HairPreset.ItemSimilarity = HairParam.HairTypeSimilarity.ToString();
-                userPresetData.HairPreset.ItemColorSimilarity = HairParam.HairColorSimilarity.ToString();
+                userPresetData.HairPreset.ItemSimilarity = HairParam.HairTypeSimilarity.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                userPresetData.HairPreset.ItemColorSimilarity = HairParam.HairColorSimilarity.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 userPresetData.HairPreset.ExcludeColorSelect = HairParam.IsExcluded ? "yes" : "no";
                 userPresetData.HatPreset.SelectedItems = HatParam.HatTypes.Where(a => a.IsSelect.Value).Select(x => x.ValueRequest).ToList();
                 userPresetData.HatPreset.ItemSimilarity = HatParam.HatSimilarity.ToString();
@@ -2027,8 +2027,8 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                         userPresetData.UpperPreset.ItemColorSelectList.Add($"{item.ValueRequest}+similarColor");//value is green+similarColor
                     }
                 }
-                userPresetData.UpperPreset.ItemSimilarity = UpperParam.UpperTypeSimilarity.ToString();
-                userPresetData.UpperPreset.ItemColorSimilarity = UpperParam.UpperColorSimilarity.ToString();
+                userPresetData.UpperPreset.ItemSimilarity = UpperParam.UpperTypeSimilarity.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                userPresetData.UpperPreset.ItemColorSimilarity = UpperParam.UpperColorSimilarity.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 userPresetData.UpperPreset.ExcludeColorSelect = UpperParam.IsExcluded ? "yes" : "no";
                 userPresetData.UpperPreset.IncludeSimilarSelect = UpperParam.IsIncludedSimilar ? "yes" : "no";
                 userPresetData.UpperPreset.ColorIncludedValue = UpperParam.ColorIncludedValue;
@@ -2045,17 +2045,17 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                         userPresetData.LowerPreset.ItemColorSelectList.Add($"{item.ValueRequest}+similarColor");//value is green+similarColor
                     }
                 }
-                userPresetData.LowerPreset.ItemSimilarity = LowerParam.LowerTypeSimilarity.ToString();
-                userPresetData.LowerPreset.ItemColorSimilarity = LowerParam.LowerColorSimilarity.ToString();
+                userPresetData.LowerPreset.ItemSimilarity = LowerParam.LowerTypeSimilarity.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                userPresetData.LowerPreset.ItemColorSimilarity = LowerParam.LowerColorSimilarity.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 userPresetData.LowerPreset.ExcludeColorSelect = LowerParam.IsExcluded ? "yes" : "no";
                 userPresetData.LowerPreset.IncludeSimilarSelect = LowerParam.IsIncludedSimilar ? "yes" : "no";
                 userPresetData.LowerPreset.ColorIncludedValue = LowerParam.ColorIncludedValue;
                 userPresetData.GlassesPreset.SelectedItems = GlassesParam.GlassesList.Where(a => a.IsSelect.Value).Select(a => a.ValueRequest).ToList();
-                userPresetData.GlassesPreset.ItemSimilarity = GlassesParam.Similarity.ToString();
+                userPresetData.GlassesPreset.ItemSimilarity = GlassesParam.Similarity.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 userPresetData.BeardPreset.SelectedItems = BeardParam.BeardList.Where(a => a.IsSelect.Value).Select(a => a.ValueRequest).ToList();
-                userPresetData.BeardPreset.ItemSimilarity = BeardParam.Similarity.ToString();
+                userPresetData.BeardPreset.ItemSimilarity = BeardParam.Similarity.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 userPresetData.FaceMaskPreset.SelectedItems = MaskParam.Masklist.Where(a => a.IsSelect.Value).Select(a => a.ValueRequest).ToList();
-                userPresetData.FaceMaskPreset.ItemSimilarity = MaskParam.Similarity.ToString();
+                userPresetData.FaceMaskPreset.ItemSimilarity = MaskParam.Similarity.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 if (DirectionSearchModel != null)
                 {
                     userPresetData.PeoplePreset.SelectedDirections = DirectionSearchModel.SetDirectionParameter();
@@ -2073,8 +2073,8 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                         userPresetData.BagPreset.ItemColorSelectList.Add($"{item.ValueRequest}+similarColor");//value is green+similarColor
                     }
                 }
-                userPresetData.BagPreset.ItemSimilarity = BagParam.Similarity.ToString();
-                userPresetData.BagPreset.ItemColorSimilarity = BagParam.BagColorSimilarity.ToString();
+                userPresetData.BagPreset.ItemSimilarity = BagParam.Similarity.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                userPresetData.BagPreset.ItemColorSimilarity = BagParam.BagColorSimilarity.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 userPresetData.BagPreset.ExcludeColorSelect = BagParam.IsExcluded ? "yes" : "no";
                 userPresetData.BagPreset.IncludeSimilarSelect = BagParam.IsIncludedSimilar ? "yes" : "no";
                 userPresetData.BagPreset.ColorIncludedValue = BagParam.ColorIncludedValue;
@@ -2086,8 +2086,8 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     else if (!item.IsSelect.HasValue)
                         userPresetData.ShoesPreset.ItemColorSelectList.Add($"{item.ValueRequest}+similarColor");//value is green+similarColor
                 }
-                userPresetData.ShoesPreset.ItemSimilarity = ShoesParam.Similarity.ToString();
-                userPresetData.ShoesPreset.ItemColorSimilarity = ShoesParam.ShoesColorSimilarity.ToString();
+                userPresetData.ShoesPreset.ItemSimilarity = ShoesParam.Similarity.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                userPresetData.ShoesPreset.ItemColorSimilarity = ShoesParam.ShoesColorSimilarity.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 userPresetData.ShoesPreset.ExcludeColorSelect = ShoesParam.IsExcluded ? "yes" : "no";
                 userPresetData.ShoesPreset.IncludeSimilarSelect = ShoesParam.IsIncludedSimilar ? "yes" : "no";
                 userPresetData.ShoesPreset.ColorIncludedValue = ShoesParam.ColorIncludedValue;
