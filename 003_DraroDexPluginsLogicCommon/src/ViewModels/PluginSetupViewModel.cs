@@ -587,7 +587,15 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 }
 
                 var url1 = url.Append(string.Format("V{0}", aiVersion).ToLower() + "/servers/info");
-                var serverItemResult = GetWebAccessLink(url1.ToString(), serverItem);
+                ServerItemResult serverItemResult = null;
+                try
+                {
+                    serverItemResult = GetWebAccessLink(url1.ToString(), serverItem);
+                }
+                catch (Exception ex)
+                {
+                    Utilities.WriteLogException(ex.ToString(), MethodBase.GetCurrentMethod().Name);
+                }
                 if (serverItemResult != null)
                 {
                     httpsWebAccessLinkFinal = "https://" + serverItem.IPAddress + (string.IsNullOrEmpty(serverItemResult.HttpsPortTool) ? String.Empty : ":" + serverItemResult.HttpsPortTool);
