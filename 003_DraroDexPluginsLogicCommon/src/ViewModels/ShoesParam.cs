@@ -253,7 +253,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 }
                 else if(loopCount == 0)
                 {
-                    Utilities.IsResetColor = false;
+                    Utilities.IsResetColor = true;
                     foreach (var item in ShoesColorList)
                     {
                         if (item.IsSelect == null || (item.IsSelect != null && item.IsSelect.Value))
