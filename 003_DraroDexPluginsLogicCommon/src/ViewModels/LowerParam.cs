@@ -269,7 +269,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                                 // lower case to match. The tagged colour itself is never marked as
                                 // its own similar shade.
                                 if (itemCode.ValueRequest.Equals(colorCode.ToLower()) 
-                                && !colorCode.Equals(Utilities.CurrentTagLower))
+                                && !colorCode.ToLower().Equals(Utilities.CurrentTagLower))
                                 {
                                     itemCode.IsSelect = null;
                                     itemCode.IsSelectSimilarColor = true;
