@@ -375,11 +375,11 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                         {
                             foreach (var itemColor in BagColorList)
                             {
-                                // The similar colour name is lower-cased before comparing, while
-                                // the value compared to CurrentTagBag below is not.
+                                // The similar colour name is lower-cased before comparing, both
+                                // here and when compared to CurrentTagBag below.
                                 if (itemColor.ValueRequest.Equals(color.ToLower()))
                                 {
-                                    if (!color.Equals(Utilities.CurrentTagBag))
+                                    if (!color.ToLower().Equals(Utilities.CurrentTagBag))
                                     {
                                         itemColor.IsSelect = null;
                                         itemColor.IsSelectSimilarColor = true;
