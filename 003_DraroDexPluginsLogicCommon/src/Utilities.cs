@@ -727,10 +727,13 @@ namespace DraroDex.Plugins.Logic.Common
             var data = Convert.FromBase64String(base64String);
             using (var memStream = new MemoryStream(data))
             {
-                // The stream is disposed when this returns, while GDI+ may still read from it. The
-                // Bitmap is safe to use only where the decoder has already read all it needs.
+                // The stream is disposed when this returns, so the decoded image is copied into a
+                // Bitmap that does not need it.
                 memStream.Position = 0;
-                return (Bitmap)System.Drawing.Image.FromStream(memStream);
+                using (var decodedImg = System.Drawing.Image.FromStream(memStream))
+                {
+                    return new Bitmap(decodedImg);
+                }
             }
         }
 
