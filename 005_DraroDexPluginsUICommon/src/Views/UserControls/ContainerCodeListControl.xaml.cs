@@ -95,6 +95,16 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
             Loaded -= Window_Loaded;
         }
 
+        private sealed class DialogOwner : System.Windows.Forms.IWin32Window
+        {
+            public DialogOwner(IntPtr handle)
+            {
+                Handle = handle;
+            }
+
+            public IntPtr Handle { get; }
+        }
+
         private async void ImportButton_Click(object sender, RoutedEventArgs e)
         {
             try
@@ -106,7 +116,8 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                 System.Windows.Forms.OpenFileDialog file = new System.Windows.Forms.OpenFileDialog() { RestoreDirectory = true, Filter = "CSV File (.csv)|*.csv" };
                 int ErrorLineCount = 0;
 
-                if (file.ShowDialog((System.Windows.Forms.IWin32Window)System.Windows.Application.Current.MainWindow.Owner) == System.Windows.Forms.DialogResult.OK)
+                var ownerWindow = System.Windows.Application.Current.MainWindow.Owner;
+                if (file.ShowDialog(ownerWindow == null ? null : new DialogOwner(new System.Windows.Interop.WindowInteropHelper(ownerWindow).Handle)) == System.Windows.Forms.DialogResult.OK)
                 {
                     string base64 = string.Empty;
                     List<CSVErrorDetail> CSVErrorDetails = new List<CSVErrorDetail>();
