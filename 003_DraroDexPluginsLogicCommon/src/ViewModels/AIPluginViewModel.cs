@@ -724,7 +724,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
 
         /// <summary>
         /// Admins get every watchlist permission. For other users, the vehicle, LPR, OCR and
-        /// container flags are nullable and read through .Value, which throws when they are unset.
+        /// container flags are nullable, and an unset flag counts as granted, as the login defaults do.
         /// </summary>
         private void AuthenticateUser(User userLogin, ref bool hasFaceWatchlistPermission, ref bool hasPeoplewatchlistPermission, ref bool hasVehiclewatchlistPermission, ref bool hasLPRWatchlistPermission, ref bool hasOCRWatchlistPermission, ref bool hasContainerWatchlistPermission)
         {
@@ -741,10 +741,10 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             {
                 hasFaceWatchlistPermission = userLogin.AllowFaceWatchlist;
                 hasPeoplewatchlistPermission = userLogin.AllowPeopleWatchlist;
-                hasVehiclewatchlistPermission = userLogin.AllowVehicleWatchlist.Value;
-                hasLPRWatchlistPermission = userLogin.AllowLPRWatchlist.Value;
-                hasOCRWatchlistPermission = userLogin.AllowOCRWatchlist.Value;
-                hasContainerWatchlistPermission = userLogin.AllowContainerWatchlist.Value;
+                hasVehiclewatchlistPermission = userLogin.AllowVehicleWatchlist != false;
+                hasLPRWatchlistPermission = userLogin.AllowLPRWatchlist != false;
+                hasOCRWatchlistPermission = userLogin.AllowOCRWatchlist != false;
+                hasContainerWatchlistPermission = userLogin.AllowContainerWatchlist != false;
             }
         }
 
