@@ -51,12 +51,12 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
                 var userModel = Common.Utitlity.DraroDexFactory.CurrentUser;
                 HasFacewatchlistPermission = userModel.AllowFaceWatchlist & HasViewWatchlist;
                 HasPeoplewatchlistPermission = userModel.AllowPeopleWatchlist & HasViewPeopleWatchlist;
-                // These four rights are nullable and read through .Value, so a null right throws
-                // InvalidOperationException. The face and people rights are read directly.
-                HasVehiclewatchlistPermission = userModel.AllowVehicleWatchlist.Value & HasViewVehicleWatchlist;
-                HasLPRWatchlistPermission = userModel.AllowLPRWatchlist.Value & HasViewLPRWatchlist;
-                HasOCRWatchlistPermission = userModel.AllowOCRWatchlist.Value & HasViewOCRWatchlist;
-                HasContainerWatchlistPermission = userModel.AllowContainerWatchlist.Value & HasViewContainerWatchlist;
+                // These four rights are nullable, and a null right counts as granted, as the
+                // login defaults do. The face and people rights are read directly.
+                HasVehiclewatchlistPermission = (userModel.AllowVehicleWatchlist != false) & HasViewVehicleWatchlist;
+                HasLPRWatchlistPermission = (userModel.AllowLPRWatchlist != false) & HasViewLPRWatchlist;
+                HasOCRWatchlistPermission = (userModel.AllowOCRWatchlist != false) & HasViewOCRWatchlist;
+                HasContainerWatchlistPermission = (userModel.AllowContainerWatchlist != false) & HasViewContainerWatchlist;
             }
         }
 
