@@ -466,12 +466,12 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels.FeatureParam
                         {
                             foreach (VehicleColorItem item in VehicleColorList)
                             {
-                                // Similar names are lower-cased to match ValueRequest, but the
-                                // CurrentTag check compares them unchanged. A similar colour equal
-                                // to the chosen colour is not added a second time.
+                                // Similar names are lower-cased to match ValueRequest and the
+                                // CurrentTag check. A similar colour equal to the chosen colour is
+                                // not added a second time.
                                 if (item.ValueRequest.Equals(similarColor.ToLower()))
                                 {
-                                    if (!similarColor.Equals(Utilities.CurrentTag))
+                                    if (!similarColor.ToLower().Equals(Utilities.CurrentTag))
                                     {
                                         item.IsSelect = null;
                                         item.IsSelectSimilarColor = true;
