@@ -1309,6 +1309,16 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             OnSuitableExampleClosing?.Invoke();
         }
 
+        private sealed class DialogOwner : System.Windows.Forms.IWin32Window
+        {
+            public DialogOwner(IntPtr handle)
+            {
+                Handle = handle;
+            }
+
+            public IntPtr Handle { get; }
+        }
+
         private void UploadFile(object param)
         {
             try
@@ -1320,7 +1330,8 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 o.Filter = "Image Files (*.bmp;*.jpg;*.jpeg,*.png)|*.BMP;*.JPG;*.JPEG;*.PNG";
                 using (System.Windows.Forms.OpenFileDialog openFileDialog1 = o)
                 {
-                    if (openFileDialog1.ShowDialog((System.Windows.Forms.IWin32Window)Application.Current.MainWindow.Owner) == System.Windows.Forms.DialogResult.OK)
+                    var ownerWindow = Application.Current.MainWindow.Owner;
+                    if (openFileDialog1.ShowDialog(ownerWindow == null ? null : new DialogOwner(new System.Windows.Interop.WindowInteropHelper(ownerWindow).Handle)) == System.Windows.Forms.DialogResult.OK)
                     {
                         OnSelectPhoto?.Invoke(openFileDialog1.FileName,ccollections.Canvas,ccollections.Rectangle);
 
