@@ -1,3 +1,4 @@
+using DraroDex.Plugins.Logic.Common.Common.Helper;
 using DraroDex.Plugins.Logic.Common.Common;
 using DraroDex.Plugins.Logic.Common.Common.Logs;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
@@ -1309,16 +1310,6 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             OnSuitableExampleClosing?.Invoke();
         }
 
-        private sealed class DialogOwner : System.Windows.Forms.IWin32Window
-        {
-            public DialogOwner(IntPtr handle)
-            {
-                Handle = handle;
-            }
-
-            public IntPtr Handle { get; }
-        }
-
         private void UploadFile(object param)
         {
             try
@@ -1330,8 +1321,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 o.Filter = "Image Files (*.bmp;*.jpg;*.jpeg,*.png)|*.BMP;*.JPG;*.JPEG;*.PNG";
                 using (System.Windows.Forms.OpenFileDialog openFileDialog1 = o)
                 {
-                    var ownerWindow = Application.Current.MainWindow.Owner;
-                    if (openFileDialog1.ShowDialog(ownerWindow == null ? null : new DialogOwner(new System.Windows.Interop.WindowInteropHelper(ownerWindow).Handle)) == System.Windows.Forms.DialogResult.OK)
+                    if (openFileDialog1.ShowDialog(DialogOwner.Of(Application.Current.MainWindow.Owner)) == System.Windows.Forms.DialogResult.OK)
                     {
                         OnSelectPhoto?.Invoke(openFileDialog1.FileName,ccollections.Canvas,ccollections.Rectangle);
 

@@ -1,3 +1,4 @@
+using DraroDex.Plugins.Logic.Common.Common.Helper;
 using DraroDex.Plugins.Logic.Common.Common.CSVHelper;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using static DraroDex.Plugins.Logic.Common.Constants;
@@ -95,16 +96,6 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
             Loaded -= Window_Loaded;
         }
 
-        private sealed class DialogOwner : System.Windows.Forms.IWin32Window
-        {
-            public DialogOwner(IntPtr handle)
-            {
-                Handle = handle;
-            }
-
-            public IntPtr Handle { get; }
-        }
-
         private async void ImportButton_Click(object sender, RoutedEventArgs e)
         {
             try
@@ -116,8 +107,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                 System.Windows.Forms.OpenFileDialog file = new System.Windows.Forms.OpenFileDialog() { RestoreDirectory = true, Filter = "CSV File (.csv)|*.csv" };
                 int ErrorLineCount = 0;
 
-                var ownerWindow = System.Windows.Application.Current.MainWindow.Owner;
-                if (file.ShowDialog(ownerWindow == null ? null : new DialogOwner(new System.Windows.Interop.WindowInteropHelper(ownerWindow).Handle)) == System.Windows.Forms.DialogResult.OK)
+                if (file.ShowDialog(DialogOwner.Of(System.Windows.Application.Current.MainWindow.Owner)) == System.Windows.Forms.DialogResult.OK)
                 {
                     string base64 = string.Empty;
                     List<CSVErrorDetail> CSVErrorDetails = new List<CSVErrorDetail>();

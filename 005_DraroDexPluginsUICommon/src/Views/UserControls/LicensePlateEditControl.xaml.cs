@@ -1,3 +1,4 @@
+using DraroDex.Plugins.Logic.Common.Common.Helper;
 using DraroDex.Plugins.Logic.Common;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using static DraroDex.Plugins.Logic.Common.Constants;
@@ -14,7 +15,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using WinForms = System.Windows.Forms;
@@ -241,8 +241,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
 
                 // The dialog is owned by the main window's owner so it is modal to the host
                 // window.
-                var ownerWindow = Application.Current.MainWindow.Owner;
-                if (openFileDialog.ShowDialog(ownerWindow == null ? null : new DialogOwner(new WindowInteropHelper(ownerWindow).Handle)) == WinForms.DialogResult.OK)
+                if (openFileDialog.ShowDialog(DialogOwner.Of(Application.Current.MainWindow.Owner)) == WinForms.DialogResult.OK)
                 {
                     // The flag is set and then cleared at once, so it is only true while this
                     // handler runs.
@@ -264,16 +263,6 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
             {
                 Utilities.WriteLogException(ex.ToString(), MethodBase.GetCurrentMethod().Name);
             }
-        }
-
-        private sealed class DialogOwner : WinForms.IWin32Window
-        {
-            public DialogOwner(IntPtr handle)
-            {
-                Handle = handle;
-            }
-
-            public IntPtr Handle { get; }
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 namespace DraroDex.Plugins.UI.Common.Views.UserControls
 {
-    using System.Windows.Markup;
+    using DraroDex.Plugins.Logic.Common.Common.Helper;
+using System.Windows.Markup;
     using System.Windows;
     using System.Windows.Controls.Primitives;
     using System.Windows.Controls;
@@ -116,16 +117,6 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
         }
         #endregion
 
-        private sealed class DialogOwner : System.Windows.Forms.IWin32Window
-        {
-            public DialogOwner(IntPtr handle)
-            {
-                Handle = handle;
-            }
-
-            public IntPtr Handle { get; }
-        }
-
         private async void ImportButton_Click(object sender, RoutedEventArgs e)
         {
             try
@@ -146,8 +137,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                 };
 
                 int numberOfItemImport = 0;
-                var ownerWindow = System.Windows.Application.Current.MainWindow.Owner;
-                if (dlg.ShowDialog(ownerWindow == null ? null : new DialogOwner(new System.Windows.Interop.WindowInteropHelper(ownerWindow).Handle)) == WinForms.DialogResult.OK)
+                if (dlg.ShowDialog(DialogOwner.Of(System.Windows.Application.Current.MainWindow.Owner)) == WinForms.DialogResult.OK)
                 {
                     string base64 = string.Empty;
 

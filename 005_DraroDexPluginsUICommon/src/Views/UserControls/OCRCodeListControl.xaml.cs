@@ -221,16 +221,6 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
             });
         }
 
-        private sealed class DialogOwner : System.Windows.Forms.IWin32Window
-        {
-            public DialogOwner(IntPtr handle)
-            {
-                Handle = handle;
-            }
-
-            public IntPtr Handle { get; }
-        }
-
         private async void ImportButton_Click(object sender, RoutedEventArgs e)
         {
             try
@@ -250,8 +240,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                 var hasReachNumberRow = false;
                 // The dialog is owned by the main window's owner so it stays on top of the hosting
                 // window rather than behind it.
-                var ownerWindow = System.Windows.Application.Current.MainWindow.Owner;
-                if (dialog.ShowDialog(ownerWindow == null ? null : new DialogOwner(new System.Windows.Interop.WindowInteropHelper(ownerWindow).Handle)) == System.Windows.Forms.DialogResult.OK)
+                if (dialog.ShowDialog(DialogOwner.Of(System.Windows.Application.Current.MainWindow.Owner)) == System.Windows.Forms.DialogResult.OK)
                 {
                     string base64 = string.Empty;
                     var csv = new List<CSVErrorDetail>();

@@ -1,3 +1,4 @@
+using DraroDex.Plugins.Logic.Common.Common.Helper;
 using System;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
@@ -151,16 +152,6 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
             exampleWindow.ShowDialog();
         }
 
-        private sealed class DialogOwner : System.Windows.Forms.IWin32Window
-        {
-            public DialogOwner(IntPtr handle)
-            {
-                Handle = handle;
-            }
-
-            public IntPtr Handle { get; }
-        }
-
         private void UploadFile_Click(object sender, RoutedEventArgs e)
         {
             try
@@ -170,8 +161,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                     RestoreDirectory = true,
                     Filter = "Image Files (*.bmp;*.jpg;*.jpeg;*.png;*.webp)|*.BMP;*.JPG;*.JPEG;*.PNG;*.WEBP"
                 };
-                var ownerWindow = Application.Current.MainWindow.Owner;
-                if (fileDialog.ShowDialog(ownerWindow == null ? null : new DialogOwner(new System.Windows.Interop.WindowInteropHelper(ownerWindow).Handle)) == System.Windows.Forms.DialogResult.OK)
+                if (fileDialog.ShowDialog(DialogOwner.Of(Application.Current.MainWindow.Owner)) == System.Windows.Forms.DialogResult.OK)
                 {
                     BitmapImage image = LoadImage(fileDialog.FileName);
                     if (IsImageTooSmall(image))

@@ -1,3 +1,4 @@
+using DraroDex.Plugins.Logic.Common.Common.Helper;
 using DraroDex.Plugins.Logic.Common.Common;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using DraroDex.Plugins.UI.Common.Common.Utility;
@@ -146,16 +147,6 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
             SetDefaultOriginalImage();
         }
 
-        private sealed class DialogOwner : System.Windows.Forms.IWin32Window
-        {
-            public DialogOwner(IntPtr handle)
-            {
-                Handle = handle;
-            }
-
-            public IntPtr Handle { get; }
-        }
-
         private void UploadFile_Click(object sender, RoutedEventArgs e)
         {
             try
@@ -168,8 +159,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
 
                 // The dialog is parented to the native handle of the main window's WPF owner, if
                 // it has one.
-                var ownerWindow = Application.Current.MainWindow.Owner;
-                if (openFileDlg.ShowDialog(ownerWindow == null ? null : new DialogOwner(new System.Windows.Interop.WindowInteropHelper(ownerWindow).Handle)) == System.Windows.Forms.DialogResult.OK)
+                if (openFileDlg.ShowDialog(DialogOwner.Of(Application.Current.MainWindow.Owner)) == System.Windows.Forms.DialogResult.OK)
                 {
                     // The handler gets the canvas and rectangle so it can draw the detected face
                     // box. The drop area is hidden only after the handler returns.

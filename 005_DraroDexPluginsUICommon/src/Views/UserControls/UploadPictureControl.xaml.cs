@@ -117,16 +117,6 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
             Cursor = Cursors.Arrow;
         }
 
-        private sealed class DialogOwner : System.Windows.Forms.IWin32Window
-        {
-            public DialogOwner(IntPtr handle)
-            {
-                Handle = handle;
-            }
-
-            public IntPtr Handle { get; }
-        }
-
         private void UploadFile_Click(object sender, RoutedEventArgs e)
         {
             try
@@ -136,8 +126,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                     RestoreDirectory = true,
                     Filter = "Image Files (*.bmp;*.jpg;*.jpeg;*.png;*.webp)|*.BMP;*.JPG;*.JPEG;*.PNG;*.WEBP",
                 };
-                var ownerWindow = Application.Current.MainWindow.Owner;
-                if (screen.ShowDialog(ownerWindow == null ? null : new DialogOwner(new System.Windows.Interop.WindowInteropHelper(ownerWindow).Handle)) == System.Windows.Forms.DialogResult.OK)
+                if (screen.ShowDialog(DialogOwner.Of(Application.Current.MainWindow.Owner)) == System.Windows.Forms.DialogResult.OK)
                 {
 
                     BitmapImage imageBitmap = new BitmapImage();
