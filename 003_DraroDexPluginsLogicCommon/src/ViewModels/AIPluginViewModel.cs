@@ -595,7 +595,6 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     if (map.CameraMaps != null && map.CameraMaps.Count > 0)
                     {
                         aiMap.FacilityMapItems = new ArrayList();
-                    }
 
                     foreach (CameraMap info in map.CameraMaps)
                     {
@@ -665,6 +664,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                             aiMap.FacilityMapItems.Add(mapItemInfo);
                         }
                     }
+                    }
 
                     MapLocations.Add(aiMap);
                 }
@@ -724,7 +724,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
 
         /// <summary>
         /// Admins get every watchlist permission. For other users, the vehicle, LPR, OCR and
-        /// container flags are nullable and read through .Value, which throws when they are unset.
+        /// container flags are nullable, and an unset flag counts as granted, as the login defaults do.
         /// </summary>
         private void AuthenticateUser(User userLogin, ref bool hasFaceWatchlistPermission, ref bool hasPeoplewatchlistPermission, ref bool hasVehiclewatchlistPermission, ref bool hasLPRWatchlistPermission, ref bool hasOCRWatchlistPermission, ref bool hasContainerWatchlistPermission)
         {
@@ -741,10 +741,10 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             {
                 hasFaceWatchlistPermission = userLogin.AllowFaceWatchlist;
                 hasPeoplewatchlistPermission = userLogin.AllowPeopleWatchlist;
-                hasVehiclewatchlistPermission = userLogin.AllowVehicleWatchlist.Value;
-                hasLPRWatchlistPermission = userLogin.AllowLPRWatchlist.Value;
-                hasOCRWatchlistPermission = userLogin.AllowOCRWatchlist.Value;
-                hasContainerWatchlistPermission = userLogin.AllowContainerWatchlist.Value;
+                hasVehiclewatchlistPermission = userLogin.AllowVehicleWatchlist != false;
+                hasLPRWatchlistPermission = userLogin.AllowLPRWatchlist != false;
+                hasOCRWatchlistPermission = userLogin.AllowOCRWatchlist != false;
+                hasContainerWatchlistPermission = userLogin.AllowContainerWatchlist != false;
             }
         }
 
@@ -2047,7 +2047,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                             MessageId = gModuleMessage,
                             Request = new GetMatchingRequests(),
                             ServerName = server,
-                            ApiName = "GetVehicleWatchlist"
+                            ApiName = "GetLPRWatchlist"
                         };
                         DraroDexFactory.DraroDexMessage.Add(iagMessage);
                         DraroDexFactory.SendRequestTo3rdServerCB(iagMessage);

@@ -269,7 +269,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                                 // lower case to match. The tagged colour itself is never marked as
                                 // its own similar shade.
                                 if (itemCode.ValueRequest.Equals(colorCode.ToLower()) 
-                                && !colorCode.Equals(Utilities.CurrentTagLower))
+                                && !colorCode.ToLower().Equals(Utilities.CurrentTagLower))
                                 {
                                     itemCode.IsSelect = null;
                                     itemCode.IsSelectSimilarColor = true;
@@ -283,7 +283,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 {
                     // Similar mode is on but nothing is picked. Both picked and similar-shade
                     // colours are reset to false, and their filter entries are dropped.
-                    Utilities.IsResetColor = false;
+                    Utilities.IsResetColor = true;
                     foreach (LowerColorItem item in LowerColorList)
                     {
                         if( item.IsSelect == null || (item.IsSelect != null && (bool)item.IsSelect ))

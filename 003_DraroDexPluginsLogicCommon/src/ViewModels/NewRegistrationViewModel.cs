@@ -1,3 +1,4 @@
+using DraroDex.Plugins.Logic.Common.Common.Helper;
 using DraroDex.Plugins.Logic.Common.Common;
 using DraroDex.Plugins.Logic.Common.Common.Logs;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
@@ -645,7 +646,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         /// Frames the chosen vehicle on the canvas and warns when it is narrower than 112 pixels.
         /// The frame and the warning only happen when a backing file exists and DetectImageData
         /// holds items, so a direct call before tracking does nothing visible. A bitmap read from
-        /// _RotationFileName keeps that file open until it is collected.
+        /// _RotationFileName is disposed before the method returns.
         /// </summary>
         public void CheckAreaVehicleImage(ImageSource image, DetectObject detectedFaceItem, bool isSelectFaceDetect = false)
         {
@@ -703,6 +704,10 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             catch (Exception ex)
             {
                 Utilities.WriteLogException(ex.Message, MethodBase.GetCurrentMethod().Name);
+            }
+            finally
+            {
+                obmpR?.Dispose();
             }
         }
 
@@ -833,6 +838,10 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             {
                 Utilities.WriteLogException(ex.Message, MethodBase.GetCurrentMethod().Name);
             }
+            finally
+            {
+                obmpR?.Dispose();
+            }
         }
 
         /// <summary>
@@ -921,6 +930,10 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             catch (Exception ex)
             {
                 Utilities.WriteLogException(ex.Message, MethodBase.GetCurrentMethod().Name);
+            }
+            finally
+            {
+                obmpR?.Dispose();
             }
         }
 
@@ -1308,7 +1321,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 o.Filter = "Image Files (*.bmp;*.jpg;*.jpeg,*.png)|*.BMP;*.JPG;*.JPEG;*.PNG";
                 using (System.Windows.Forms.OpenFileDialog openFileDialog1 = o)
                 {
-                    if (openFileDialog1.ShowDialog((System.Windows.Forms.IWin32Window)Application.Current.MainWindow.Owner) == System.Windows.Forms.DialogResult.OK)
+                    if (openFileDialog1.ShowDialog(DialogOwner.Of(Application.Current.MainWindow.Owner)) == System.Windows.Forms.DialogResult.OK)
                     {
                         OnSelectPhoto?.Invoke(openFileDialog1.FileName,ccollections.Canvas,ccollections.Rectangle);
 

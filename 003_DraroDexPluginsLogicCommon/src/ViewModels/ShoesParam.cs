@@ -233,7 +233,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                             {
                                 // The table may hold mixed case, so names are lowered before
                                 // comparing; the base color is skipped so it is not added twice.
-                                if (item.ValueRequest.Equals(similarColor.ToLower()) && !similarColor.Equals(Utilities.CurrentTagShoes))
+                                if (item.ValueRequest.Equals(similarColor.ToLower()) && !similarColor.ToLower().Equals(Utilities.CurrentTagShoes))
                                 {
                                     // Null marks the item as a similar color, so it is sent with
                                     // IncludeSimilarColor and not counted as a choice.
@@ -253,7 +253,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 }
                 else if(loopCount == 0)
                 {
-                    Utilities.IsResetColor = false;
+                    Utilities.IsResetColor = true;
                     foreach (var item in ShoesColorList)
                     {
                         if (item.IsSelect == null || (item.IsSelect != null && item.IsSelect.Value))

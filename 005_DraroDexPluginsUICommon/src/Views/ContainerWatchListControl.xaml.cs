@@ -236,9 +236,9 @@ namespace DraroDex.Plugins.UI.Common.Views
             var screen = Utilities.GetScreenFrom(Application.Current.MainWindow);
             // The width is clipped to the screen edge. Example: screen width 1920, newLeft 1500
             // and grid width 600 give newWidth 420.
-            if (screen.Bounds.Width < newLeft + newWidth)
+            if (screen.Bounds.X + screen.Bounds.Width < newLeft + newWidth)
             {
-                newWidth = screen.Bounds.Width - newLeft;
+                newWidth = Math.Max(0, screen.Bounds.X + screen.Bounds.Width - newLeft);
             }
             rect = new Rect(newLeft, rectItem.Y, newWidth, rectItem.Height);
         }
@@ -335,8 +335,7 @@ namespace DraroDex.Plugins.UI.Common.Views
                             e.Handled = true;
                             // A new event is raised rather than re-raising the original, because
                             // the original has just been marked handled and its source is the
-                            // outer ScrollViewer; the same instance is reused for both inner
-                            // lists.
+                            // outer ScrollViewer; each inner list is given its own instance.
                             MouseWheelEventArgs eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta)
                             {
                                 RoutedEvent = MouseWheelEvent,
@@ -356,7 +355,11 @@ namespace DraroDex.Plugins.UI.Common.Views
                             if (!((ContainerWatchlistViewModel)DataContext).StopParentScrollMapList)
                             {
                                 var scrollCameraList = Utilities.FindVisualChild<ScrollViewer>(CameraSearchWatchlist.MapContainerList);
-                                scrollCameraList?.RaiseEvent(eventArg);
+                                scrollCameraList?.RaiseEvent(new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta)
+                                {
+                                    RoutedEvent = MouseWheelEvent,
+                                    Source = sender
+                                });
                             }
                         }
                     }

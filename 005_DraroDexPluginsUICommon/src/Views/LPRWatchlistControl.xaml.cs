@@ -214,11 +214,11 @@ namespace DraroDex.Plugins.UI.Common.Views
             double left = renderControl.X + CameraSearchLPRWatchlist.ActualWidth;
             double windowWidth = renderPosition.Width;
             var screen = Utilities.GetScreenFrom(Application.Current.MainWindow);
-            // Only the screen width is compared, and the screen's X offset is not used. On a
-            // monitor that is not at origin, left is measured in absolute coordinates.
-            if (screen.Bounds.Width < left + windowWidth)
+            // The screen's right edge is taken as its X offset plus its width, so it matches
+            // left, which is measured in absolute coordinates.
+            if (screen.Bounds.X + screen.Bounds.Width < left + windowWidth)
             {
-                windowWidth = screen.Bounds.Width - left;
+                windowWidth = Math.Max(0, screen.Bounds.X + screen.Bounds.Width - left);
             }
             rect = new Rect(left,
                                         renderPosition.Y,
@@ -309,9 +309,8 @@ namespace DraroDex.Plugins.UI.Common.Views
                             eventArg.RoutedEvent = MouseWheelEvent;
                             eventArg.Source = sender;
 
-                            // The same eventArg may be raised on both the camera list and the map
-                            // list when both of their flags are clear. Both inner lists then
-                            // scroll by the same delta.
+                            // When both flags are clear, the camera list and the map list each get
+                            // their own args, so both inner lists scroll by the same delta.
                             if (!((LPRWatchlistViewModel)DataContext).StopParentScrollCameraList)
                             {
                                 var scroll = Utilities.FindVisualChild<ScrollViewer>(CameraSearchLPRWatchlist.CameraSideList);
@@ -327,7 +326,10 @@ namespace DraroDex.Plugins.UI.Common.Views
                                 var scroll = Utilities.FindVisualChild<ScrollViewer>(CameraSearchLPRWatchlist.MapContainerList);
                                 if (scroll != null)
                                 {
-                                    scroll.RaiseEvent(eventArg);
+                                    var mapEventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
+                                    mapEventArg.RoutedEvent = MouseWheelEvent;
+                                    mapEventArg.Source = sender;
+                                    scroll.RaiseEvent(mapEventArg);
                                 }
 
                             }

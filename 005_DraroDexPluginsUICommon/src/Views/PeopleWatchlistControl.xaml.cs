@@ -128,8 +128,8 @@ namespace DraroDex.Plugins.UI.Common.Views
                         // as well. A fresh MouseWheelEvent is then raised on each inner list that
                         // has not asked to stop the parent.
                         e.Handled = true;
-                        // The same event args object is raised on both inner lists. If the camera
-                        // list marks it handled, the map list receives it already handled.
+                        // Each inner list is raised its own event args object, so the camera
+                        // list marking its args handled does not stop the map list.
                         var eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta)
                         {
                             RoutedEvent = UIElement.MouseWheelEvent,
@@ -150,7 +150,11 @@ namespace DraroDex.Plugins.UI.Common.Views
                             var scrollMapList = Utilities.FindVisualChild<ScrollViewer>(this.CameraSearchPeopleWatchlist.MapContainerList);
                             if (scrollMapList != null)
                             {
-                                scrollMapList.RaiseEvent(eventArg);
+                                scrollMapList.RaiseEvent(new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta)
+                                {
+                                    RoutedEvent = UIElement.MouseWheelEvent,
+                                    Source = sender
+                                });
                             }
                         }
                     }
@@ -184,9 +188,9 @@ namespace DraroDex.Plugins.UI.Common.Views
             // The popup opens to the right of the camera area. Its width is cut so it ends at the
             // screen edge. For example, a screen 1920 wide, with x at 1500 and a grid 600 wide,
             // gives a width of 420.
-            if (screen.Bounds.Width < xPopUp + wPopUp)
+            if (screen.Bounds.X + screen.Bounds.Width < xPopUp + wPopUp)
             {
-                wPopUp = screen.Bounds.Width - xPopUp;
+                wPopUp = Math.Max(0, screen.Bounds.X + screen.Bounds.Width - xPopUp);
             }
 
             rect = new Rect(xPopUp, gridCameraSearch.Y, wPopUp, gridCameraSearch.Height);

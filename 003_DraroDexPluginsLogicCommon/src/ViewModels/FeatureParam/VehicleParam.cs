@@ -466,12 +466,12 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels.FeatureParam
                         {
                             foreach (VehicleColorItem item in VehicleColorList)
                             {
-                                // Similar names are lower-cased to match ValueRequest, but the
-                                // CurrentTag check compares them unchanged. A similar colour equal
-                                // to the chosen colour is not added a second time.
+                                // Similar names are lower-cased to match ValueRequest and the
+                                // CurrentTag check. A similar colour equal to the chosen colour is
+                                // not added a second time.
                                 if (item.ValueRequest.Equals(similarColor.ToLower()))
                                 {
-                                    if (!similarColor.Equals(Utilities.CurrentTag))
+                                    if (!similarColor.ToLower().Equals(Utilities.CurrentTag))
                                     {
                                         item.IsSelect = null;
                                         item.IsSelectSimilarColor = true;
@@ -486,7 +486,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels.FeatureParam
                 {
                     // With "include similar" on but nothing chosen, every chosen or similar colour
                     // is reset and its summary entry removed.
-                    Utilities.IsResetColor = false;
+                    Utilities.IsResetColor = true;
                     foreach (VehicleColorItem item in VehicleColorList)
                     {
                         if (!item.IsSelect.HasValue || item.IsSelect.GetValueOrDefault())

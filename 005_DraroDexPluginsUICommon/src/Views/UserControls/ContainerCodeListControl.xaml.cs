@@ -1,3 +1,4 @@
+using DraroDex.Plugins.Logic.Common.Common.Helper;
 using DraroDex.Plugins.Logic.Common.Common.CSVHelper;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using static DraroDex.Plugins.Logic.Common.Constants;
@@ -106,7 +107,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                 System.Windows.Forms.OpenFileDialog file = new System.Windows.Forms.OpenFileDialog() { RestoreDirectory = true, Filter = "CSV File (.csv)|*.csv" };
                 int ErrorLineCount = 0;
 
-                if (file.ShowDialog((System.Windows.Forms.IWin32Window)System.Windows.Application.Current.MainWindow.Owner) == System.Windows.Forms.DialogResult.OK)
+                if (file.ShowDialog(DialogOwner.Of(System.Windows.Application.Current.MainWindow.Owner)) == System.Windows.Forms.DialogResult.OK)
                 {
                     string base64 = string.Empty;
                     List<CSVErrorDetail> CSVErrorDetails = new List<CSVErrorDetail>();
@@ -149,7 +150,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                                 _ViewModel.IsLoaded = false;
                             });
                             _ViewModel.FilterButtonText = Logic.Common.Properties.Resources.Cancel;
-                            _ViewModel.ImportCSV();
+                            return _ViewModel.ImportCSV();
                         }, _CancelTokenSource.Token, TaskCreationOptions.None, TaskScheduler.Current).ContinueWith((t) =>
                         {
                             this.Dispatcher.Invoke(() =>
@@ -165,7 +166,10 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                                     this.DataContext = _ViewModel;
                                 _ViewModel.IsLoaded = true;
                                 _ViewModel.FilterButtonText = Logic.Common.Properties.Resources.Search;
-                                MessageBoxHub.ShowBasicDialog(Logic.Common.Properties.Resources.ImportContainerCSVSuccessMessage, string.Empty, MessageLayoutType.YesOnly, Logic.Common.Properties.Resources.ReopenDraroDexMessage);
+                                if (t.IsFaulted)
+                                    Utilities.WriteLogException(t.Exception.ToString(), nameof(ImportButton_Click));
+                                else if (t.IsCompletedSuccessfully && t.Result)
+                                    MessageBoxHub.ShowBasicDialog(Logic.Common.Properties.Resources.ImportContainerCSVSuccessMessage, string.Empty, MessageLayoutType.YesOnly, Logic.Common.Properties.Resources.ReopenDraroDexMessage);
                                 SearchContainerData();
                             });
                         });

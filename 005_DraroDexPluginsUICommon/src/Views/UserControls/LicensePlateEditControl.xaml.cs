@@ -1,3 +1,4 @@
+using DraroDex.Plugins.Logic.Common.Common.Helper;
 using DraroDex.Plugins.Logic.Common;
 using DraroDex.Plugins.Logic.Common.Common.Utitlity;
 using static DraroDex.Plugins.Logic.Common.Constants;
@@ -218,9 +219,9 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                throw;
+                Utilities.WriteLogException(ex.ToString(), MethodBase.GetCurrentMethod().Name);
             }
         }
 
@@ -240,7 +241,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
 
                 // The dialog is owned by the main window's owner so it is modal to the host
                 // window.
-                if (openFileDialog.ShowDialog((WinForms.IWin32Window)(object)Application.Current.MainWindow.Owner) == WinForms.DialogResult.OK)
+                if (openFileDialog.ShowDialog(DialogOwner.Of(Application.Current.MainWindow.Owner)) == WinForms.DialogResult.OK)
                 {
                     // The flag is set and then cleared at once, so it is only true while this
                     // handler runs.
@@ -551,6 +552,12 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
             if (!CanChangeServer())
             {
                 e.Handled = true;
+                if (e.RemovedItems.Count > 0)
+                {
+                    cboServers.SelectionChanged -= new SelectionChangedEventHandler(ComboBox_SelectionChanged);
+                    cboServers.SelectedItem = e.RemovedItems[0];
+                    cboServers.SelectionChanged += new SelectionChangedEventHandler(ComboBox_SelectionChanged);
+                }
             }
         }
         #endregion

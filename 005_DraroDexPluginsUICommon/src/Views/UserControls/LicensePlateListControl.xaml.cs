@@ -1,6 +1,7 @@
 namespace DraroDex.Plugins.UI.Common.Views.UserControls
 {
-    using System.Windows.Markup;
+    using DraroDex.Plugins.Logic.Common.Common.Helper;
+using System.Windows.Markup;
     using System.Windows;
     using System.Windows.Controls.Primitives;
     using System.Windows.Controls;
@@ -136,7 +137,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                 };
 
                 int numberOfItemImport = 0;
-                if (dlg.ShowDialog((System.Windows.Forms.IWin32Window)System.Windows.Application.Current.MainWindow.Owner) == WinForms.DialogResult.OK)
+                if (dlg.ShowDialog(DialogOwner.Of(System.Windows.Application.Current.MainWindow.Owner)) == WinForms.DialogResult.OK)
                 {
                     string base64 = string.Empty;
 
@@ -174,6 +175,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                         // From a UI event handler TaskScheduler.Current is the default scheduler,
                         // so ImportCSV runs off the UI thread. Every control change inside is
                         // therefore marshalled through the Dispatcher.
+                        var imported = false;
                         await Task.Factory.StartNew(() =>
                         {
                             SpWaitLoadingBody.Dispatcher.Invoke(() =>
@@ -186,7 +188,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
 
                             this._ViewModel.FilterButtonText = Properties.Resources.Cancel;
                             this._ViewModel.LPRCodeCSVFile = base64;
-                            this._ViewModel.ImportCSV();
+                            imported = this._ViewModel.ImportCSV();
 
                         }, _CancelTokenSource.Token, TaskCreationOptions.None, TaskScheduler.Current).ContinueWith(t =>
                         {
@@ -209,8 +211,16 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                                 this._ViewModel.IsLoaded = true;
                                 _ViewModel.FilterButtonText = Properties.Resources.Search;
 
-                                MessageBoxHub.ShowBasicDialog(string.Format(Properties.Resources.FileImportSuccessful, string.Empty),
-                                       Properties.Resources.ContainerCodeTitle, MessageLayoutType.Warning, Properties.Resources.ReopenDraroDexMessage);
+                                if (t.IsFaulted || !imported)
+                                {
+                                    if (t.IsFaulted)
+                                        Utilities.WriteLogException(t.Exception.ToString(), MethodBase.GetCurrentMethod().Name);
+                                    MessageBoxHub.ShowBasicDialog(string.Format(Properties.Resources.FileImportFailed, string.Empty),
+                                           Properties.Resources.ContainerCodeTitle, MessageLayoutType.Warning);
+                                }
+                                else
+                                    MessageBoxHub.ShowBasicDialog(string.Format(Properties.Resources.FileImportSuccessful, string.Empty),
+                                           Properties.Resources.ContainerCodeTitle, MessageLayoutType.Warning, Properties.Resources.ReopenDraroDexMessage);
 
                                 this.SearchLicensePlateData();
                             });

@@ -1,3 +1,4 @@
+using DraroDex.Plugins.Logic.Common.Common.Helper;
 using System;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
@@ -160,7 +161,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                     RestoreDirectory = true,
                     Filter = "Image Files (*.bmp;*.jpg;*.jpeg;*.png;*.webp)|*.BMP;*.JPG;*.JPEG;*.PNG;*.WEBP"
                 };
-                if (fileDialog.ShowDialog((System.Windows.Forms.IWin32Window)Application.Current.MainWindow.Owner) == System.Windows.Forms.DialogResult.OK)
+                if (fileDialog.ShowDialog(DialogOwner.Of(Application.Current.MainWindow.Owner)) == System.Windows.Forms.DialogResult.OK)
                 {
                     BitmapImage image = LoadImage(fileDialog.FileName);
                     if (IsImageTooSmall(image))

@@ -1,3 +1,4 @@
+using DraroDex.Plugins.Logic.Common.Common.Helper;
 using DraroDex.Plugins.Logic.Common.Common;
 using DraroDex.Plugins.Logic.Common.ViewModels;
 using DraroDex.Plugins.UI.Common.Common.Utility;
@@ -156,9 +157,9 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                     Filter = "Image Files (*.bmp;*.jpg;*.jpeg;*.png;*.webp)|*.BMP;*.JPG;*.JPEG;*.PNG;*.WEBP"
                 };
 
-                // The WPF owner window is cast to the WinForms IWin32Window for the dialog parent,
-                // so this throws if that owner does not implement it. The catch below logs it.
-                if (openFileDlg.ShowDialog((System.Windows.Forms.IWin32Window)Application.Current.MainWindow.Owner) == System.Windows.Forms.DialogResult.OK)
+                // The dialog is parented to the native handle of the main window's WPF owner, if
+                // it has one.
+                if (openFileDlg.ShowDialog(DialogOwner.Of(Application.Current.MainWindow.Owner)) == System.Windows.Forms.DialogResult.OK)
                 {
                     // The handler gets the canvas and rectangle so it can draw the detected face
                     // box. The drop area is hidden only after the handler returns.

@@ -126,7 +126,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                     RestoreDirectory = true,
                     Filter = "Image Files (*.bmp;*.jpg;*.jpeg;*.png;*.webp)|*.BMP;*.JPG;*.JPEG;*.PNG;*.WEBP",
                 };
-                if (screen.ShowDialog((System.Windows.Forms.IWin32Window)Application.Current.MainWindow.Owner) == System.Windows.Forms.DialogResult.OK)
+                if (screen.ShowDialog(DialogOwner.Of(Application.Current.MainWindow.Owner)) == System.Windows.Forms.DialogResult.OK)
                 {
 
                     BitmapImage imageBitmap = new BitmapImage();
