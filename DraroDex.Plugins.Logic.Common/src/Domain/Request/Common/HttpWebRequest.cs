@@ -161,13 +161,13 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Request.Common
             // The framework refuses a body on GET; reflection clears the internal
             // ContentBodyNotAllowed flag on the request's current method so a body can be written.
             Type type = request.GetType();
-            // Relies on private framework member names; if they are missing, prop1 or f1 is null
-            // and a NullReferenceException follows.
-            System.Reflection.PropertyInfo prop1 = type.GetProperty("CurrentMethod", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-            object obj = prop1.GetValue(request);
-            Type type1 = obj.GetType();
-            var f1 = type1.GetField("ContentBodyNotAllowed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-            f1.SetValue(obj, false);
+            // Relies on private framework member names; if they are missing, currentMethodProperty
+            // or contentBodyNotAllowedField is null and a NullReferenceException follows.
+            System.Reflection.PropertyInfo currentMethodProperty = type.GetProperty("CurrentMethod", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            object currentMethod = currentMethodProperty.GetValue(request);
+            Type currentMethodType = currentMethod.GetType();
+            var contentBodyNotAllowedField = currentMethodType.GetField("ContentBodyNotAllowed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            contentBodyNotAllowedField.SetValue(currentMethod, false);
 
             // The writer is disposed before GetResponse so the body is flushed and the stream
             // closed first.
