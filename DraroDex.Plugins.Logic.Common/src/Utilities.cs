@@ -355,12 +355,12 @@ namespace DraroDex.Plugins.Logic.Common
                 {
                     if (count > 1)
                     {
-                        string tmp = "";
+                        string underscores = "";
                         for (int i = 0; i < count / 2; i++)
                         {
-                            tmp += "_";
+                            underscores += "_";
                         }
-                        result += tmp;
+                        result += underscores;
                     }
 
                     result += c;
@@ -371,12 +371,12 @@ namespace DraroDex.Plugins.Logic.Common
             // runs when it meets another character.
             if (count > 1)
             {
-                string tmp = "";
+                string underscores = "";
                 for (int i = 0; i < count / 2; i++)
                 {
-                    tmp += "_";
+                    underscores += "_";
                 }
-                result += tmp;
+                result += underscores;
             }
             return result;
         }
@@ -585,16 +585,16 @@ namespace DraroDex.Plugins.Logic.Common
                 }
                 else
                 {
-                    var objList = (IList)property.GetValue(objResult);
-                    var obj2List = (IList)property.GetValue(obj);
+                    var copyList = (IList)property.GetValue(objResult);
+                    var sourceList = (IList)property.GetValue(obj);
 
                     // List items are deep-copied into the list the new instance created itself. If
                     // the constructor leaves that list null, the property stays null.
-                    if (objList != null && obj2List != null)
+                    if (copyList != null && sourceList != null)
                     {
-                        foreach (var obj1 in obj2List)
+                        foreach (var sourceItem in sourceList)
                         {
-                            objList.Add(DeepCopy(obj1));
+                            copyList.Add(DeepCopy(sourceItem));
                         }
                     }
                 }
