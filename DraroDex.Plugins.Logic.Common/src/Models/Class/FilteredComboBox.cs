@@ -225,9 +225,9 @@ namespace DraroDex.Plugins.Logic.Common.Models.Class
             // check item with text 
             var o_dataItem = (DataItem)value;
             string strDisplayText = o_dataItem.DisplayText.ToLower();
-            var result_1 = strDisplayText.StartsWith(Text, StringComparison.OrdinalIgnoreCase);
-            var result_2 = strDisplayText.IndexOf(Text.ToLower(), StringComparison.OrdinalIgnoreCase) >= 0;
-            return result_1 || result_2;
+            var startsWithText = strDisplayText.StartsWith(Text, StringComparison.OrdinalIgnoreCase);
+            var containsText = strDisplayText.IndexOf(Text.ToLower(), StringComparison.OrdinalIgnoreCase) >= 0;
+            return startsWithText || containsText;
         }
 
         /// <summary>
