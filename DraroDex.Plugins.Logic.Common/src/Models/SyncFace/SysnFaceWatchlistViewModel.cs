@@ -2262,10 +2262,8 @@ namespace DraroDex.Plugins.Logic.Common.Models.SyncFace
             try
             {
                 _HasExceptionErrorRequest = false;
-                var isHttps = serverItem.HttpCheck ? "http" : "https";
-                var portHttp = serverItem.HttpCheck ? (serverItem.HttpPort is null ? "8090" : serverItem.HttpPort) : (serverItem.HttpsPort is null ? "8091" : serverItem.HttpsPort);
-                var schema = isHttps;
-                var port = portHttp;
+                var schema = serverItem.HttpCheck ? "http" : "https";
+                var port = serverItem.HttpCheck ? (serverItem.HttpPort is null ? "8090" : serverItem.HttpPort) : (serverItem.HttpsPort is null ? "8091" : serverItem.HttpsPort);
 
                 responseString.Url = new StringBuilder()
                     .Append(schema)
