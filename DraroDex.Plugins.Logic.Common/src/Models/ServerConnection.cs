@@ -20,7 +20,7 @@ namespace DraroDex.Plugins.Logic.Common.Models
         /// <summary>
         /// サーバーHTTPポート
         /// </summary>
-        public int Port { get; set; } = int.Parse("8090");
+        public int Port { get; set; } = int.Parse(AppConstant.DefaultPortHttp);
 
         /// <summary>
         /// Server ユーザ名

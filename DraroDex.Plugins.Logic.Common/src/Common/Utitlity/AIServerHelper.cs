@@ -268,7 +268,7 @@ namespace DraroDex.Plugins.Logic.Common.Common.Utitlity
                 // An empty port falls back to 8091.
                 int PortHttp = !string.IsNullOrEmpty(serverItem.HttpPort) ? int.Parse(serverItem.HttpPort) : int.Parse("8091");
                 // For HTTPS, an empty port or "0" also falls back to 8091.
-                int PortHttps = !string.IsNullOrEmpty(serverItem.HttpsPort) && serverItem.HttpsPort != "0" ? int.Parse(serverItem.HttpsPort) : int.Parse("8091");
+                int PortHttps = !string.IsNullOrEmpty(serverItem.HttpsPort) && serverItem.HttpsPort != "0" ? int.Parse(serverItem.HttpsPort) : int.Parse(AppConstant.DefaultPortHttps);
                 var HttpCheck = serverItem.HttpCheck;
                 var HttpsCheck = serverItem.HttpsCheck;
 

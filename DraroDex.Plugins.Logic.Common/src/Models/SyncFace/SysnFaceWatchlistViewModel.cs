@@ -2263,7 +2263,7 @@ namespace DraroDex.Plugins.Logic.Common.Models.SyncFace
             {
                 _HasExceptionErrorRequest = false;
                 var schema = serverItem.HttpCheck ? "http" : "https";
-                var port = serverItem.HttpCheck ? (serverItem.HttpPort is null ? "8090" : serverItem.HttpPort) : (serverItem.HttpsPort is null ? "8091" : serverItem.HttpsPort);
+                var port = serverItem.HttpCheck ? (serverItem.HttpPort is null ? AppConstant.DefaultPortHttp : serverItem.HttpPort) : (serverItem.HttpsPort is null ? AppConstant.DefaultPortHttps : serverItem.HttpsPort);
 
                 responseString.Url = new StringBuilder()
                     .Append(schema)
