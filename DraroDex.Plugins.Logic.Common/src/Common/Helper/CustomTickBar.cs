@@ -24,14 +24,14 @@ namespace DraroDex.Plugins.Logic.Common.Common.Helper
 
             var tickTitles = list.ToArray();
 
-            FormattedText gg;
+            FormattedText titleText;
             Size size = new Size(this.ActualWidth, this.ActualHeight);
             double time = this.Maximum - this.Minimum;
-            double m = this.ReservedSpace * 0.5;
+            double halfReservedSpace = this.ReservedSpace * 0.5;
             size.Width = size.Width - this.ReservedSpace;
             // Pixels per tick step. Example: width 220, reserved space 20, frequency 5, range 0 to
             // 10 gives 200 * 5 / 10 = 100.
-            double x = size.Width * this.TickFrequency / (this.Maximum - this.Minimum);
+            double tickSpacing = size.Width * this.TickFrequency / (this.Maximum - this.Minimum);
 
             int i = 0;
             // With range 10 and frequency 5 this runs for 0, 5 and 10, so three steps match the
@@ -50,13 +50,13 @@ namespace DraroDex.Plugins.Logic.Common.Common.Helper
                     title_name = string.Empty;
                     Utilities.WriteLogException(ex.Message, System.Reflection.MethodBase.GetCurrentMethod().Name);
                 }
-                gg = new FormattedText(title_name, System.Globalization.CultureInfo.GetCultureInfo("en-us"),
+                titleText = new FormattedText(title_name, System.Globalization.CultureInfo.GetCultureInfo("en-us"),
                     System.Windows.FlowDirection.LeftToRight, new Typeface("Roboto"), 12, (Brush)new BrushConverter().ConvertFromString("#8F9196"),
                     VisualTreeHelper.GetDpi(this).PixelsPerDip);
 
                 // Half of the reserved space is added back so the first label sits over the thumb
                 // centre; 45 is a fixed vertical offset from the top.
-                dc.DrawText(gg, new Point(x * i + m - gg.Width / 2, 45));
+                dc.DrawText(titleText, new Point(tickSpacing * i + halfReservedSpace - titleText.Width / 2, 45));
                 i += 1;
             }
             base.OnRender(dc);
