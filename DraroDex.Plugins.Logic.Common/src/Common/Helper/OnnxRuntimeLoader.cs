@@ -48,8 +48,8 @@ namespace DraroDex.Plugins.Logic.Common.Common.Helper
 
                 // The inner Path.Combine takes one argument and returns it unchanged; backslashes
                 // fix the layout to Windows.
-                string ex_tol_libPath = Path.Combine(pluginFolder, Path.Combine("ExternalTools\\Cod\\Libs"));
-                _dllDirHandle = AddDllDirectory(ex_tol_libPath);
+                string externalToolsLibPath = Path.Combine(pluginFolder, Path.Combine("ExternalTools\\Cod\\Libs"));
+                _dllDirHandle = AddDllDirectory(externalToolsLibPath);
                 // A zero handle means failure; the handle is kept for the life of the process and
                 // never removed.
                 if (_dllDirHandle == IntPtr.Zero)
