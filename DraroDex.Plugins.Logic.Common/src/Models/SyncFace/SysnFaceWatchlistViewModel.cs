@@ -640,9 +640,9 @@ namespace DraroDex.Plugins.Logic.Common.Models.SyncFace
             set
             {
                 _IsActiveCopyButton = value;
-                var v = _IsActiveCopyButton && _IsActiveGetButton ? true : false;
-                _IsActiveCheckboxSelectItems = v;
-                _IsEnableFilter = v;
+                var bothButtonsActive = _IsActiveCopyButton && _IsActiveGetButton ? true : false;
+                _IsActiveCheckboxSelectItems = bothButtonsActive;
+                _IsEnableFilter = bothButtonsActive;
                 OnPropertyChanged(nameof(IsActiveCopyButton));
                 OnPropertyChanged(nameof(IsEnableFilter));
                 OnPropertyChanged(nameof(IsActiveCheckboxSelectItems));
@@ -665,9 +665,9 @@ namespace DraroDex.Plugins.Logic.Common.Models.SyncFace
             set
             {
                 _IsActiveGetButton = value;
-                var v = _IsActiveCopyButton && _IsActiveGetButton ? true : false;
-                _IsActiveCheckboxSelectItems = v;
-                _IsEnableFilter = v;
+                var bothButtonsActive = _IsActiveCopyButton && _IsActiveGetButton ? true : false;
+                _IsActiveCheckboxSelectItems = bothButtonsActive;
+                _IsEnableFilter = bothButtonsActive;
                 OnPropertyChanged(nameof(IsActiveGetButton));
                 OnPropertyChanged(nameof(IsEnableFilter));
                 OnPropertyChanged(nameof(IsActiveCheckboxSelectItems));
