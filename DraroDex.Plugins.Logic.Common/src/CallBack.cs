@@ -277,7 +277,7 @@ namespace DraroDex.Plugins.Logic.Common
                 for (var i = 0; i < BaseThumbnails.Count; i++)
                 {
                     BaseThumbnails[i].IsSelected = false;
-                    BaseThumbnails[i].SelectedBorder = "#212228";
+                    BaseThumbnails[i].SelectedBorder = AppConstant.DefaultBorderColor;
                 }
             }
 

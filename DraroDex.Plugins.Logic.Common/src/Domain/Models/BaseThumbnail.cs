@@ -165,7 +165,7 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Models
         /// Starts as a hex color string that the view binds as the selection border. Dispose sets
         /// it to null, so a binding still attached after Dispose receives null.
         /// </summary>
-        private string _SelectedBorder = "#212228";
+        private string _SelectedBorder = AppConstant.DefaultBorderColor;
         private bool _IsMouseMove = false;
         public string SelectedBorder
         {
