@@ -2671,7 +2671,7 @@ namespace DraroDex.Plugins.Logic.Common
                 {
                     Code = "00000",
                     Message = "OK",
-                    SrvId = "9999"
+                    SrvId = AppConstant.AIServerID
                 }
             };
         }

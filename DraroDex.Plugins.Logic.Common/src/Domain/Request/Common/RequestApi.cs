@@ -762,7 +762,7 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Request.Common
                 var url = clientAPI.GetInterfaceUrl("matchinglist/list");
                 // The server id field is forced to the fixed value "9999" on every matchinglist
                 // call. Any value the caller placed in SrvId is overwritten.
-                itemRequest.SrvId = "9999";
+                itemRequest.SrvId = AppConstant.AIServerID;
 
                 var strResult = clientAPI.PostMethodWithBodyRequest(url, itemRequest.ToJson(), 20 * 1000);
                 if (!string.IsNullOrEmpty(strResult))
@@ -796,7 +796,7 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Request.Common
                 }
 
                 var url = clientAPI.GetInterfaceUrl("matchinglist/list");
-                itemRequest.SrvId = "9999";
+                itemRequest.SrvId = AppConstant.AIServerID;
 
                 // This overload waits 60 s, longer than the 20 s used elsewhere. It returns any
                 // reply that has a status body, including a "false" one, unlike the clientAPI
@@ -827,7 +827,7 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Request.Common
                     return null;
 
                 var url = clientAPI.GetInterfaceUrl("matchinglist/list");
-                itemRequest.SrvId = "9999";
+                itemRequest.SrvId = AppConstant.AIServerID;
 
                 var strResult = clientAPI.PostMethodWithBodyRequest(url, itemRequest.ToJson(), 20 * 1000);
 
@@ -861,7 +861,7 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Request.Common
                 itemRequest.SectionPeople = new SectionPeopleGetRequest();
 
                 var url = clientAPI.GetInterfaceUrl("matchinglist/list");
-                itemRequest.SrvId = "9999";
+                itemRequest.SrvId = AppConstant.AIServerID;
 
                 var strResult = clientAPI.PostMethodWithBodyRequest(url, itemRequest.ToJson(), 20 * 1000);
                 if (!string.IsNullOrEmpty(strResult))
@@ -890,7 +890,7 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Request.Common
                 itemRequest.SectionVehicle = new SectionVehicleGetRequest();
 
                 var url = clientAPI.GetInterfaceUrl("matchinglist/list");
-                itemRequest.SrvId = "9999";
+                itemRequest.SrvId = AppConstant.AIServerID;
 
                 var strResult = clientAPI.PostMethodWithBodyRequest(url, itemRequest.ToJson(), 20 * 1000);
                 if (!string.IsNullOrEmpty(strResult))
@@ -921,7 +921,7 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Request.Common
 
                 // The fixed "9999" server id is placed in the path between the section and the
                 // list id. Example: section "face" with id 12 gives matchinglist/face/9999/12.
-                var urlString = $"matchinglist/{section}/{"9999"}/{matchingListID}";
+                var urlString = $"matchinglist/{section}/{AppConstant.AIServerID}/{matchingListID}";
                 var url = clientAPI.GetInterfaceUrl(urlString);
                 var strResult = clientAPI.DeleteMethodWithQueryParameter(url);
                 if (!string.IsNullOrEmpty(strResult))
@@ -954,7 +954,7 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Request.Common
                 itemRequest.SectionLPR = new SectionLPRGetRequest();
 
                 var url = clientAPI.GetInterfaceUrl("matchinglist/list");
-                itemRequest.SrvId = "9999";
+                itemRequest.SrvId = AppConstant.AIServerID;
 
                 var strResult = clientAPI.PostMethodWithBodyRequest(url, itemRequest.ToJson(), 20 * 1000);
                 if (!string.IsNullOrEmpty(strResult))
@@ -987,7 +987,7 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Request.Common
                 var url = clientAPI.GetInterfaceUrl($"matchinglist/{matchingListID}");
                 // The fixed server id is set before serialising, so it is always part of the PUT
                 // body.
-                itemRequest.SrvID = "9999";
+                itemRequest.SrvID = AppConstant.AIServerID;
                 var strResult = clientAPI.PutMethodWithBodyRequest(url, itemRequest.ToJson());
                 if (!string.IsNullOrEmpty(strResult))
                 {
@@ -1019,7 +1019,7 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Request.Common
                 }
 
                 var url = clientAPI.GetInterfaceUrl($"matchinglist");
-                itemRequest.SrvID = "9999";
+                itemRequest.SrvID = AppConstant.AIServerID;
 
                 var strResult = clientAPI.PostMethodWithBodyRequest(url, itemRequest.ToJson(), 20 * 1000);
                 if (!string.IsNullOrEmpty(strResult))
@@ -1051,7 +1051,7 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Request.Common
                 }
 
                 var url = clientAPI.GetInterfaceUrl($"matchinglist/{matchingListID}");
-                itemRequest.SrvID = "9999";
+                itemRequest.SrvID = AppConstant.AIServerID;
 
                 string strResult = string.Empty;
                 // The blocking PUT runs on a pool thread so the calling thread stays free.
@@ -1090,7 +1090,7 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Request.Common
                 }
 
                 var url = clientAPI.GetInterfaceUrl($"matchinglist");
-                itemRequest.SrvID = "9999";
+                itemRequest.SrvID = AppConstant.AIServerID;
 
                 string strResult = string.Empty;
                 // The POST runs on a pool thread. The result is read only after the await, so the
@@ -1156,7 +1156,7 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Request.Common
 
 
                 var url = clientAPI.GetInterfaceUrl("matchinglist/list");
-                itemRequest.SrvId = "9999";
+                itemRequest.SrvId = AppConstant.AIServerID;
 
                 var strResult = clientAPI.PostMethodWithBodyRequest(url, itemRequest.ToJson(), 20 * 1000);
 
@@ -1249,7 +1249,7 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Request.Common
                 itemRequest.SectionVehicle = new SectionVehicleGetRequest();
 
                 var url = clientAPI.GetInterfaceUrl("matchinglist/list");
-                itemRequest.SrvId = "9999";
+                itemRequest.SrvId = AppConstant.AIServerID;
 
                 var strResult = clientAPI.PostMethodWithBodyRequest(url, itemRequest.ToJson(), 20 * 1000);
                 if (!string.IsNullOrEmpty(strResult))
@@ -1516,7 +1516,7 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Request.Common
                 itemRequest.SectionLPR = new SectionLPRGetRequest();
 
                 var url = clientAPI.GetInterfaceUrl("matchinglist/list");
-                itemRequest.SrvId = "9999";
+                itemRequest.SrvId = AppConstant.AIServerID;
 
                 var strResult = clientAPI.PostMethodWithBodyRequest(url, itemRequest.ToJson(), 20 * 1000);
                 if (!string.IsNullOrEmpty(strResult))
@@ -1552,7 +1552,7 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Request.Common
                 itemRequest.SectionContainer = new SectionContainerGetRequest();
 
                 var url = clientAPI.GetInterfaceUrl("matchinglist/list");
-                itemRequest.SrvId = "9999";
+                itemRequest.SrvId = AppConstant.AIServerID;
 
                 var strResult = clientAPI.PostMethodWithBodyRequest(url, itemRequest.ToJson(), 20 * 1000);
                 if (!string.IsNullOrEmpty(strResult))
@@ -1738,7 +1738,7 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Request.Common
                 itemRequest.SectionOCR = new SectionOCRGetRequest();
 
                 var url = clientAPI.GetInterfaceUrl("matchinglist/list");
-                itemRequest.SrvId = "9999";
+                itemRequest.SrvId = AppConstant.AIServerID;
 
                 var strResult = clientAPI.PostMethodWithBodyRequest(url, itemRequest.ToJson(), 20 * 1000);
                 if (!string.IsNullOrEmpty(strResult))
@@ -1772,7 +1772,7 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Request.Common
                 itemRequest.SectionOCR = new SectionOCRGetRequest();
 
                 var url = clientAPI.GetInterfaceUrl("matchinglist/list");
-                itemRequest.SrvId = "9999";
+                itemRequest.SrvId = AppConstant.AIServerID;
 
                 var strResult = clientAPI.PostMethodWithBodyRequest(url, itemRequest.ToJson(), 20 * 1000);
                 if (!string.IsNullOrEmpty(strResult))
@@ -1807,7 +1807,7 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Request.Common
                 itemRequest.SectionContainer = new SectionContainerGetRequest();
 
                 var url = clientAPI.GetInterfaceUrl("matchinglist/list");
-                itemRequest.SrvId = "9999";
+                itemRequest.SrvId = AppConstant.AIServerID;
 
                 var strResult = clientAPI.PostMethodWithBodyRequest(url, itemRequest.ToJson(), 20 * 1000);
                 if (!string.IsNullOrEmpty(strResult))
@@ -1840,7 +1840,7 @@ namespace DraroDex.Plugins.Logic.Common.Domain.Request.Common
                 itemRequest.SectionContainer = new SectionContainerGetRequest();
 
                 var url = clientAPI.GetInterfaceUrl("matchinglist/list");
-                itemRequest.SrvId = "9999";
+                itemRequest.SrvId = AppConstant.AIServerID;
 
                 var strResult = clientAPI.PostMethodWithBodyRequest(url, itemRequest.ToJson(), 20 * 1000);
                 if (!string.IsNullOrEmpty(strResult))
