@@ -640,9 +640,9 @@ namespace DraroDex.Plugins.Logic.Common.Models.SyncFace
             set
             {
                 _IsActiveCopyButton = value;
-                var v = _IsActiveCopyButton && _IsActiveGetButton ? true : false;
-                _IsActiveCheckboxSelectItems = v;
-                _IsEnableFilter = v;
+                var bothButtonsActive = _IsActiveCopyButton && _IsActiveGetButton ? true : false;
+                _IsActiveCheckboxSelectItems = bothButtonsActive;
+                _IsEnableFilter = bothButtonsActive;
                 OnPropertyChanged(nameof(IsActiveCopyButton));
                 OnPropertyChanged(nameof(IsEnableFilter));
                 OnPropertyChanged(nameof(IsActiveCheckboxSelectItems));
@@ -665,9 +665,9 @@ namespace DraroDex.Plugins.Logic.Common.Models.SyncFace
             set
             {
                 _IsActiveGetButton = value;
-                var v = _IsActiveCopyButton && _IsActiveGetButton ? true : false;
-                _IsActiveCheckboxSelectItems = v;
-                _IsEnableFilter = v;
+                var bothButtonsActive = _IsActiveCopyButton && _IsActiveGetButton ? true : false;
+                _IsActiveCheckboxSelectItems = bothButtonsActive;
+                _IsEnableFilter = bothButtonsActive;
                 OnPropertyChanged(nameof(IsActiveGetButton));
                 OnPropertyChanged(nameof(IsEnableFilter));
                 OnPropertyChanged(nameof(IsActiveCheckboxSelectItems));
@@ -2262,10 +2262,8 @@ namespace DraroDex.Plugins.Logic.Common.Models.SyncFace
             try
             {
                 _HasExceptionErrorRequest = false;
-                var isHttps = serverItem.HttpCheck ? "http" : "https";
-                var portHttp = serverItem.HttpCheck ? (serverItem.HttpPort is null ? "8090" : serverItem.HttpPort) : (serverItem.HttpsPort is null ? "8091" : serverItem.HttpsPort);
-                var schema = isHttps;
-                var port = portHttp;
+                var schema = serverItem.HttpCheck ? "http" : "https";
+                var port = serverItem.HttpCheck ? (serverItem.HttpPort is null ? AppConstant.DefaultPortHttp : serverItem.HttpPort) : (serverItem.HttpsPort is null ? AppConstant.DefaultPortHttps : serverItem.HttpsPort);
 
                 responseString.Url = new StringBuilder()
                     .Append(schema)
