@@ -1702,7 +1702,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     // In messaging mode, the update is queued as a message, and the code waits up
                     // to 1800 for the reply. Without a reply, response stays null and the entry's
                     // status is left unchanged.
-                    if (Utilities.GetNetworkCommunicationMode() == (int)Constants.NetworkCommunicationMode.MessagingByClean4Model)
+                    if (Utilities.GetNetworkCommunicationMode() == Constants.NetworkCommunicationMode.MessagingByClean4Model)
                     {
                         iAGMessage message = new iAGMessage
                         {
@@ -1758,7 +1758,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     // remove face item from selected
                     DeleteMatchingResponse response = null;
                     // hardcode for Desktop Console
-                    if (Utilities.GetNetworkCommunicationMode() == (int)Constants.NetworkCommunicationMode.MessagingByClean4Model)
+                    if (Utilities.GetNetworkCommunicationMode() == Constants.NetworkCommunicationMode.MessagingByClean4Model)
                     {
                         var wRequestId = Guid.NewGuid();
                         iAGMessage message = new iAGMessage

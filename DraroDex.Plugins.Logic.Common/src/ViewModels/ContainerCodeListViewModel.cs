@@ -1097,7 +1097,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 // Under CloudBridge the request is queued in DraroDexMessage and sent through
                 // the bridge, and the thread then blocks until the reply arrives. The message is
                 // removed from the queue only when a response came back.
-                if (Utilities.GetNetworkCommunicationMode() == (int)Constants.NetworkCommunication.CloudBridge)
+                if (Utilities.GetNetworkCommunicationMode() == Constants.NetworkCommunication.CloudBridge)
                 {
                     iAGMessage ctrlMsg = new iAGMessage()
                     {
@@ -1603,7 +1603,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                         BaseResponse baseResponse = null;
                         Guid messageID = Guid.NewGuid();
 
-                        if (Utilities.GetNetworkCommunicationMode() == (int)Constants.NetworkCommunication.CloudBridge)
+                        if (Utilities.GetNetworkCommunicationMode() == Constants.NetworkCommunication.CloudBridge)
                         {
                             iAGMessage ctrlMsg = new iAGMessage()
                             {
@@ -1757,7 +1757,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                             LicensePlateResultResponse licensePlateResultResponse = null;
                             Guid messageID = Guid.NewGuid();
 
-                            if (Utilities.GetNetworkCommunicationMode() == (int)Constants.NetworkCommunication.CloudBridge)
+                            if (Utilities.GetNetworkCommunicationMode() == Constants.NetworkCommunication.CloudBridge)
                             {
                                 iAGMessage ctrlMsg = new iAGMessage()
                                 {
@@ -1826,7 +1826,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                             BaseResponse baseResponse = null;
                             Guid messageID = Guid.NewGuid();
 
-                            if (Utilities.GetNetworkCommunicationMode() == (int)Constants.NetworkCommunication.CloudBridge)
+                            if (Utilities.GetNetworkCommunicationMode() == Constants.NetworkCommunication.CloudBridge)
                             {
                                 iAGMessage ctrlMsg = new iAGMessage()
                                 {
@@ -1920,7 +1920,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 BaseResponse baseResponse = null;
                 Guid messageID = Guid.NewGuid();
 
-                if (Utilities.GetNetworkCommunicationMode() == (int)Constants.NetworkCommunication.CloudBridge)
+                if (Utilities.GetNetworkCommunicationMode() == Constants.NetworkCommunication.CloudBridge)
                 {
                     iAGMessage ctrlMsg = new iAGMessage()
                     {
@@ -2167,7 +2167,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
 
                     Guid messageID = Guid.NewGuid();
 
-                    if (Utilities.GetNetworkCommunicationMode() == (int)Constants.NetworkCommunication.CloudBridge)
+                    if (Utilities.GetNetworkCommunicationMode() == Constants.NetworkCommunication.CloudBridge)
                     {
                         iAGMessage ctrlMsg = new iAGMessage()
                         {
@@ -2263,7 +2263,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 GetLicensePlateResponse getLicensePlateResponse = null;
 
                 Guid messageID = Guid.NewGuid();
-                if (Utilities.GetNetworkCommunicationMode() == (int)Constants.NetworkCommunication.CloudBridge)
+                if (Utilities.GetNetworkCommunicationMode() == Constants.NetworkCommunication.CloudBridge)
                 {
                     iAGMessage ctrlMsg = new iAGMessage()
                     {
@@ -2480,7 +2480,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             try
             {
                 Guid messageID = Guid.NewGuid();
-                if (Utilities.GetNetworkCommunicationMode() == (int)Constants.NetworkCommunication.CloudBridge)
+                if (Utilities.GetNetworkCommunicationMode() == Constants.NetworkCommunication.CloudBridge)
                 {
                     iAGMessage ctrlMsg = new iAGMessage()
                     {
@@ -2548,7 +2548,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             try
             {
                 Guid messageID = Guid.NewGuid();
-                if (Utilities.GetNetworkCommunicationMode() == (int)Constants.NetworkCommunication.CloudBridge)
+                if (Utilities.GetNetworkCommunicationMode() == Constants.NetworkCommunication.CloudBridge)
                 {
                     iAGMessage ctrlMsg = new iAGMessage()
                     {

@@ -247,7 +247,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 // the call waits up to 1800 for a reply, using the same unit as the wait helper.
                 // The message is removed from the shared list only when a reply arrives, so after
                 // a timeout it stays queued.
-                if (Utilities.GetNetworkCommunicationMode() == (int)NetworkCommunicationMode.IAGFactory_With_Matching)
+                if (Utilities.GetNetworkCommunicationMode() == NetworkCommunicationMode.IAGFactory_With_Matching)
                 {
                     iAGMessage msgInfo = new iAGMessage()
                     {
@@ -479,7 +479,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                             OCRGroupSetResponse response = null;
                             var progressingMessageHandle = Guid.NewGuid();
 
-                            if (Utilities.GetNetworkCommunicationMode() == (int)NetworkCommunicationMode.IAGFactory_With_Matching)
+                            if (Utilities.GetNetworkCommunicationMode() == NetworkCommunicationMode.IAGFactory_With_Matching)
                             {
                                 iAGMessage msgInfo = new iAGMessage()
                                 {
@@ -533,7 +533,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                             BaseResponse response = null;
                             var progressingMessageHandle = Guid.NewGuid();
 
-                            if (Utilities.GetNetworkCommunicationMode() == (int)NetworkCommunicationMode.IAGFactory_With_Matching)
+                            if (Utilities.GetNetworkCommunicationMode() == NetworkCommunicationMode.IAGFactory_With_Matching)
                             {
                                 iAGMessage msgInfo = new iAGMessage()
                                 {
@@ -597,7 +597,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                         BaseResponse response = null;
                         var progressingMessageHandle = Guid.NewGuid();
 
-                        if (Utilities.GetNetworkCommunicationMode() == (int)NetworkCommunicationMode.IAGFactory_With_Matching)
+                        if (Utilities.GetNetworkCommunicationMode() == NetworkCommunicationMode.IAGFactory_With_Matching)
                         {
                             iAGMessage msgInfo = new iAGMessage()
                             {

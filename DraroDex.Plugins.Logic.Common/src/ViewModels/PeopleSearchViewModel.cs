@@ -2685,7 +2685,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                         // In TCP mode the request is queued as a message, sent and then waited on.
                         // The message is removed from the shared list only when a response
                         // arrived.
-                        if (Utilities.GetNetworkCommunicationMode() == (int)Constants.NetworkCommunicationMode.ViaTCP)
+                        if (Utilities.GetNetworkCommunicationMode() == Constants.NetworkCommunicationMode.ViaTCP)
                         {
                             iAGMessage tcpMessageInfo = new iAGMessage
                             {

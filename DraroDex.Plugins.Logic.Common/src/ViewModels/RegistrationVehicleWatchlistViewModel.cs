@@ -294,7 +294,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     // In Mode3 the request goes out as a message and the call blocks until a reply
                     // arrives. The message is removed from DraroDexMessage only when a response
                     // came back. Without a response it stays, and resultObject remains null.
-                    if (Utilities.GetNetworkCommunicationMode() == (int)NetworkMode.Mode3)
+                    if (Utilities.GetNetworkCommunicationMode() == NetworkMode.Mode3)
                     {
                         var msg = new iAGMessage
                         {
@@ -583,7 +583,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
 
                 var messageId = Guid.NewGuid();
 
-                if (Utilities.GetNetworkCommunicationMode() == (int)NetworkMode.Mode3)
+                if (Utilities.GetNetworkCommunicationMode() == NetworkMode.Mode3)
                 {
                     var msg = new iAGMessage
                     {
