@@ -1703,7 +1703,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                         return false;
                     }
 
-                    if (ContainerCodeItemSelected.Remarks != null && ContainerCodeItemSelected.Remarks.Length > 250)
+                    if (ContainerCodeItemSelected.Remarks != null && ContainerCodeItemSelected.Remarks.Length > Constants.CharactorsLimitLength.Length_250)
                     {
                         MessageBoxHub.ShowDialogAsyncV2(Properties.Resources.PeopleWatchlistRemarkExceedMessage, Properties.Resources.Container, Constants.MessageLayoutType.OKLayout, null, true);
                         return false;

@@ -1869,7 +1869,7 @@ public class LicensePlateListViewModel : IDisposable, INotifyPropertyChanged
                 // The limits are 32 characters for the plate number, 512 for each owner name and
                 // 250 for remarks. The plate number is checked before trimming, so surrounding
                 // spaces count against the limit.
-                if (LicensePlateItemSelected.LicensePlateNumber.Length > 32)
+                if (LicensePlateItemSelected.LicensePlateNumber.Length > Constants.CharactorsLimitLength.Length_32)
                 {
                     MessageBoxHub.Show(Resources.LicensePlateNumberExceedMessage,
                         Resources.LicensePlateTitle,
@@ -1906,7 +1906,7 @@ public class LicensePlateListViewModel : IDisposable, INotifyPropertyChanged
                     return false;
                 }
 
-                if (LicensePlateItemSelected.Remarks != null && LicensePlateItemSelected.Remarks.Length > 250)
+                if (LicensePlateItemSelected.Remarks != null && LicensePlateItemSelected.Remarks.Length > Constants.CharactorsLimitLength.Length_250)
                 {
                     MessageBoxHub.Show(Resources.PeopleWatchlistRemarkExceedMessage,
                         Resources.LicensePlateTitle,

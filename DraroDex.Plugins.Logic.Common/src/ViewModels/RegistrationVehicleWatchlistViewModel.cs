@@ -119,14 +119,14 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             {
                 // Remarks are capped at 250 characters, with the same warn-then-truncate behaviour
                 // as the watchlist name.
-                if (value != null && value.Length > 250)
+                if (value != null && value.Length > Constants.CharactorsLimitLength.Length_250)
                 {
                     MessageBoxHub.ShowMessageBoxAsync(
                         Resources.PeopleWatchlistRemarkExceedMessage,
                         Resources.MenuPluginSetup,
                         MessageLayoutType.OKLayout
                     );
-                    value = value.Substring(0, 250);
+                    value = value.Substring(0, Constants.CharactorsLimitLength.Length_250);
                 }
 
                 _RemarksValue = value;

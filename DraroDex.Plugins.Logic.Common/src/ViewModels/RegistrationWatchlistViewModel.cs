@@ -126,10 +126,10 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             {
                 // Remarks over 250 characters are cut to 250 after a message, so the request never
                 // carries more than that.
-                if (value != null && value.Length > 250)
+                if (value != null && value.Length > Constants.CharactorsLimitLength.Length_250)
                 {
                     MessageBoxHub.ShowMessageBoxAsync(Resources.PeopleWatchlistRemarkExceedMessage, Resources.MenuPluginSetup, Constants.MessageLayoutType.OKLayout);
-                    value = value.Substring(0, 250);
+                    value = value.Substring(0, Constants.CharactorsLimitLength.Length_250);
                 }
                 _RemarksValue = value;
                 OnPropertyChanged(nameof(RemarksValue));
