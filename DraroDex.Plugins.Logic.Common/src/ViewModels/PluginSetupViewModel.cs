@@ -511,7 +511,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 var request = WebRequest.Create(url + "system/info");
                 request.Method = "GET";
                 request.ContentType = "application/json;charset=UTF-8";
-                request.Timeout = 30000;
+                request.Timeout = AppConstant.TimeOutPluginSetup;
 
                 IgnoreSSL();
                 SetCertificateValidation(request);
@@ -665,7 +665,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             var request = WebRequest.Create(url);
             request.Method = "GET";
             request.ContentType = "application/json;charset=UTF-8";
-            request.Timeout = 30000;
+            request.Timeout = AppConstant.TimeOutPluginSetup;
 
             IgnoreSSL();
             SetCertificateValidation(request);
