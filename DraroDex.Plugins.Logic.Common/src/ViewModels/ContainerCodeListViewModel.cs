@@ -1951,7 +1951,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 else
                 {
                     //Normal request
-                    baseResponse = RequestApi.GetInstance().SetLicensePlateList(setLicensePlateRequest, AIServerSelectedItem, 40000);
+                    baseResponse = RequestApi.GetInstance().SetLicensePlateList(setLicensePlateRequest, AIServerSelectedItem, AppConstant.ImportWatchlistRequestTimeOut);
                 }
 
                 if (baseResponse != null && baseResponse.StatusBody != null && "true".Equals(baseResponse.StatusBody.Status))
@@ -2198,7 +2198,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     else
                     {
                         //Normal request
-                        licensePlateResultResponse = RequestApi.GetInstance().SetLicensePlateList(setLicensePlateRequest, ContainerCodeItemSelected.MultiAIServerName, 40000);
+                        licensePlateResultResponse = RequestApi.GetInstance().SetLicensePlateList(setLicensePlateRequest, ContainerCodeItemSelected.MultiAIServerName, AppConstant.ImportWatchlistRequestTimeOut);
                     }
 
                     if (licensePlateResultResponse != null && licensePlateResultResponse.StatusBody != null && "true".Equals(licensePlateResultResponse.StatusBody.Status))

@@ -2132,7 +2132,7 @@ public class LicensePlateListViewModel : IDisposable, INotifyPropertyChanged
             }
             else
             {
-                response = RequestApi.GetInstance().SetLicensePlateList(body, AIServerSelectedItem, 40000);
+                response = RequestApi.GetInstance().SetLicensePlateList(body, AIServerSelectedItem, AppConstant.ImportWatchlistRequestTimeOut);
             }
 
             if (response != null && response.StatusBody != null && "true".Equals(response.StatusBody.Status))
@@ -2328,7 +2328,7 @@ public class LicensePlateListViewModel : IDisposable, INotifyPropertyChanged
                 }
                 else
                 {
-                    response = RequestApi.GetInstance().SetLicensePlateList(body, LicensePlateItemSelected.MultiAIServerName, 40000);
+                    response = RequestApi.GetInstance().SetLicensePlateList(body, LicensePlateItemSelected.MultiAIServerName, AppConstant.ImportWatchlistRequestTimeOut);
                 }
 
                 if (response != null && response.StatusBody != null && "true".Equals(response.StatusBody.Status))

@@ -2023,7 +2023,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     else
                     {
                         response = RequestApi.GetInstance().SetLicensePlateList(request,
-                            OCRCodeItemSelected.MultiAIServerName, 40_000);
+                            OCRCodeItemSelected.MultiAIServerName, AppConstant.ImportWatchlistRequestTimeOut);
                     }
 
                     if (response != null && response.StatusBody != null && "true".Equals(response.StatusBody.Status))
