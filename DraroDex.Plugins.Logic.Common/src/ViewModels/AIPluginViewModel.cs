@@ -1471,7 +1471,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     // "gate" on the same server collapse to one entry, while "Gate" on two servers
                     // stays as two entries. The result is sorted by display text, which is
                     // case-sensitive here.
-                    AppDataItems = allAIAppInfos.GroupBy(x => new { x1 = x.DisplayText.ToLower(), x2 = x.ServerName.ToLower() }).Select(x => x.FirstOrDefault()).OrderBy(x => x.DisplayText).ToList();
+                    AppDataItems = allAIAppInfos.GroupBy(x => new { displayText = x.DisplayText.ToLower(), serverName = x.ServerName.ToLower() }).Select(x => x.FirstOrDefault()).OrderBy(x => x.DisplayText).ToList();
                     AIAppDataChanged?.Invoke(AppDataItems, Constants.LPRDataType.Brand);
                 }
             }

@@ -59,7 +59,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         /// Separate from isProcessing because HandleItemSelection sets SelectedIndex, which
         /// re-enters OnSelectionChanged; each flag guards only its own method.
         /// </summary>
-        private bool isProcessing1 = false;
+        private bool isHandlingItemSelection = false;
 
         public int FixedIndex
         {
@@ -227,9 +227,9 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         {
             // Stops a selection change made here from starting another wheel or key step while
             // this one runs.
-            if (isProcessing1) return;
+            if (isHandlingItemSelection) return;
 
-            isProcessing1 = true;
+            isHandlingItemSelection = true;
 
             int selectedIndex = SelectedIndex;
 
@@ -250,7 +250,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
 
             ScrollIntoView(SelectedItem);
 
-            isProcessing1 = false;
+            isHandlingItemSelection = false;
         }
 
         /// <summary>

@@ -2023,7 +2023,7 @@ public class LicensePlateListViewModel : IDisposable, INotifyPropertyChanged
                     }
                     else
                     {
-                        BaseResponse body2 = null;
+                        BaseResponse updateResponse = null;
                         Guid messageId = Guid.NewGuid();
 
                         if ((Utilities.GetNetworkCommunicationMode() ==
@@ -2043,17 +2043,17 @@ public class LicensePlateListViewModel : IDisposable, INotifyPropertyChanged
                             var result = Utilities.GetProgressingMessage(messageId);
                             if ((result != null) && (result.Response != null))
                             {
-                                body2 = JsonConvert.DeserializeObject<BaseResponse>(result.Response.ToString());
+                                updateResponse = JsonConvert.DeserializeObject<BaseResponse>(result.Response.ToString());
                                 DraroDexFactory.DraroDexMessage.Remove(prm);
                             }
                         }
                         else
                         {
-                            body2 = RequestApi.GetInstance().UpdateLicensePlateList(body,
+                            updateResponse = RequestApi.GetInstance().UpdateLicensePlateList(body,
                                 LicensePlateItemSelected.PlateListID, LicensePlateItemSelected.MultiAIServerName);
                         }
 
-                        if ((body2 != null) && (body2.StatusBody != null) && "true".Equals(body2.StatusBody.Status))
+                        if ((updateResponse != null) && (updateResponse.StatusBody != null) && "true".Equals(updateResponse.StatusBody.Status))
                         {
                             LicensePlateItemSelected.ModifiedTextType = Constants.ModifiedType.None.ToString();
                             LicensePlateItemSelected.IsEdited = false;

@@ -487,14 +487,14 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
 
             // A canvas that has not been laid out yet reports 0, so fixed fallbacks of 380 by 288
             // are used. The fallback height differs from the ImageMaxHeight default of 202.
-            double w1 = imageCanvas.ActualWidth;
-            double h1 = imageCanvas.ActualHeight;
-            if (w1 == 0)
-                w1 = 380;
-            if (h1 == 0)
-                h1 = 288;
+            double canvasWidth = imageCanvas.ActualWidth;
+            double canvasHeight = imageCanvas.ActualHeight;
+            if (canvasWidth == 0)
+                canvasWidth = 380;
+            if (canvasHeight == 0)
+                canvasHeight = 288;
 
-            System.Drawing.Image resize = BaseViewModel.ResizeImage(BaseViewModel.ConvertBitmapFromSource(bmpSource), new System.Drawing.Size((int)w1, (int)h1));
+            System.Drawing.Image resize = BaseViewModel.ResizeImage(BaseViewModel.ConvertBitmapFromSource(bmpSource), new System.Drawing.Size((int)canvasWidth, (int)canvasHeight));
 
             bmpSource = BaseViewModel.BitmapToImageSource((Bitmap)resize);
             return bmpSource;
@@ -1319,11 +1319,11 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 System.Windows.Forms.OpenFileDialog o = new System.Windows.Forms.OpenFileDialog();
                 o.RestoreDirectory = true;
                 o.Filter = "Image Files (*.bmp;*.jpg;*.jpeg,*.png)|*.BMP;*.JPG;*.JPEG;*.PNG";
-                using (System.Windows.Forms.OpenFileDialog openFileDialog1 = o)
+                using (System.Windows.Forms.OpenFileDialog openFileDialog = o)
                 {
-                    if (openFileDialog1.ShowDialog(DialogOwner.Of(Application.Current.MainWindow.Owner)) == System.Windows.Forms.DialogResult.OK)
+                    if (openFileDialog.ShowDialog(DialogOwner.Of(Application.Current.MainWindow.Owner)) == System.Windows.Forms.DialogResult.OK)
                     {
-                        OnSelectPhoto?.Invoke(openFileDialog1.FileName,ccollections.Canvas,ccollections.Rectangle);
+                        OnSelectPhoto?.Invoke(openFileDialog.FileName,ccollections.Canvas,ccollections.Rectangle);
 
                         this.IsLoadingDetectFace = false;
                         this.IsImageDragVisibility = false;

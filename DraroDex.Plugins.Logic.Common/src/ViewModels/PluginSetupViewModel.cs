@@ -586,11 +586,11 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     }
                 }
 
-                var url1 = url.Append(string.Format("V{0}", aiVersion).ToLower() + "/servers/info");
+                var serverInfoUrl = url.Append(string.Format("V{0}", aiVersion).ToLower() + "/servers/info");
                 ServerItemResult serverItemResult = null;
                 try
                 {
-                    serverItemResult = GetWebAccessLink(url1.ToString(), serverItem);
+                    serverItemResult = GetWebAccessLink(serverInfoUrl.ToString(), serverItem);
                 }
                 catch (Exception ex)
                 {

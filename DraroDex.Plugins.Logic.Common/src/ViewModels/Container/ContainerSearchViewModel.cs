@@ -83,8 +83,8 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels.Container
         private void PreviewMouseLeftButtonUp(object param)
         {
             OnFilterContainer(param);
-            var param1 = (System.Windows.Controls.Button)param;
-            param1.RaiseEvent(new RoutedEventArgs(System.Windows.Controls.Primitives.ButtonBase.ClickEvent));
+            var button = (System.Windows.Controls.Button)param;
+            button.RaiseEvent(new RoutedEventArgs(System.Windows.Controls.Primitives.ButtonBase.ClickEvent));
         }
 
         /// <summary>
