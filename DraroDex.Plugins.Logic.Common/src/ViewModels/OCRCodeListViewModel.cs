@@ -1550,8 +1550,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                         break;
                 }
 
-                var items = new ObservableCollection<LicensePlateItem>(licensePlates);
-                return items;
+                return new ObservableCollection<LicensePlateItem>(licensePlates);
             }
             catch (Exception ex)
             {
