@@ -1327,10 +1327,10 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         {
             try
             {
-                var cID = GetLicensePlateSortData(((ObservableCollection<LicensePlateItem>)arguments[1]).ToList());
-                arguments[1] = new ObservableCollection<LicensePlateItem>(cID);
+                var licensePlateSortData = GetLicensePlateSortData(((ObservableCollection<LicensePlateItem>)arguments[1]).ToList());
+                arguments[1] = new ObservableCollection<LicensePlateItem>(licensePlateSortData);
 
-                if (_BackgroundWorkerSortData.IsBusy != true && cID != null && cID.Any())
+                if (_BackgroundWorkerSortData.IsBusy != true && licensePlateSortData != null && licensePlateSortData.Any())
                 {
                     _BackgroundWorkerSortData.RunWorkerAsync(arguments);
                 }
