@@ -1483,8 +1483,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels.VehicleSearch
         private void FreeTextSimilarityLostFocus()
         {
             int similarityValue = 1;
-            string str = FreeTextSimilarity;
-            if (!int.TryParse(str, out similarityValue))
+            if (!int.TryParse(FreeTextSimilarity, out similarityValue))
             {
                 FreeTextSimilarity = SliderFreeTextValue.ToString();
                 return;
