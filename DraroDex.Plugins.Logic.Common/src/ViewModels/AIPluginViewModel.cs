@@ -1507,10 +1507,10 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     iAGMessage iagMessageResponse = Utilities.GetProgressingMessage(gModuleMessage);
                     if (iagMessageResponse != null && iagMessageResponse.Response != null)
                     {
-                        List<SystemInfoResponse> tmp = JsonConvert.DeserializeObject<List<SystemInfoResponse>>(iagMessageResponse.Response.ToString());
+                        List<SystemInfoResponse> systemInfoResponses = JsonConvert.DeserializeObject<List<SystemInfoResponse>>(iagMessageResponse.Response.ToString());
                         // Only the first response in the list is used for this server's face
                         // categories.
-                        systemInfoResponse = tmp != null ? tmp.FirstOrDefault() : null;
+                        systemInfoResponse = systemInfoResponses != null ? systemInfoResponses.FirstOrDefault() : null;
                         DraroDexFactory.DraroDexMessage.Remove(iagMessage);
                         iagMessage = null;
                     }

@@ -259,22 +259,22 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         /// </summary>
         private void AdjustListItems(int diff)
         {
-            var temps = new List<string>();
+            var movedItems = new List<string>();
             if (diff > 0)
             {
                 for (var i = 0; i <= Math.Abs(diff) - 1; i++)
                 {
-                    temps.Add(items[i]);
+                    movedItems.Add(items[i]);
                 }
 
-                foreach (var temp in temps)
+                foreach (var movedItem in movedItems)
                 {
-                    items.Remove(temp);
+                    items.Remove(movedItem);
                 }
 
-                foreach (var temp in temps)
+                foreach (var movedItem in movedItems)
                 {
-                    items.Add(temp);
+                    items.Add(movedItem);
                 }
             }
             else
@@ -283,17 +283,17 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 // in order. A shift larger than the list length would index out of range.
                 for (var i = items.Count - Math.Abs(diff); i <= items.Count - 1; i++)
                 {
-                    temps.Add(items[i]);
+                    movedItems.Add(items[i]);
                 }
 
-                foreach (var temp in temps)
+                foreach (var movedItem in movedItems)
                 {
-                    items.Remove(temp);
+                    items.Remove(movedItem);
                 }
 
                 for (var i = 0; i <= Math.Abs(diff) - 1; i++)
                 {
-                    items.Insert(i, temps[i]);
+                    items.Insert(i, movedItems[i]);
                 }
             }
         }

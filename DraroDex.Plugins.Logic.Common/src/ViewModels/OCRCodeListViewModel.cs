@@ -842,18 +842,18 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             {
                 if (data != null)
                 {
-                    List<DataItem> temp = new List<DataItem>();
+                    List<DataItem> groups = new List<DataItem>();
                     foreach (var groupItem in data)
                     {
-                        temp.Add(new DataItem
+                        groups.Add(new DataItem
                         {
                             DisplayText = groupItem.GroupName,
                             ValueText = groupItem.GroupId,
                         });
                     }
 
-                    temp = temp.OrderBy(x => x.DisplayText).ToList();
-                    FilterLicensePlateVM.Groups = new ObservableCollection<DataItem>(temp);
+                    groups = groups.OrderBy(x => x.DisplayText).ToList();
+                    FilterLicensePlateVM.Groups = new ObservableCollection<DataItem>(groups);
                     if (preGroupSelected != null)
                     {
                         var item = FilterLicensePlateVM.Groups.FirstOrDefault(x =>

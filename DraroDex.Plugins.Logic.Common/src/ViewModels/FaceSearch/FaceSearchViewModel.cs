@@ -206,18 +206,18 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels.FaceSearch
             set
             {
                 _PhotoSimilarity = value;
-                int temp;
-                if (int.TryParse(value, out temp) && temp > 0 && temp <= 100)
+                int similarity;
+                if (int.TryParse(value, out similarity) && similarity > 0 && similarity <= 100)
                 {
-                    SliderPhotoUploadValueChanged(temp);
+                    SliderPhotoUploadValueChanged(similarity);
                     IsInvalidPhotoSimilarity = false;
                 }
                 else
                 {
-                    // When parsing fails, temp is 0, so this branch moves the slider to 1.
-                    if (temp > 100)
+                    // When parsing fails, similarity is 0, so this branch moves the slider to 1.
+                    if (similarity > 100)
                         SliderPhotoUploadValueChanged(100);
-                    if (temp <= 0)
+                    if (similarity <= 0)
                         SliderPhotoUploadValueChanged(1);
                     IsInvalidPhotoSimilarity = true;
                 }
@@ -234,12 +234,12 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels.FaceSearch
             {
                 _IsInvalidPhotoSimilarity = value;
                 OnPropertyChanged("IsInvalidPhotoSimilarity");
-                int temp;
+                int similarity;
                 // On the change back to valid, text that does not match the slider is replaced by
                 // the slider value. For example, "050" parses to 50 but becomes "50". This runs
                 // inside the PhotoSimilarity setter, so that setter's last change notice comes
                 // after the nested one.
-                if (!value && (!int.TryParse(_PhotoSimilarity, out temp) || _PhotoSimilarity != _SliderPhotoValue.ToString())) //Case invalid -> valid => gán lại giá trị hợp lệ
+                if (!value && (!int.TryParse(_PhotoSimilarity, out similarity) || _PhotoSimilarity != _SliderPhotoValue.ToString())) //Case invalid -> valid => gán lại giá trị hợp lệ
                 {
                     PhotoSimilarity = _SliderPhotoValue.ToString();
                 }
@@ -254,17 +254,17 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels.FaceSearch
             set
             {
                 _WatchlistSimilarity = value;
-                int temp;
-                if (int.TryParse(value, out temp) && temp > 0 && temp <= 100)
+                int similarity;
+                if (int.TryParse(value, out similarity) && similarity > 0 && similarity <= 100)
                 {
-                    SliderWatchlistValueChanged(temp);
+                    SliderWatchlistValueChanged(similarity);
                     IsInvalidWatchlistSimilarity = false;
                 }
                 else
                 {
-                    if (temp > 100)
+                    if (similarity > 100)
                         SliderWatchlistValueChanged(100);
-                    if (temp <= 0)
+                    if (similarity <= 0)
                         SliderWatchlistValueChanged(1);
                     IsInvalidWatchlistSimilarity = true;
                 }
@@ -281,10 +281,10 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels.FaceSearch
             {
                 _IsInvalidWatchlistSimilarity = value;
                 OnPropertyChanged("IsInvalidWatchlistSimilarity");
-                int temp;
+                int similarity;
                 // Same normalisation as the photo field: leaving the invalid state rewrites the
                 // text to the slider value.
-                if (!value && (!int.TryParse(_WatchlistSimilarity, out temp) || _WatchlistSimilarity != _SliderWatchlistValue.ToString())) //Case invalid -> valid => gán lại giá trị hợp lệ
+                if (!value && (!int.TryParse(_WatchlistSimilarity, out similarity) || _WatchlistSimilarity != _SliderWatchlistValue.ToString())) //Case invalid -> valid => gán lại giá trị hợp lệ
                 {
                     WatchlistSimilarity = _SliderWatchlistValue.ToString();
                 }
