@@ -1471,7 +1471,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     // "gate" on the same server collapse to one entry, while "Gate" on two servers
                     // stays as two entries. The result is sorted by display text, which is
                     // case-sensitive here.
-                    AppDataItems = allAIAppInfos.GroupBy(x => new { x1 = x.DisplayText.ToLower(), x2 = x.ServerName.ToLower() }).Select(x => x.FirstOrDefault()).OrderBy(x => x.DisplayText).ToList();
+                    AppDataItems = allAIAppInfos.GroupBy(x => new { displayText = x.DisplayText.ToLower(), serverName = x.ServerName.ToLower() }).Select(x => x.FirstOrDefault()).OrderBy(x => x.DisplayText).ToList();
                     AIAppDataChanged?.Invoke(AppDataItems, Constants.LPRDataType.Brand);
                 }
             }
@@ -1507,10 +1507,10 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     iAGMessage iagMessageResponse = Utilities.GetProgressingMessage(gModuleMessage);
                     if (iagMessageResponse != null && iagMessageResponse.Response != null)
                     {
-                        List<SystemInfoResponse> tmp = JsonConvert.DeserializeObject<List<SystemInfoResponse>>(iagMessageResponse.Response.ToString());
+                        List<SystemInfoResponse> systemInfoResponses = JsonConvert.DeserializeObject<List<SystemInfoResponse>>(iagMessageResponse.Response.ToString());
                         // Only the first response in the list is used for this server's face
                         // categories.
-                        systemInfoResponse = tmp != null ? tmp.FirstOrDefault() : null;
+                        systemInfoResponse = systemInfoResponses != null ? systemInfoResponses.FirstOrDefault() : null;
                         DraroDexFactory.DraroDexMessage.Remove(iagMessage);
                         iagMessage = null;
                     }

@@ -1097,7 +1097,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 // Under CloudBridge the request is queued in DraroDexMessage and sent through
                 // the bridge, and the thread then blocks until the reply arrives. The message is
                 // removed from the queue only when a response came back.
-                if (Utilities.GetNetworkCommunicationMode() == (int)Constants.NetworkCommunication.CloudBridge)
+                if (Utilities.GetNetworkCommunicationMode() == Constants.NetworkCommunication.CloudBridge)
                 {
                     iAGMessage ctrlMsg = new iAGMessage()
                     {
@@ -1327,10 +1327,10 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
         {
             try
             {
-                var cID = GetLicensePlateSortData(((ObservableCollection<LicensePlateItem>)arguments[1]).ToList());
-                arguments[1] = new ObservableCollection<LicensePlateItem>(cID);
+                var licensePlateSortData = GetLicensePlateSortData(((ObservableCollection<LicensePlateItem>)arguments[1]).ToList());
+                arguments[1] = new ObservableCollection<LicensePlateItem>(licensePlateSortData);
 
-                if (_BackgroundWorkerSortData.IsBusy != true && cID != null && cID.Any())
+                if (_BackgroundWorkerSortData.IsBusy != true && licensePlateSortData != null && licensePlateSortData.Any())
                 {
                     _BackgroundWorkerSortData.RunWorkerAsync(arguments);
                 }
@@ -1603,7 +1603,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                         BaseResponse baseResponse = null;
                         Guid messageID = Guid.NewGuid();
 
-                        if (Utilities.GetNetworkCommunicationMode() == (int)Constants.NetworkCommunication.CloudBridge)
+                        if (Utilities.GetNetworkCommunicationMode() == Constants.NetworkCommunication.CloudBridge)
                         {
                             iAGMessage ctrlMsg = new iAGMessage()
                             {
@@ -1703,7 +1703,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                         return false;
                     }
 
-                    if (ContainerCodeItemSelected.Remarks != null && ContainerCodeItemSelected.Remarks.Length > 250)
+                    if (ContainerCodeItemSelected.Remarks != null && ContainerCodeItemSelected.Remarks.Length > Constants.CharactorsLimitLength.Length_250)
                     {
                         MessageBoxHub.ShowDialogAsyncV2(Properties.Resources.PeopleWatchlistRemarkExceedMessage, Properties.Resources.Container, Constants.MessageLayoutType.OKLayout, null, true);
                         return false;
@@ -1757,7 +1757,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                             LicensePlateResultResponse licensePlateResultResponse = null;
                             Guid messageID = Guid.NewGuid();
 
-                            if (Utilities.GetNetworkCommunicationMode() == (int)Constants.NetworkCommunication.CloudBridge)
+                            if (Utilities.GetNetworkCommunicationMode() == Constants.NetworkCommunication.CloudBridge)
                             {
                                 iAGMessage ctrlMsg = new iAGMessage()
                                 {
@@ -1826,7 +1826,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                             BaseResponse baseResponse = null;
                             Guid messageID = Guid.NewGuid();
 
-                            if (Utilities.GetNetworkCommunicationMode() == (int)Constants.NetworkCommunication.CloudBridge)
+                            if (Utilities.GetNetworkCommunicationMode() == Constants.NetworkCommunication.CloudBridge)
                             {
                                 iAGMessage ctrlMsg = new iAGMessage()
                                 {
@@ -1920,7 +1920,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 BaseResponse baseResponse = null;
                 Guid messageID = Guid.NewGuid();
 
-                if (Utilities.GetNetworkCommunicationMode() == (int)Constants.NetworkCommunication.CloudBridge)
+                if (Utilities.GetNetworkCommunicationMode() == Constants.NetworkCommunication.CloudBridge)
                 {
                     iAGMessage ctrlMsg = new iAGMessage()
                     {
@@ -1951,7 +1951,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 else
                 {
                     //Normal request
-                    baseResponse = RequestApi.GetInstance().SetLicensePlateList(setLicensePlateRequest, AIServerSelectedItem, 40000);
+                    baseResponse = RequestApi.GetInstance().SetLicensePlateList(setLicensePlateRequest, AIServerSelectedItem, AppConstant.ImportWatchlistRequestTimeOut);
                 }
 
                 if (baseResponse != null && baseResponse.StatusBody != null && "true".Equals(baseResponse.StatusBody.Status))
@@ -2167,7 +2167,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
 
                     Guid messageID = Guid.NewGuid();
 
-                    if (Utilities.GetNetworkCommunicationMode() == (int)Constants.NetworkCommunication.CloudBridge)
+                    if (Utilities.GetNetworkCommunicationMode() == Constants.NetworkCommunication.CloudBridge)
                     {
                         iAGMessage ctrlMsg = new iAGMessage()
                         {
@@ -2198,7 +2198,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     else
                     {
                         //Normal request
-                        licensePlateResultResponse = RequestApi.GetInstance().SetLicensePlateList(setLicensePlateRequest, ContainerCodeItemSelected.MultiAIServerName, 40000);
+                        licensePlateResultResponse = RequestApi.GetInstance().SetLicensePlateList(setLicensePlateRequest, ContainerCodeItemSelected.MultiAIServerName, AppConstant.ImportWatchlistRequestTimeOut);
                     }
 
                     if (licensePlateResultResponse != null && licensePlateResultResponse.StatusBody != null && "true".Equals(licensePlateResultResponse.StatusBody.Status))
@@ -2263,7 +2263,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 GetLicensePlateResponse getLicensePlateResponse = null;
 
                 Guid messageID = Guid.NewGuid();
-                if (Utilities.GetNetworkCommunicationMode() == (int)Constants.NetworkCommunication.CloudBridge)
+                if (Utilities.GetNetworkCommunicationMode() == Constants.NetworkCommunication.CloudBridge)
                 {
                     iAGMessage ctrlMsg = new iAGMessage()
                     {
@@ -2480,7 +2480,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             try
             {
                 Guid messageID = Guid.NewGuid();
-                if (Utilities.GetNetworkCommunicationMode() == (int)Constants.NetworkCommunication.CloudBridge)
+                if (Utilities.GetNetworkCommunicationMode() == Constants.NetworkCommunication.CloudBridge)
                 {
                     iAGMessage ctrlMsg = new iAGMessage()
                     {
@@ -2548,7 +2548,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             try
             {
                 Guid messageID = Guid.NewGuid();
-                if (Utilities.GetNetworkCommunicationMode() == (int)Constants.NetworkCommunication.CloudBridge)
+                if (Utilities.GetNetworkCommunicationMode() == Constants.NetworkCommunication.CloudBridge)
                 {
                     iAGMessage ctrlMsg = new iAGMessage()
                     {

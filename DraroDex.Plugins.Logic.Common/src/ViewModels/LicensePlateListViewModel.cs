@@ -1869,7 +1869,7 @@ public class LicensePlateListViewModel : IDisposable, INotifyPropertyChanged
                 // The limits are 32 characters for the plate number, 512 for each owner name and
                 // 250 for remarks. The plate number is checked before trimming, so surrounding
                 // spaces count against the limit.
-                if (LicensePlateItemSelected.LicensePlateNumber.Length > 32)
+                if (LicensePlateItemSelected.LicensePlateNumber.Length > Constants.CharactorsLimitLength.Length_32)
                 {
                     MessageBoxHub.Show(Resources.LicensePlateNumberExceedMessage,
                         Resources.LicensePlateTitle,
@@ -1906,7 +1906,7 @@ public class LicensePlateListViewModel : IDisposable, INotifyPropertyChanged
                     return false;
                 }
 
-                if (LicensePlateItemSelected.Remarks != null && LicensePlateItemSelected.Remarks.Length > 250)
+                if (LicensePlateItemSelected.Remarks != null && LicensePlateItemSelected.Remarks.Length > Constants.CharactorsLimitLength.Length_250)
                 {
                     MessageBoxHub.Show(Resources.PeopleWatchlistRemarkExceedMessage,
                         Resources.LicensePlateTitle,
@@ -2023,7 +2023,7 @@ public class LicensePlateListViewModel : IDisposable, INotifyPropertyChanged
                     }
                     else
                     {
-                        BaseResponse body2 = null;
+                        BaseResponse updateResponse = null;
                         Guid messageId = Guid.NewGuid();
 
                         if ((Utilities.GetNetworkCommunicationMode() ==
@@ -2043,17 +2043,17 @@ public class LicensePlateListViewModel : IDisposable, INotifyPropertyChanged
                             var result = Utilities.GetProgressingMessage(messageId);
                             if ((result != null) && (result.Response != null))
                             {
-                                body2 = JsonConvert.DeserializeObject<BaseResponse>(result.Response.ToString());
+                                updateResponse = JsonConvert.DeserializeObject<BaseResponse>(result.Response.ToString());
                                 DraroDexFactory.DraroDexMessage.Remove(prm);
                             }
                         }
                         else
                         {
-                            body2 = RequestApi.GetInstance().UpdateLicensePlateList(body,
+                            updateResponse = RequestApi.GetInstance().UpdateLicensePlateList(body,
                                 LicensePlateItemSelected.PlateListID, LicensePlateItemSelected.MultiAIServerName);
                         }
 
-                        if ((body2 != null) && (body2.StatusBody != null) && "true".Equals(body2.StatusBody.Status))
+                        if ((updateResponse != null) && (updateResponse.StatusBody != null) && "true".Equals(updateResponse.StatusBody.Status))
                         {
                             LicensePlateItemSelected.ModifiedTextType = Constants.ModifiedType.None.ToString();
                             LicensePlateItemSelected.IsEdited = false;
@@ -2132,7 +2132,7 @@ public class LicensePlateListViewModel : IDisposable, INotifyPropertyChanged
             }
             else
             {
-                response = RequestApi.GetInstance().SetLicensePlateList(body, AIServerSelectedItem, 40000);
+                response = RequestApi.GetInstance().SetLicensePlateList(body, AIServerSelectedItem, AppConstant.ImportWatchlistRequestTimeOut);
             }
 
             if (response != null && response.StatusBody != null && "true".Equals(response.StatusBody.Status))
@@ -2328,7 +2328,7 @@ public class LicensePlateListViewModel : IDisposable, INotifyPropertyChanged
                 }
                 else
                 {
-                    response = RequestApi.GetInstance().SetLicensePlateList(body, LicensePlateItemSelected.MultiAIServerName, 40000);
+                    response = RequestApi.GetInstance().SetLicensePlateList(body, LicensePlateItemSelected.MultiAIServerName, AppConstant.ImportWatchlistRequestTimeOut);
                 }
 
                 if (response != null && response.StatusBody != null && "true".Equals(response.StatusBody.Status))

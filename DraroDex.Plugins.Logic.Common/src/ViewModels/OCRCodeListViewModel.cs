@@ -842,18 +842,18 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             {
                 if (data != null)
                 {
-                    List<DataItem> temp = new List<DataItem>();
+                    List<DataItem> groups = new List<DataItem>();
                     foreach (var groupItem in data)
                     {
-                        temp.Add(new DataItem
+                        groups.Add(new DataItem
                         {
                             DisplayText = groupItem.GroupName,
                             ValueText = groupItem.GroupId,
                         });
                     }
 
-                    temp = temp.OrderBy(x => x.DisplayText).ToList();
-                    FilterLicensePlateVM.Groups = new ObservableCollection<DataItem>(temp);
+                    groups = groups.OrderBy(x => x.DisplayText).ToList();
+                    FilterLicensePlateVM.Groups = new ObservableCollection<DataItem>(groups);
                     if (preGroupSelected != null)
                     {
                         var item = FilterLicensePlateVM.Groups.FirstOrDefault(x =>
@@ -1550,8 +1550,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                         break;
                 }
 
-                var items = new ObservableCollection<LicensePlateItem>(licensePlates);
-                return items;
+                return new ObservableCollection<LicensePlateItem>(licensePlates);
             }
             catch (Exception ex)
             {
@@ -2023,7 +2022,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     else
                     {
                         response = RequestApi.GetInstance().SetLicensePlateList(request,
-                            OCRCodeItemSelected.MultiAIServerName, 40_000);
+                            OCRCodeItemSelected.MultiAIServerName, AppConstant.ImportWatchlistRequestTimeOut);
                     }
 
                     if (response != null && response.StatusBody != null && "true".Equals(response.StatusBody.Status))

@@ -511,7 +511,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 var request = WebRequest.Create(url + "system/info");
                 request.Method = "GET";
                 request.ContentType = "application/json;charset=UTF-8";
-                request.Timeout = 30000;
+                request.Timeout = AppConstant.TimeOutPluginSetup;
 
                 IgnoreSSL();
                 SetCertificateValidation(request);
@@ -586,11 +586,11 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     }
                 }
 
-                var url1 = url.Append(string.Format("V{0}", aiVersion).ToLower() + "/servers/info");
+                var serverInfoUrl = url.Append(string.Format("V{0}", aiVersion).ToLower() + "/servers/info");
                 ServerItemResult serverItemResult = null;
                 try
                 {
-                    serverItemResult = GetWebAccessLink(url1.ToString(), serverItem);
+                    serverItemResult = GetWebAccessLink(serverInfoUrl.ToString(), serverItem);
                 }
                 catch (Exception ex)
                 {
@@ -665,7 +665,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             var request = WebRequest.Create(url);
             request.Method = "GET";
             request.ContentType = "application/json;charset=UTF-8";
-            request.Timeout = 30000;
+            request.Timeout = AppConstant.TimeOutPluginSetup;
 
             IgnoreSSL();
             SetCertificateValidation(request);

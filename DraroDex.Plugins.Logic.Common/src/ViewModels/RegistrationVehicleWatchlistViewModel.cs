@@ -119,14 +119,14 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
             {
                 // Remarks are capped at 250 characters, with the same warn-then-truncate behaviour
                 // as the watchlist name.
-                if (value != null && value.Length > 250)
+                if (value != null && value.Length > Constants.CharactorsLimitLength.Length_250)
                 {
                     MessageBoxHub.ShowMessageBoxAsync(
                         Resources.PeopleWatchlistRemarkExceedMessage,
                         Resources.MenuPluginSetup,
                         MessageLayoutType.OKLayout
                     );
-                    value = value.Substring(0, 250);
+                    value = value.Substring(0, Constants.CharactorsLimitLength.Length_250);
                 }
 
                 _RemarksValue = value;
@@ -294,7 +294,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                     // In Mode3 the request goes out as a message and the call blocks until a reply
                     // arrives. The message is removed from DraroDexMessage only when a response
                     // came back. Without a response it stays, and resultObject remains null.
-                    if (Utilities.GetNetworkCommunicationMode() == (int)NetworkMode.Mode3)
+                    if (Utilities.GetNetworkCommunicationMode() == NetworkMode.Mode3)
                     {
                         var msg = new iAGMessage
                         {
@@ -583,7 +583,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
 
                 var messageId = Guid.NewGuid();
 
-                if (Utilities.GetNetworkCommunicationMode() == (int)NetworkMode.Mode3)
+                if (Utilities.GetNetworkCommunicationMode() == NetworkMode.Mode3)
                 {
                     var msg = new iAGMessage
                     {
