@@ -89,7 +89,7 @@ namespace DraroDex.Plugins.UI.Common.Views
                 verticalOffset = 0;
             // The screen height is divided by the DPI scale to get device-independent units, which
             // is the unit WPF offsets use.
-            double parentBottom = currentScreen.RealResolution.Height / (double)currentScreen.DpiScale.DpiScaleY;
+            double parentBottom = currentScreen.RealResolution.Height / currentScreen.DpiScale.DpiScaleY;
             // If the popup would run past the bottom of the screen, it is raised so its bottom
             // edge meets the screen edge.
             if (parentBottom < (verticalOffset + this.PopupSearchContainer.Height))

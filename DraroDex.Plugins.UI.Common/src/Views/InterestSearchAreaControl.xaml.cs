@@ -86,7 +86,7 @@ namespace DraroDex.Plugins.UI.Common.Views
                     double verticalOffset = parentOffset.Top + this.BorderInterestAreaParent.MinHeight - this.InterestAreaPopup.Height * 0.5 - 80;
                     if (verticalOffset < 0 && (screenRes.Count == 1 || currentScreen.Primary))
                         verticalOffset = 0;
-                    double parentBottom = currentScreen.RealResolution.Height / (double)currentScreen.DpiScale.DpiScaleY;
+                    double parentBottom = currentScreen.RealResolution.Height / currentScreen.DpiScale.DpiScaleY;
                     if (parentBottom < (verticalOffset + this.InterestAreaPopup.Height))
                         verticalOffset = parentBottom - this.InterestAreaPopup.Height;
                     // The vertical offset is the value from the screen calculation above.

@@ -801,7 +801,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
       if (newPositionY < 0 && (availableScreens.Count == 1 || currentScreen.Primary)) newPositionY = 0;
       // Screen height is divided by the DPI scale to match WPF device-independent units. Example:
       // 2160 pixels at scale 2 gives 1080.
-      var currentScreenHeight = currentScreen.RealResolution.Height / (double)currentScreen.DpiScale.DpiScaleY;
+      var currentScreenHeight = currentScreen.RealResolution.Height / currentScreen.DpiScale.DpiScaleY;
       // Moves the popup up so its full maximum height fits on the screen.
       if (currentScreenHeight < newPositionY + DateTimeFilterPopup.MaxHeight) newPositionY = currentScreenHeight - DateTimeFilterPopup.MaxHeight;
 

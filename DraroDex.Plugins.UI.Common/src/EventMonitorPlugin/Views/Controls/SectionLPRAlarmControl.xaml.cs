@@ -90,7 +90,7 @@ namespace DraroDex.Plugins.UI.Common.EventMonitorPlugin.Views.Controls
                 verticalOffset = 0;
             // Screen height in device-independent units, e.g. 2160 px at DpiScaleY 1.5 gives 1440,
             // so the popup is pushed up rather than running off the bottom.
-            double collideLimit = currentScreen.RealResolution.Height / (double)currentScreen.DpiScale.DpiScaleY;
+            double collideLimit = currentScreen.RealResolution.Height / currentScreen.DpiScale.DpiScaleY;
             if (collideLimit < verticalOffset + LPRDetectionPopup.Height)
                 verticalOffset = collideLimit - LPRDetectionPopup.Height;
             LPRDetectionPopup.VerticalOffset = verticalOffset;
