@@ -100,12 +100,12 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                             // drawn at 70.
                             var imageH = viewModel.RegistrationFilterPhotoViewModel.PreviewImage?.Height == null ? 0 : (double)viewModel.RegistrationFilterPhotoViewModel.PreviewImage?.Height;
                             var imageW = viewModel.RegistrationFilterPhotoViewModel.PreviewImage?.Width == null ? 0 : (double)viewModel.RegistrationFilterPhotoViewModel.PreviewImage?.Width;
-                            double frameHeight = (double)(UploadPhotoControl.imageCanvas.Height - (double?)imageH);
+                            double frameHeight = UploadPhotoControl.imageCanvas.Height - imageH;
                             double heightPosition = frameHeight / 2;
-                            double frameWidth = (double)(UploadPhotoControl.imageCanvas.Width - (double?)imageW);
+                            double frameWidth = UploadPhotoControl.imageCanvas.Width - imageW;
                             double widthPosition = frameWidth / 2;
-                            Canvas.SetLeft(UploadPhotoControl.imageRecTangle, (double)(viewModel.RegistrationFilterPhotoViewModel.RectangleLeft + widthPosition));
-                            Canvas.SetTop(UploadPhotoControl.imageRecTangle, (double)(viewModel.RegistrationFilterPhotoViewModel.RectangleTop + heightPosition));
+                            Canvas.SetLeft(UploadPhotoControl.imageRecTangle, viewModel.RegistrationFilterPhotoViewModel.RectangleLeft + widthPosition);
+                            Canvas.SetTop(UploadPhotoControl.imageRecTangle, viewModel.RegistrationFilterPhotoViewModel.RectangleTop + heightPosition);
                             UploadPhotoControl.lblSelectedImageRespondingMessage.Text = viewModel.RegistrationFilterPhotoViewModel.DetectImageWarningMessage;
                         }
                     }
@@ -745,7 +745,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
                     // the preview image is added to the stored rectangle position.
                     var imgH = viewModel.RegistrationViewModel.PreviewImage?.Height == null ? 0 : (double)viewModel.RegistrationViewModel.PreviewImage?.Height;
                     var imgW = viewModel.RegistrationViewModel.PreviewImage?.Width == null ? 0 : (double)viewModel.RegistrationViewModel.PreviewImage?.Width;
-                    double frame_height = (double)(_PeopleFillterControl.imageCanvas.Height - imgH);
+                    double frame_height = _PeopleFillterControl.imageCanvas.Height - imgH;
                     double height_position = frame_height / 2;
                     double frame_width = _PeopleFillterControl.imageCanvas.Width - imgW;
                     double width_position = frame_width / 2;
