@@ -1421,9 +1421,9 @@ namespace DraroDex.Plugins.UI.Common.Views
                     };
 
                     DateTime dt = baseThumbnail.DateThumbnailItem.ConvertServerTimeToUTCTime();
-                    DateTime dt1 = dt.ConvertUTCTimeToLocalTime();
-                    DateTime dt2 = dt.ConvertUTCTimeToServerTime();
-                    var timeLogMessage = $"Local time :{dt1} & Server time {dt2} & Utc time : {dt}";
+                    DateTime localTime = dt.ConvertUTCTimeToLocalTime();
+                    DateTime serverTime = dt.ConvertUTCTimeToServerTime();
+                    var timeLogMessage = $"Local time :{localTime} & Server time {serverTime} & Utc time : {dt}";
                     Logger.WriteDebug(timeLogMessage);
 
                     // The shared factory state must be set before OpenPlaybackCB, which runs with
@@ -2949,9 +2949,9 @@ namespace DraroDex.Plugins.UI.Common.Views
                         };
 
                         DateTime dt = baseThumbnail.DateThumbnailItem.ConvertServerTimeToUTCTime();
-                        DateTime dt1 = dt.ConvertUTCTimeToLocalTime();
-                        DateTime dt2 = dt.ConvertUTCTimeToServerTime();
-                        var timeLogMessage = $"Local time :{dt1} & Server time {dt2} & Utc time : {dt}";
+                        DateTime localTime = dt.ConvertUTCTimeToLocalTime();
+                        DateTime serverTime = dt.ConvertUTCTimeToServerTime();
+                        var timeLogMessage = $"Local time :{localTime} & Server time {serverTime} & Utc time : {dt}";
                         Logger.WriteDebug(timeLogMessage);
 
                         DraroDexFactory.MediaInfo = mediaInfo;
