@@ -138,11 +138,11 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
             this.bdFaceRegisteredList.CornerRadius = new CornerRadius(0, 0, 2, 0);
         }
 
-        private void Border_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        private void ZoomOutBorder_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
         }
 
-        private void Border_PreviewMouseLeftButtonUp_1(object sender, MouseButtonEventArgs e)
+        private void ZoomInBorder_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
         }
 
