@@ -24,8 +24,7 @@ namespace DraroDex.Plugins.UI.Common.Services
         public bool? Show(MessageBoxParameters messageBoxParameters)
         {
             var win = new MessageBoxView(messageBoxParameters.Title, messageBoxParameters.Message1, MessageLayoutType.OkCancel);
-            var result = win.ShowDialog();
-            return result;
+            return win.ShowDialog();
         }
 
         public bool? Show(KeyValuePair<string, string> errDic, string objName,
@@ -468,8 +467,7 @@ namespace DraroDex.Plugins.UI.Common.Services
             string message2 = null, bool warning = true, bool isWarning = false)
         {
             var window = new MessageBoxUI2(message1, strTitle, layoutType, message2, warning, isWarning);
-            var result = ShowDialog(window);
-            return result;
+            return ShowDialog(window);
         }
     }
 }

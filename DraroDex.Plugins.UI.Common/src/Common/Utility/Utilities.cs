@@ -515,8 +515,7 @@ namespace DraroDex.Plugins.UI.Common.Common.Utility
             // The window's Left, Top, Width and Height are rounded to whole units.
             // Screen.FromRectangle then picks the screen with the largest overlap.
             System.Drawing.Rectangle rectangle = new System.Drawing.Rectangle(Convert.ToInt32(window.Left), Convert.ToInt32(window.Top), Convert.ToInt32(window.Width), Convert.ToInt32(window.Height));
-            var screen = System.Windows.Forms.Screen.FromRectangle(rectangle);
-            return screen;
+            return System.Windows.Forms.Screen.FromRectangle(rectangle);
         }
 
 
@@ -728,8 +727,7 @@ namespace DraroDex.Plugins.UI.Common.Common.Utility
             // been shown, the handle is zero, and Screen.FromHandle then returns the screen
             // nearest that handle.
             WindowInteropHelper windowInteropHelper = new WindowInteropHelper(window);
-            var screen = System.Windows.Forms.Screen.FromHandle(windowInteropHelper.Handle);
-            return screen;
+            return System.Windows.Forms.Screen.FromHandle(windowInteropHelper.Handle);
         }
 
         /// <summary>

@@ -1630,8 +1630,7 @@ namespace DraroDex.Plugins.UI.Common.EventMonitorPlugin.Views
         private bool SettingPeopleSearchAttributeButton(ThumbnailResponse thumbnailResponse)
         {
             // The attribute search button is shown only when UpperBody is "yes", ignoring case.
-            var response = thumbnailResponse is not null && thumbnailResponse.ResultBody is not null && !string.IsNullOrEmpty(thumbnailResponse.ResultBody.UpperBody) && thumbnailResponse.ResultBody.UpperBody.ToLower().Equals("yes");
-            return response;
+            return thumbnailResponse is not null && thumbnailResponse.ResultBody is not null && !string.IsNullOrEmpty(thumbnailResponse.ResultBody.UpperBody) && thumbnailResponse.ResultBody.UpperBody.ToLower().Equals("yes");
         }
 
         private void ExportVideoPlayerMenu_Click(object sender, RoutedEventArgs e)

@@ -569,8 +569,7 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
 
         private UIElement GetMapCamera(FacilityMapItemInfo facilityMapItem, ref Size itemSize)
         {
-            UIElement mapItem = GetBaseMapItem(facilityMapItem, ref itemSize);
-            return mapItem;
+            return GetBaseMapItem(facilityMapItem, ref itemSize);
         }
 
         private UIElement GetBaseMapItem(FacilityMapItemInfo facilityMapItem, ref Size itemSize)
@@ -1126,14 +1125,12 @@ namespace DraroDex.Plugins.UI.Common.Views.UserControls
 
         private ScaleTransform GetScaleTransform(UIElement element)
         {
-            var scaleTransform = (ScaleTransform)((TransformGroup)element.RenderTransform).Children.First(tr => tr is ScaleTransform);
-            return scaleTransform;
+            return (ScaleTransform)((TransformGroup)element.RenderTransform).Children.First(tr => tr is ScaleTransform);
         }
 
         private TranslateTransform GetTranslateTransform(UIElement element)
         {
-            var translateTransform = (TranslateTransform)((TransformGroup)element.RenderTransform).Children.First(tr => tr is TranslateTransform);
-            return translateTransform;
+            return (TranslateTransform)((TransformGroup)element.RenderTransform).Children.First(tr => tr is TranslateTransform);
         }
 
         private void ItemBorder_VisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
