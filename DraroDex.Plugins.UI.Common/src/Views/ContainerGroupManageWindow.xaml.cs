@@ -56,7 +56,7 @@ namespace DraroDex.Plugins.UI.Common.Views
         {
             var ctp = new CancellationTokenSource();
             // The task only marshals the overlay change to the UI thread; ctp is never cancelled.
-            Task task1 = Task.Factory.StartNew(new Action(() =>
+            Task beginTask = Task.Factory.StartNew(new Action(() =>
             {
                 this.Dispatcher.Invoke((Action)(() =>
                 {
@@ -65,8 +65,8 @@ namespace DraroDex.Plugins.UI.Common.Views
                     SpWaitLoadingBody.Visibility = Visibility.Visible;
                 }));
             }), ctp.Token, TaskCreationOptions.None, TaskScheduler.Current);
-            // Runs whether task1 succeeds or faults, so the body is always re-enabled.
-            task1.ContinueWith((t) => this.Dispatcher.Invoke((Action)(() =>
+            // Runs whether beginTask succeeds or faults, so the body is always re-enabled.
+            beginTask.ContinueWith((t) => this.Dispatcher.Invoke((Action)(() =>
             {
                 gridBody.Opacity = 1;
                 gridBody.IsEnabled = true;

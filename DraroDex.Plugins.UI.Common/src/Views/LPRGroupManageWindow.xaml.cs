@@ -47,7 +47,7 @@ namespace DraroDex.Plugins.UI.Common.Views
 
             // The task body only marshals back to the UI thread; the overlay is shown, then
             // removed by the continuation once that call returns.
-            Task t1 = Task.Factory.StartNew(() =>
+            Task beginTask = Task.Factory.StartNew(() =>
             {
                 this.Dispatcher.Invoke((Action)delegate ()
                 {
@@ -59,7 +59,7 @@ namespace DraroDex.Plugins.UI.Common.Views
 
             // The continuation runs whether the first task succeeds or not, so the overlay is
             // always cleared and the body re-enabled.
-            t1.ContinueWith(t =>
+            beginTask.ContinueWith(t =>
             {
                 this.Dispatcher.Invoke((Action)delegate ()
                 {
