@@ -13,7 +13,7 @@ namespace Garvanex.Wizards.Wizards.HardwareWizard
         private Garvanex.Controls.Controls.GarvanexLabel _caption;
         private Garvanex.Controls.UserControls.GarvanexBorder _listBorder;
         protected Garvanex.Controls.UserControls.GarvanexViewFooterControl _footer;
-        protected Garvanex.Controls.Layouts.GarvanexTableLayoutPanel garvanexTableLayoutPanel2;
+        protected Garvanex.Controls.Layouts.GarvanexTableLayoutPanel _buttonPanel;
         protected Garvanex.Controls.Controls.GarvanexSimpleButton _test;
         protected Garvanex.Controls.Controls.GarvanexSimpleButton _cancel;
         private GpuTableView _gpuTableView;
@@ -68,7 +68,7 @@ namespace Garvanex.Wizards.Wizards.HardwareWizard
             this._listBorder = new Garvanex.Controls.UserControls.GarvanexBorder();
             this._gpuTableView = new GpuTableView();
             this._footer = new Garvanex.Controls.UserControls.GarvanexViewFooterControl();
-            this.garvanexTableLayoutPanel2 = new Garvanex.Controls.Layouts.GarvanexTableLayoutPanel();
+            this._buttonPanel = new Garvanex.Controls.Layouts.GarvanexTableLayoutPanel();
             this._test = new Garvanex.Controls.Controls.GarvanexSimpleButton();
             this._cancel = new Garvanex.Controls.Controls.GarvanexSimpleButton();
             this._table = new Garvanex.Controls.Layouts.GarvanexTableLayoutPanel();
@@ -80,7 +80,7 @@ namespace Garvanex.Wizards.Wizards.HardwareWizard
             this._listBorder.SuspendLayout();
             this._footer.Panel.SuspendLayout();
             this._footer.SuspendLayout();
-            this.garvanexTableLayoutPanel2.SuspendLayout();
+            this._buttonPanel.SuspendLayout();
             this._table.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -126,19 +126,19 @@ namespace Garvanex.Wizards.Wizards.HardwareWizard
             // 
             resources.ApplyResources(this._footer.Panel, "_footer.Panel");
             this._footer.Panel.BackColor = System.Drawing.Color.WhiteSmoke;
-            this._footer.Panel.Controls.Add(this.garvanexTableLayoutPanel2);
+            this._footer.Panel.Controls.Add(this._buttonPanel);
             this._footer.Panel.Name = "Panel";
             // 
-            // garvanexTableLayoutPanel2
+            // _buttonPanel
             // 
-            resources.ApplyResources(this.garvanexTableLayoutPanel2, "garvanexTableLayoutPanel2");
-            this.garvanexTableLayoutPanel2.BackColor = System.Drawing.Color.Transparent;
-            this.garvanexTableLayoutPanel2.Controls.Add(this._test, 1, 0);
-            this.garvanexTableLayoutPanel2.Controls.Add(this._cancel, 2, 0);
-            this.garvanexTableLayoutPanel2.GarvanexControlProperties.ControlStyle = Garvanex.Controls.Helpers.ControlStyleKind.ButtonPanel;
-            this.garvanexTableLayoutPanel2.LineColor = System.Drawing.Color.Empty;
-            this.garvanexTableLayoutPanel2.LineWidth = 0F;
-            this.garvanexTableLayoutPanel2.Name = "garvanexTableLayoutPanel2";
+            resources.ApplyResources(this._buttonPanel, "garvanexTableLayoutPanel2");
+            this._buttonPanel.BackColor = System.Drawing.Color.Transparent;
+            this._buttonPanel.Controls.Add(this._test, 1, 0);
+            this._buttonPanel.Controls.Add(this._cancel, 2, 0);
+            this._buttonPanel.GarvanexControlProperties.ControlStyle = Garvanex.Controls.Helpers.ControlStyleKind.ButtonPanel;
+            this._buttonPanel.LineColor = System.Drawing.Color.Empty;
+            this._buttonPanel.LineWidth = 0F;
+            this._buttonPanel.Name = "garvanexTableLayoutPanel2";
             // 
             // _test
             // 
@@ -203,8 +203,8 @@ namespace Garvanex.Wizards.Wizards.HardwareWizard
             this._footer.Panel.PerformLayout();
             this._footer.ResumeLayout(false);
             this._footer.PerformLayout();
-            this.garvanexTableLayoutPanel2.ResumeLayout(false);
-            this.garvanexTableLayoutPanel2.PerformLayout();
+            this._buttonPanel.ResumeLayout(false);
+            this._buttonPanel.PerformLayout();
             this._table.ResumeLayout(false);
             this._table.PerformLayout();
             this.ResumeLayout(false);
