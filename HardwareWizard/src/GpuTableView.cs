@@ -521,10 +521,10 @@ namespace Garvanex.Wizards.Wizards.HardwareWizard
         /// </summary>
         private void UpdateBands()
         {
-            bool flag = _mode == TableMode.Status || _mode == TableMode.View;
+            bool showCodecBands = _mode == TableMode.Status || _mode == TableMode.View;
             _statusBand.Visible = _statusColumn.Visible || _progressColumn.Visible;
-            _decodingBand.Visible = flag;
-            _encodingBand.Visible = flag;
+            _decodingBand.Visible = showCodecBands;
+            _encodingBand.Visible = showCodecBands;
             _testBand.Visible = _testColumn.Visible;
         }
 
@@ -585,8 +585,8 @@ namespace Garvanex.Wizards.Wizards.HardwareWizard
                 return;
             }
             Color color = Color.Empty;
-            bool flag = _gridView.FocusedRowHandle == e.RowHandle;
-            if (_gridView.IsRowSelected(e.RowHandle) || (!_gridView.OptionsSelection.MultiSelect && flag))
+            bool isFocusedRow = _gridView.FocusedRowHandle == e.RowHandle;
+            if (_gridView.IsRowSelected(e.RowHandle) || (!_gridView.OptionsSelection.MultiSelect && isFocusedRow))
             {
                 if (_gridView.IsFocusedView || !_gridView.OptionsSelection.EnableAppearanceHideSelection)
                 {
@@ -597,7 +597,7 @@ namespace Garvanex.Wizards.Wizards.HardwareWizard
                     color = BlendBackColor(color, _gridView.Appearance.HideSelectionRow.BackColor);
                 }
             }
-            if (flag && _gridView.OptionsSelection.EnableAppearanceFocusedRow)
+            if (isFocusedRow && _gridView.OptionsSelection.EnableAppearanceFocusedRow)
             {
                 color = BlendBackColor(color, _gridView.Appearance.FocusedRow.BackColor);
             }
