@@ -379,7 +379,7 @@ namespace Garvanex.Wizards.Wizards.HardwareWizard
 
         private BandedGridColumn CreateColumn(string caption, int width, string fieldName, RepositoryItem editor, TableMode mode)
         {
-            BandedGridColumn obj = new BandedGridColumn
+            BandedGridColumn column = new BandedGridColumn
             {
                 Caption = caption,
                 ColumnEdit = editor,
@@ -389,8 +389,8 @@ namespace Garvanex.Wizards.Wizards.HardwareWizard
                 Visible = true,
                 Width = width
             };
-            ConfigureColumn(obj);
-            return obj;
+            ConfigureColumn(column);
+            return column;
         }
 
         /// <summary>
