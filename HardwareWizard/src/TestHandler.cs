@@ -221,11 +221,11 @@ namespace Garvanex.Wizards.Wizards.HardwareWizard
 			// Picks the last acceptable result for the log summary only; a null result leaves the
 			// summary text empty and the resolution is still recorded below.
 			Result defaultResult = newPerformance.FindLastAcceptable(decoding: true, converting: true);
-			string text = "";
+			string summary = "";
 
 			if(defaultResult != null)
 			{
-				text = String.Format("\n\tDecoder(s): {0}" +
+				summary = String.Format("\n\tDecoder(s): {0}" +
 				                     "\n\tGPU usage: {1:N2}%({2:N2}%), {3:N2}%({4:N2}%)" +
 				                     "\n\tCPU usage: {5:N2}%({6:N2}%)" +
 				                     "\n\tAvg. size of key-frame: {7}KB",
@@ -236,8 +236,7 @@ namespace Garvanex.Wizards.Wizards.HardwareWizard
 				                     defaultResult.GetAvgKeyFrameDataSize() / 1024);
 			}
 
-			string text2 = "";
-			WriteLogLine(String.Format("Performance test for {0}x{1} resolution completed{2}{3}", inputWidth, inputHeight, text, text2));
+			WriteLogLine(String.Format("Performance test for {0}x{1} resolution completed{2}", inputWidth, inputHeight, summary));
 
 			lock(_configuration)
 			{
