@@ -92,14 +92,14 @@ namespace VMSManagedDevices.RtspDevice
 
         public void SetConfigData(int channelId, string data, bool enableAudio, string state)
         {
-            var c = ConfigSerializer.Default.GetElement<RstpDeviceConfiguration>(data, DeviceModelFeature.ChannelRstpDevice);
+            var configuration = ConfigSerializer.Default.GetElement<RstpDeviceConfiguration>(data, DeviceModelFeature.ChannelRstpDevice);
             // Both elements are read from the same data string under different feature keys;
             // either may be null.
-            var c2 = ConfigSerializer.Default.GetElement<RtspConfiguration>(data, DeviceModelFeature.ChannelRtsp);
+            var rtspConfiguration = ConfigSerializer.Default.GetElement<RtspConfiguration>(data, DeviceModelFeature.ChannelRtsp);
             lock (_lock)
             {
-                _configuration = c;
-                _rtspConfiguration = c2;
+                _configuration = configuration;
+                _rtspConfiguration = rtspConfiguration;
                 _audio = enableAudio;
             }
             // Unlike SetDeviceConfig, this always notifies, sending an empty configuration when
@@ -270,17 +270,17 @@ namespace VMSManagedDevices.RtspDevice
         private ITransportConfiguration GetTransportConfiguration()
         {
             NetworkConfig networkConfig;
-            RstpDeviceConfiguration c;
-            RtspConfiguration c2;
-            bool a;
+            RstpDeviceConfiguration configuration;
+            RtspConfiguration rtspConfiguration;
+            bool audio;
             lock (_lock)
             {
                 networkConfig = _networkConfig;
-                c = _configuration;
-                c2 = _rtspConfiguration;
-                a = _audio;
+                configuration = _configuration;
+                rtspConfiguration = _rtspConfiguration;
+                audio = _audio;
             }
-            if (c == null || networkConfig == null)
+            if (configuration == null || networkConfig == null)
             {
                 return null;
             }
@@ -294,22 +294,22 @@ namespace VMSManagedDevices.RtspDevice
                 SubstreamHost = networkConfig.Host,
                 Username = networkConfig.User,
                 Password = networkConfig.Password,
-                RtpMode = (c2?.RtspStreamType ?? RtspStreamType.RtpOverUdp).ToRtpMode(),
-                AudioOutputRtpMode = (c2?.AudioOutputStreamType ?? RtspStreamType.RtpOverTcp).ToRtpMode(),
+                RtpMode = (rtspConfiguration?.RtspStreamType ?? RtspStreamType.RtpOverUdp).ToRtpMode(),
+                AudioOutputRtpMode = (rtspConfiguration?.AudioOutputStreamType ?? RtspStreamType.RtpOverTcp).ToRtpMode(),
                 RtspOptions =
-                    (c2?.UseBasicAuth ?? false ? RtspOption.Basic : RtspOption.Unknown) |
-                    (c2?.UsePortForDescribe ?? false ? RtspOption.UsePortForDescribe : RtspOption.Unknown) |
-                    (c2?.AddAcceptHeaderForDescribe ?? true ? RtspOption.AddAcceptHeaderForDescribe : RtspOption.Unknown) |
-                    (c2?.JpegDimensionOverflow ?? false ? RtspOption.JpegDimensionOverflow : RtspOption.Unknown) |
-                    (c2?.ProcessRtpExtensionData ?? false ? RtspOption.RtpExtension : RtspOption.Unknown),
-                RtspOptions2 = RtspOption2.Unknown | (c2?.UseRtsps ?? false ? RtspOption2.ForceTcpRtsps : RtspOption2.Unknown),
+                    (rtspConfiguration?.UseBasicAuth ?? false ? RtspOption.Basic : RtspOption.Unknown) |
+                    (rtspConfiguration?.UsePortForDescribe ?? false ? RtspOption.UsePortForDescribe : RtspOption.Unknown) |
+                    (rtspConfiguration?.AddAcceptHeaderForDescribe ?? true ? RtspOption.AddAcceptHeaderForDescribe : RtspOption.Unknown) |
+                    (rtspConfiguration?.JpegDimensionOverflow ?? false ? RtspOption.JpegDimensionOverflow : RtspOption.Unknown) |
+                    (rtspConfiguration?.ProcessRtpExtensionData ?? false ? RtspOption.RtpExtension : RtspOption.Unknown),
+                RtspOptions2 = RtspOption2.Unknown | (rtspConfiguration?.UseRtsps ?? false ? RtspOption2.ForceTcpRtsps : RtspOption2.Unknown),
 
-                Path = c.Path,
-                SubstreamPath = c.SubstreamPath,
-                Port = c2?.Port ?? GetRtspPort(c2?.UseRtsps ?? false),
-                SubstreamPort = c2?.Port ?? GetRtspPort(c2?.UseRtsps ?? false),
-                AudioOutputPort = c2?.Port ?? GetRtspPort(c2?.UseRtsps ?? false),
-                AudioEnabled = a
+                Path = configuration.Path,
+                SubstreamPath = configuration.SubstreamPath,
+                Port = rtspConfiguration?.Port ?? GetRtspPort(rtspConfiguration?.UseRtsps ?? false),
+                SubstreamPort = rtspConfiguration?.Port ?? GetRtspPort(rtspConfiguration?.UseRtsps ?? false),
+                AudioOutputPort = rtspConfiguration?.Port ?? GetRtspPort(rtspConfiguration?.UseRtsps ?? false),
+                AudioEnabled = audio
             };
             return transportConfigRtsp;
         }

@@ -70,10 +70,10 @@ namespace VMSManagedDevices.VideoFile
         public void SetConfigData(int channelId, string data, bool enableAudio, string state)
         {
             // Parsed before taking the lock so the lock is held only for the two assignments.
-            var c = ConfigSerializer.Default.GetElement<VideoFileConfiguration>(data, DeviceModelFeature.ChannelVideoFile);
+            var configuration = ConfigSerializer.Default.GetElement<VideoFileConfiguration>(data, DeviceModelFeature.ChannelVideoFile);
             lock (_lock)
             {
-                _configuration = c;
+                _configuration = configuration;
                 _audio = enableAudio;
             }
             // Raised outside the lock so handler code that calls back into this device cannot
@@ -87,16 +87,16 @@ namespace VMSManagedDevices.VideoFile
         /// </summary>
         private ITransportConfiguration GetTransportConfiguration()
         {
-            VideoFileConfiguration c;
-            bool a;
+            VideoFileConfiguration configuration;
+            bool audio;
             lock (_lock)
             {
-                c = _configuration;
-                a = _audio;
+                configuration = _configuration;
+                audio = _audio;
             }
             // With no configuration yet, an empty transport configuration is returned rather than
             // null, so callers always receive an object.
-            if (c == null)
+            if (configuration == null)
             {
                 return new TransportConfigVideoFile();
             }
@@ -104,11 +104,11 @@ namespace VMSManagedDevices.VideoFile
             // and DelayMs 100 stays 100.
             return new TransportConfigVideoFile
             {
-                Path = c.Path,
-                DelayMs = c.DelayMs ?? 40,
-                SubstreamPath = c.SubstreamPath,
-                SubstreamDelayMs = c.SubstreamDelayMs ?? 40,
-                Audio = a
+                Path = configuration.Path,
+                DelayMs = configuration.DelayMs ?? 40,
+                SubstreamPath = configuration.SubstreamPath,
+                SubstreamDelayMs = configuration.SubstreamDelayMs ?? 40,
+                Audio = audio
             };
         }
 
