@@ -176,9 +176,7 @@ namespace VMSManagedDevices.RtspDevice
                 {
                     { DeviceModelFeature.ChannelRtsp, GetRtspConfigurationOptions() },
                 };
-                var c = ConfigSerializer.Default.Serialize(cd);
-
-                ret.Configuration = c;
+                ret.Configuration = ConfigSerializer.Default.Serialize(cd);
             }
             if (flags.HasFlag(ConfigurationFlags.AudioInputs))
             {
