@@ -401,7 +401,7 @@ namespace Garvanex.Wizards.Wizards.HardwareWizard
         private void CreateBandsAndColumns()
         {
             bool av1EncodingEnabled = HardwareWizardFeatures.Av1EncodingEnabled;
-            GridBand gridBand = CreateBand(Resources.Table_GPU_Column.ToUpper(), 200);
+            GridBand gpuBand = CreateBand(Resources.Table_GPU_Column.ToUpper(), 200);
             _statusBand = CreateBand(Resources.Table_Status_Column.ToUpper(), 100);
             _decodingBand = CreateBand(Resources.Table_Decode_Column.ToUpper(), 200);
             _decodingH264Band = CreateBand(Resources.Table_H264_Column.ToUpper(), 100);
@@ -410,7 +410,7 @@ namespace Garvanex.Wizards.Wizards.HardwareWizard
             _encodingH264Band = CreateBand(Resources.Table_H264_Column.ToUpper(), 100);
             _encodingH265Band = CreateBand(Resources.Table_H265_Column.ToUpper(), 100);
             _testBand = CreateBand(Resources.Table_Test_Column.ToUpper(), 100);
-            _gridView.Bands.AddRange(new GridBand[5] { gridBand, _statusBand, _decodingBand, _encodingBand, _testBand });
+            _gridView.Bands.AddRange(new GridBand[5] { gpuBand, _statusBand, _decodingBand, _encodingBand, _testBand });
             _decodingBand.Children.AddRange(new GridBand[2] { _decodingH264Band, _decodingH265Band });
             _encodingBand.Children.AddRange(new GridBand[2] { _encodingH264Band, _encodingH265Band });
             if (av1EncodingEnabled)
@@ -421,30 +421,30 @@ namespace Garvanex.Wizards.Wizards.HardwareWizard
             // The last argument lists the modes where each column appears. Status and progress
             // share the status band, but status appears in View, Status and Test while progress
             // appears only in TestProgress, so at most one of the two shows at a time.
-            BandedGridColumn column = CreateColumn(Resources.Table_GPU_Column, 200, "Name", _textEdit, TableMode.View | TableMode.Status | TableMode.Test | TableMode.TestProgress);
+            BandedGridColumn nameColumn = CreateColumn(Resources.Table_GPU_Column, 200, "Name", _textEdit, TableMode.View | TableMode.Status | TableMode.Test | TableMode.TestProgress);
             _statusColumn = CreateColumn(Resources.Table_Status_Column, 100, "Status", _textEdit, TableMode.View | TableMode.Status | TableMode.Test);
             _progressColumn = CreateColumn(Resources.Table_Status_Column, 100, "TestProgress", _progressEdit, TableMode.TestProgress);
-            BandedGridColumn column2 = CreateColumn(Resources.Table_H264_Column, 100, "IsDecoding", _checkEdit, TableMode.View | TableMode.Status);
-            BandedGridColumn column3 = CreateColumn(Resources.Table_H265_Column, 100, "IsDecodingH265", _checkEdit, TableMode.View | TableMode.Status);
-            BandedGridColumn column4 = CreateColumn(Resources.Table_H264_Column, 100, "IsEncodingH264", _checkEdit, TableMode.View | TableMode.Status);
-            BandedGridColumn column5 = CreateColumn(Resources.Table_H265_Column, 100, "IsEncodingH265", _checkEdit, TableMode.View | TableMode.Status);
+            BandedGridColumn decodingH264Column = CreateColumn(Resources.Table_H264_Column, 100, "IsDecoding", _checkEdit, TableMode.View | TableMode.Status);
+            BandedGridColumn decodingH265Column = CreateColumn(Resources.Table_H265_Column, 100, "IsDecodingH265", _checkEdit, TableMode.View | TableMode.Status);
+            BandedGridColumn encodingH264Column = CreateColumn(Resources.Table_H264_Column, 100, "IsEncodingH264", _checkEdit, TableMode.View | TableMode.Status);
+            BandedGridColumn encodingH265Column = CreateColumn(Resources.Table_H265_Column, 100, "IsEncodingH265", _checkEdit, TableMode.View | TableMode.Status);
             _testColumn = CreateColumn(Resources.Table_Test_Column, 100, "IsTesting", _checkEdit, TableMode.Test | TableMode.TestProgress);
             // Card names read better left-aligned; every other cell is centered in
             // ConfigureColumn.
-            column.AppearanceCell.TextOptions.HAlignment = HorzAlignment.Near;
-            AddColumn(column, gridBand);
+            nameColumn.AppearanceCell.TextOptions.HAlignment = HorzAlignment.Near;
+            AddColumn(nameColumn, gpuBand);
             AddColumn(_statusColumn, _statusBand);
             AddColumn(_progressColumn, _statusBand);
-            AddColumn(column2, _decodingH264Band);
-            AddColumn(column3, _decodingH265Band);
-            AddColumn(column4, _encodingH264Band);
-            AddColumn(column5, _encodingH265Band);
+            AddColumn(decodingH264Column, _decodingH264Band);
+            AddColumn(decodingH265Column, _decodingH265Band);
+            AddColumn(encodingH264Column, _encodingH264Band);
+            AddColumn(encodingH265Column, _encodingH265Band);
             // The AV1 column exists only when the feature is enabled, so code looking for it must
             // allow for it being absent.
             if (av1EncodingEnabled)
             {
-                BandedGridColumn column6 = CreateColumn(Av1Caption, 100, "IsEncodingAv1", _checkEdit, TableMode.View | TableMode.Status);
-                AddColumn(column6, _encodingAv1Band);
+                BandedGridColumn encodingAv1Column = CreateColumn(Av1Caption, 100, "IsEncodingAv1", _checkEdit, TableMode.View | TableMode.Status);
+                AddColumn(encodingAv1Column, _encodingAv1Band);
             }
             AddColumn(_testColumn, _testBand);
         }
