@@ -79,10 +79,10 @@ public abstract class ViewItemCustomDataBase : NotifyDataErrorInfoImpl
                 return CreateGaugeCustomData(gaugeCustomSettings, factory);
             // NumericValueSettings is checked before ButtonSettings, so settings carrying both
             // become numeric data.
-            case GenericViewItemSettings customSettings1 when customSettings1.NumericValueSettings != null:
-                return CreateNumericCustomData(customSettings1.NumericValueSettings, factory);
-            case GenericViewItemSettings customSettings1 when customSettings1.ButtonSettings != null:
-                return CreateButtonCustomData(customSettings1.ButtonSettings, factory);
+            case GenericViewItemSettings genericSettings when genericSettings.NumericValueSettings != null:
+                return CreateNumericCustomData(genericSettings.NumericValueSettings, factory);
+            case GenericViewItemSettings genericSettings when genericSettings.ButtonSettings != null:
+                return CreateButtonCustomData(genericSettings.ButtonSettings, factory);
             // Generic settings with neither numeric nor button settings fall back to plain generic
             // data.
             case GenericViewItemSettings:
