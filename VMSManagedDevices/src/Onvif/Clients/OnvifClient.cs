@@ -25,7 +25,7 @@ namespace VMSManagedDevices.Onvif.Clients
         private const string DeviceServicePath = "/onvif/device_service";
 
         private readonly ConcurrentDictionary<Type, IClient> _clients = new ConcurrentDictionary<Type, IClient>();
-        private readonly DeviceClient10 _deviceClient0;
+        private readonly DeviceClient10 _unauthenticatedDeviceClient;
         private readonly object _lock = new object();
         private readonly NetworkConfig _networkConfig;
         private readonly OnvifClientOptions _onvifClientOptions;
@@ -43,7 +43,7 @@ namespace VMSManagedDevices.Onvif.Clients
             // A client with no authentication and no time offset, used for calls made before the
             // real client configuration exists, such as reading the device time and security
             // capabilities.
-            _deviceClient0 = ClientFactory.Default.CreateClient<DeviceClient10>(
+            _unauthenticatedDeviceClient = ClientFactory.Default.CreateClient<DeviceClient10>(
                 DeviceServicePath,
                 networkConfig,
                 new ClientConfig(AuthentificationOptions.None, TimeSpan.Zero));
@@ -358,17 +358,17 @@ namespace VMSManagedDevices.Onvif.Clients
 
         public DeviceServiceCapabilities GetDeviceServiceCapabilities(Context context)
         {
-            return GetDeviceClient0().GetServiceCapabilities(context);
+            return GetUnauthenticatedDeviceClient().GetServiceCapabilities(context);
         }
 
         public TimeSpan? GetDeviceTimeDifference(Context context)
         {
-            return GetDeviceClient0().GetDeviceTimeDifference(context);
+            return GetUnauthenticatedDeviceClient().GetDeviceTimeDifference(context);
         }
 
         public TimeSpan? GetDeviceTimeOffset(System.Threading.CancellationToken cancellationToken)
         {
-            return GetDeviceClient0().GetDeviceTimeOffset(cancellationToken);
+            return GetUnauthenticatedDeviceClient().GetDeviceTimeOffset(cancellationToken);
         }
 
         public int GetDigitalInputCount(Context context)
@@ -874,9 +874,9 @@ namespace VMSManagedDevices.Onvif.Clients
             return GetOrCreateClient<DeviceClient10>(context);
         }
 
-        internal DeviceClient10 GetDeviceClient0()
+        internal DeviceClient10 GetUnauthenticatedDeviceClient()
         {
-            return _deviceClient0;
+            return _unauthenticatedDeviceClient;
         }
 
         internal DeviceIOClient10 GetDeviceIOClient(Context context)
