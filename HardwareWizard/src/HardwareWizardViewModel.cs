@@ -105,7 +105,7 @@ namespace Garvanex.Wizards.Wizards.HardwareWizard
                 Commands = Commands.Cancel,
             });
 
-            StepError += ArchiveBackupViewModel_StepError;
+            StepError += HardwareWizardViewModel_StepError;
 
             CreateNavigationCommands(
                 Commands.Previous |
@@ -258,7 +258,7 @@ namespace Garvanex.Wizards.Wizards.HardwareWizard
             _configurationManager.NormalizeConfig();
         }
 
-        private void ArchiveBackupViewModel_StepError(object sender, StepErrorEventArgs e)
+        private void HardwareWizardViewModel_StepError(object sender, StepErrorEventArgs e)
         {
 
         }
