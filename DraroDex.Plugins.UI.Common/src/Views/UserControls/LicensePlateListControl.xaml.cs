@@ -1,7 +1,7 @@
 namespace DraroDex.Plugins.UI.Common.Views.UserControls
 {
+    using System.Windows.Markup;
     using DraroDex.Plugins.Logic.Common.Common.Helper;
-using System.Windows.Markup;
     using System.Windows;
     using System.Windows.Controls.Primitives;
     using System.Windows.Controls;
