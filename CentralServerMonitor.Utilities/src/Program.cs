@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.Text;
 
@@ -31,6 +32,9 @@ internal static class Program
       Clt.PolicyHelper.CloseProcessToken(_token);
     }
    }
+
+    // ERROR_CANCELLED, which Process.Start gives when the user declines the elevation prompt.
+    private const int ErrorCancelled = 1223;
 
     private static string QuoteArgument(string s)
     {
@@ -108,15 +112,19 @@ internal static class Program
       // Disable is checked first, so if both keys are given, only Disable takes effect.
       if (cliArgs.HasKey("DisableLoginScreenControls"))
       {
-       Clt.PolicyHelper.EnableLockScreenControls(token, true);
+       Clt.PolicyHelper.EnableLockScreenControls(token, false);
        return;
       }
 
       if (cliArgs.HasKey("EnableLoginScreenControls"))
       {
-       Clt.PolicyHelper.EnableLockScreenControls(token, false);
+       Clt.PolicyHelper.EnableLockScreenControls(token, true);
       }
 
+    }
+    catch (Win32Exception e) when (e.NativeErrorCode == ErrorCancelled)
+    {
+      // The user declined the elevation prompt of the relaunch: nothing is changed.
     }
     catch (Exception)
     {

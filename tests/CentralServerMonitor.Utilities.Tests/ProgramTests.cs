@@ -48,24 +48,24 @@ namespace CentralServerMonitor.Utilities.Tests
         private static string OwnId => Process.GetCurrentProcess().Id.ToString();
 
         [Fact]
-        public void DisableSetsTheLockScreenPolicyWithTrue()
+        public void DisableSetsTheLockScreenPolicyWithFalse()
         {
             RunMain("/DisableLoginScreenControls", "/h", OwnId);
-            Assert.Equal("EnableLockScreenControls=True", ReadPolicy());
+            Assert.Equal("EnableLockScreenControls=False", ReadPolicy());
         }
 
         [Fact]
-        public void EnableSetsTheLockScreenPolicyWithFalse()
+        public void EnableSetsTheLockScreenPolicyWithTrue()
         {
             RunMain("/EnableLoginScreenControls", "/h", OwnId);
-            Assert.Equal("EnableLockScreenControls=False", ReadPolicy());
+            Assert.Equal("EnableLockScreenControls=True", ReadPolicy());
         }
 
         [Fact]
         public void WithBothKeysOnlyDisableTakesEffect()
         {
             RunMain("/EnableLoginScreenControls", "/DisableLoginScreenControls", "/h", OwnId);
-            Assert.Equal("EnableLockScreenControls=True", ReadPolicy());
+            Assert.Equal("EnableLockScreenControls=False", ReadPolicy());
         }
 
         [Theory]
