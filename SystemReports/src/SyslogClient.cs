@@ -25,7 +25,7 @@ namespace SystemReports
             ServerProcessId = serverProcessId;
         }
 
-        public bool SendSyslogMessage(DateTime timeStamp, string message, SyslogFacility facility, SyslogSeverity severity, string vmsServerHost, string messageId = "", string structuredData = "-")
+        public bool SendSyslogMessage(DateTime timeStamp, string message, SyslogFacility facility, SyslogSeverity severity, string vmsServerHost, string messageId = "-", string structuredData = "-")
         {
             int priority = CalculatePriorityValue(facility, severity);
             string resultMessage;
@@ -70,9 +70,9 @@ namespace SystemReports
             var version = "1";
             // The format string holds no Z specifier, so the time is written as is; only a UTC
             // timestamp gives a correct value.
-            var strTime = timeStamp.ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
-            // The version field is 1 for RFC 5424 messages; structured data defaults to "-", which
-            // means none.
+            var strTime = timeStamp.ToString("yyyy-MM-ddTHH:mm:ss.fffZ", DateTimeFormatInfo.InvariantInfo);
+            // The version field is 1 for RFC 5424 messages; message id and structured data default
+            // to "-", which means none.
             return string.Format("<{0}>{1} {2} {3} {4} {5} {6} {7} \uFEFF{8}", priority, version, strTime, hostName, AppName, serverProcessId, messageId, structuredData, message);
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -46,6 +47,25 @@ namespace SystemReports.Tests
             byte[] header = Encoding.ASCII.GetBytes("<165>1 2024-11-25T13:14:15.678Z vms-host SystemReports 1234 ID47 - ");
             byte[] expected = header.Concat(new byte[] { 0xEF, 0xBB, 0xBF }).Concat(Encoding.UTF8.GetBytes("Kamera entfernt")).ToArray();
             Assert.Equal(expected, Receive());
+        }
+
+        [Fact]
+        public void Rfc5424MessageWithoutIdHasNilFieldAndGregorianTimeInAnyCulture()
+        {
+            var client = new SyslogClient("127.0.0.1", Port, SyslogFormatType.Rfc5424, "SystemReports", 1234);
+            var timeStamp = new DateTime(2024, 11, 25, 13, 14, 15, 678, DateTimeKind.Utc);
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+                Assert.True(client.SendSyslogMessage(timeStamp, "up", SyslogFacility.Local4, SyslogSeverity.Notice, "vms-host"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+
+            Assert.StartsWith("<165>1 2024-11-25T13:14:15.678Z vms-host SystemReports 1234 - - ", Encoding.UTF8.GetString(Receive()));
         }
 
         [Fact]
