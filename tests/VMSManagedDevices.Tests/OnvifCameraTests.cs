@@ -61,6 +61,8 @@ namespace VMSManagedDevices.Tests
                 Assert.Empty(model.SecurePorts);
                 Assert.Equal(new[] { 0, 1 }, model.Channels);
                 Assert.Same(right, Assert.Single(model.Credentials));
+                // Camera certificates are accepted per ONVIF client, not for the whole process.
+                Assert.Null(ServicePointManager.ServerCertificateValidationCallback);
             }
         }
 
