@@ -246,6 +246,7 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 if (_AIHttpsCheck)
                 {
                     IsEnableValidateCertificate = true;
+                    IsValidateCertificate = true;
                 }
             }
         }
