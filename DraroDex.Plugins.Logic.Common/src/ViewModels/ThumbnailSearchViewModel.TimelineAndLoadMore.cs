@@ -82,14 +82,13 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels
                 {
                     return;
                 }
-                // Page number moves forward before the request, so the next query asks for the
-                // following page.
-                this.PageNumber += 1;
-
-                // When a scroll search is already running, the page is still counted but no new
-                // request starts.
+                // When a scroll search is already running, no new request starts and the page is
+                // not counted.
                 if (!_IsSearchScrollChanged)
                 {
+                    // Page number moves forward before the request, so the next query asks for the
+                    // following page.
+                    this.PageNumber += 1;
                     await InitializeSearchRecordingTask(_CancelTokenSource.Token, IsScrollFlag);
                 }
 
