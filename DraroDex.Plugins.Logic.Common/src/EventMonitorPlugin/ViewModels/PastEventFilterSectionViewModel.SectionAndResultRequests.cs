@@ -399,7 +399,8 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
             if (!isProcessCode)
             {
                 // The page index and the total only change while the Past Event tab is selected.
-                // On any other tab the response is still returned, and _RetryTime is still reset.
+                // On any other tab the response is still returned, and this server's _RetryTime is
+                // still reset.
                 if (response?.StatusBody != null && "true".Equals(response.StatusBody.Status)
                                                  && response.ResultBody != null
                                                  && !string.IsNullOrWhiteSpace(response.ResultBody.ResultCount)
@@ -431,18 +432,17 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
                     }
                 }
 
-                _RetryTime = 0;
+                _RetryTime[serverName] = 0;
                 return response;
             }
 
             // Reaching here means a status detail had code 00002 or 00003, so the server is still
-            // processing. _RetryTime is a single field shared by every server and call, so retries
-            // for one server count towards the limit of another.
-            _RetryTime++;
+            // processing. _RetryTime counts the retries of each server on its own.
+            _RetryTime.AddOrUpdate(serverName, 1, (name, count) => count + 1);
             // The limit is 29 retries of 2 s each, about 58 s of waiting plus the time of each
             // request. After that the timeout dialog is shown and the last still-processing
             // response is returned as it is.
-            if (_RetryTime < 30)
+            if (_RetryTime[serverName] < 30)
             {
                 await Task.Delay(2000, token).ConfigureAwait(false);
                 // Each retry calls this method again with the same request, so the nesting can
@@ -456,7 +456,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
                 MessageBoxHub.ShowBasicDialog(Properties.Resources.SearchCommandTimeoutMessage, string.Empty,
                     Constants.MessageLayoutType.OKLayout);
             });
-            _RetryTime = 0;
+            _RetryTime[serverName] = 0;
             
             return response;
         }
@@ -557,22 +557,22 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
                     }
                 }
 
-                _RetryTime = 0;
+                _RetryTime[serverName] = 0;
                 return response;
             }
 
-            _RetryTime++;
+            _RetryTime.AddOrUpdate(serverName, 1, (name, count) => count + 1);
             // This version counts up to exactly 30 and then gives up, while the async version
             // stops at 29 retries. The timeout dialog is shown through a blocking
             // Dispatcher.Invoke, which waits until the UI thread has run it.
-            if (_RetryTime == 30)
+            if (_RetryTime[serverName] == 30)
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {
                     MessageBoxHub.ShowBasicDialog(Properties.Resources.SearchCommandTimeoutMessage, string.Empty,
                         Constants.MessageLayoutType.OKLayout);
                 });
-                _RetryTime = 0;
+                _RetryTime[serverName] = 0;
                 return response;
             }
 

@@ -53,7 +53,7 @@ namespace DraroDex.Plugins.Logic.Common.EventMonitorPlugin.ViewModels
         protected DateTime _CurrentHeaderDate;
         protected bool _IsContinueSearch = false;
         protected ConcurrentDictionary<string, string> _SessionIDByAIServer = new ConcurrentDictionary<string, string>();
-        protected int _RetryTime = 0;
+        protected ConcurrentDictionary<string, int> _RetryTime = new ConcurrentDictionary<string, int>();
         protected int _NumberMaxResultConfig = 0;
         protected bool _ExceedSearchResultConfig = false;
         protected bool _SessionExceedLimit = false;
