@@ -1922,10 +1922,10 @@ namespace DraroDex.Plugins.Logic.Common.ViewModels.CameraSearch
 
         public bool GetSupportPhotoByCameraId(string cameraId, string systemType)
         {
-            // The cameraId argument is not used. The answer covers every camera on every server,
-            // and only the photo list is lowered before comparison.
+            // Only the photo list is lowered before comparison.
             return Servers.Any(a => a.CameraInfo.Any(x =>
-                    x.Capability.Contains(systemType.ToLower())
+                    x.CameraId == cameraId
+                    && x.Capability.Contains(systemType.ToLower())
                     && x.PhotoSupportedMatching != null && x.PhotoSupportedMatching.ConvertAll<string>(c => c.ToLower()).Contains(systemType.ToLower())));
         }
 
