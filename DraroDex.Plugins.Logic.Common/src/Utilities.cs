@@ -1744,9 +1744,10 @@ namespace DraroDex.Plugins.Logic.Common
         /// <returns></returns>
         public static Screen GetScreenByWindow(Window window)
         {
-            var windowRectangle = new System.Drawing.Rectangle(Convert.ToInt32(window.Left), Convert.ToInt32(window.Top),
-                Convert.ToInt32(window.Width), Convert.ToInt32(window.Height));
-            // The window's WPF position and size are used as pixels without DPI scaling.
+            var dpiScale = VisualTreeHelper.GetDpi(window);
+            var windowRectangle = new System.Drawing.Rectangle(Convert.ToInt32(window.Left * dpiScale.DpiScaleX), Convert.ToInt32(window.Top * dpiScale.DpiScaleY),
+                Convert.ToInt32(window.Width * dpiScale.DpiScaleX), Convert.ToInt32(window.Height * dpiScale.DpiScaleY));
+            // The window's WPF position and size are turned into device pixels by its DPI scale.
             var windowOnScreen = Screen.FromRectangle(windowRectangle);
             return windowOnScreen;
         }

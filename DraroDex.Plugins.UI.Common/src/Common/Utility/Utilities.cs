@@ -512,9 +512,11 @@ namespace DraroDex.Plugins.UI.Common.Common.Utility
         /// <returns></returns>
         public static System.Windows.Forms.Screen GetScreenByWindow(Window window)
         {
-            // The window's Left, Top, Width and Height are rounded to whole units.
-            // Screen.FromRectangle then picks the screen with the largest overlap.
-            System.Drawing.Rectangle rectangle = new System.Drawing.Rectangle(Convert.ToInt32(window.Left), Convert.ToInt32(window.Top), Convert.ToInt32(window.Width), Convert.ToInt32(window.Height));
+            // The window's Left, Top, Width and Height are turned into device pixels by its DPI
+            // scale and rounded to whole pixels. Screen.FromRectangle then picks the screen with
+            // the largest overlap.
+            var dpiScale = VisualTreeHelper.GetDpi(window);
+            System.Drawing.Rectangle rectangle = new System.Drawing.Rectangle(Convert.ToInt32(window.Left * dpiScale.DpiScaleX), Convert.ToInt32(window.Top * dpiScale.DpiScaleY), Convert.ToInt32(window.Width * dpiScale.DpiScaleX), Convert.ToInt32(window.Height * dpiScale.DpiScaleY));
             return System.Windows.Forms.Screen.FromRectangle(rectangle);
         }
 
