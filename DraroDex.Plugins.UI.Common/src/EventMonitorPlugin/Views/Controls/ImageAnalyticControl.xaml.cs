@@ -22,6 +22,8 @@ namespace DraroDex.Plugins.UI.Common.EventMonitorPlugin.Views.Controls {
         /// </summary>
         ImageAnalyticViewModel _ViewModel = new ImageAnalyticViewModel();
         Point _PreviousMouseLocation = new Point();
+        // Kept across mouse moves: one move arms it and the next one moves the image.
+        bool _DoMove = false;
 
         #region Delegates
 
@@ -173,9 +175,6 @@ namespace DraroDex.Plugins.UI.Common.EventMonitorPlugin.Views.Controls {
         }
 
         void MediaPlayer_MouseDrag(object sender, MouseEventArgs e) {
-            // Declare vars needed
-            bool _DoMove = false;
-
             // If mouse-button is held down
 
             if (e.LeftButton == MouseButtonState.Pressed) {
